@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour. Attaching it to an object adds nothing.
+/// </summary>
+public class ScreenSplash : MonoBehaviour
+{
+	
+    
+}
