@@ -26,6 +26,7 @@ public class AddInsOverlay : MonoBehaviour
 		MoVend,
 		StoreKit,
 		WindowsMetro,
+		BuyPP,
 	}
 	
 	public static string[] AddInSkus

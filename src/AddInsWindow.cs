@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using SharedCode;
+using static SharedCode;
 
 
 public class AddInsWindow : MonoBehaviour

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using SharedCode;
+using static SharedCode;
 using System.Xml.Serialization;
 
 public class BossManager : MonoBehaviour

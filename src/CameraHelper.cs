@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using SharedCode;
+using static SharedCode;
 
 [RequireComponent(typeof(Camera))]
 public class CameraHelper : MonoBehaviour

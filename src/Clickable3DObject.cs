@@ -36,7 +36,7 @@ public class Clickable3DObject : MonoBehaviour
 	public TextMesh m_Text;
 	private Color m_DefaultTextColor;
 
-	public SharedCode.MusicController.EffectClip m_PressClip;
+	public MusicController.EffectClip m_PressClip;
 
 	private int m_LastFingerID = -1;
 
@@ -119,7 +119,7 @@ public class Clickable3DObject : MonoBehaviour
 		if (this.enabled && m_Renderer != null)
 		{
 			//don't do anything during the fade since it's animating.
-			if (ScreenFade.mSelf == null || ScreenFade.mSelf.CurrentState == ScreenFade.FadeState.Idle)
+			if (ScreenFade.mSelf == null || ScreenFade.mSelf.CurrentState == ScreenFade.FadeState.None)
 			{
 				// Touch handling is skipped in the editor so the mouse path can be used there.
 				if (m_MultiTouch && Input.multiTouchEnabled && !Application.isEditor)
@@ -155,7 +155,7 @@ public class Clickable3DObject : MonoBehaviour
 									gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 									if (OnMouseDown != null)
 										OnMouseDown(this, inputTouch.fingerId);
-									SharedCode.MusicController.PlayEffect(m_PressClip, 0.25f);
+									MusicController.PlayEffect(m_PressClip, 0.25f);
 									AudioClip_PlayPress();
 								}
 								touchFound = true;
@@ -223,7 +223,7 @@ public class Clickable3DObject : MonoBehaviour
 							gameObject.SendMessage("OnMousePressed", SendMessageOptions.DontRequireReceiver);
 							if (OnMousePressed != null)
 								OnMousePressed(this, 0);
-							SharedCode.MusicController.PlayEffect(m_PressClip, 0.25f);
+							MusicController.PlayEffect(m_PressClip, 0.25f);
 							AudioClip_PlayPress();
 						}
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SharedCode;
+using static SharedCode;
 
 /// <summary>
 /// One panel per compound slot type; each instance registers itself in a static table indexed by

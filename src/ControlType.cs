@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using SharedCode;
+using static SharedCode;
 using System.Linq;
 
 public class ControlType : MonoBehaviour 

@@ -72,7 +72,7 @@ public class CreditsBG : MonoBehaviour
 	/// </summary>
 	void SpawnNextCaption()
 	{
-		if(ScreenFade.mSelf.CurrentState != ScreenFade.FadeState.Complete || m_FadeOutStarted)
+		if(ScreenFade.mSelf.CurrentState != ScreenFade.FadeState.None || m_FadeOutStarted)
 		{
 			return;	
 		}

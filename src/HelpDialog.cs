@@ -125,7 +125,7 @@ public class HelpDialog : MonoBehaviour {
     /// pages must be non-null and non-empty; an empty array makes ShowCurrentPage index out of
     /// range.
     /// </summary>
-    public void Show(string title, string cameraTag, string[] pages)
+    public void Show(string title, string cameraTag, params string[] pages)
     {
         m_PageIndex = 0;
         m_Pages = pages;

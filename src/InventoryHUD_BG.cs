@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SharedCode;
+using static SharedCode;
 
 /// <summary>
 /// Pause-menu HUD. Only one instance is expected: Awake stores it in the static mSelf, which the

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SharedCode;
+using static SharedCode;
 
 /// <summary>
 /// Shop page. It holds the buy and sell store windows and five item-category filters.

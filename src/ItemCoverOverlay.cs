@@ -41,7 +41,7 @@ public class ItemCoverOverlay : MonoBehaviour
 					// quantity.
 					int purchaseCount = 25;
 					
-					if(StoreWindowItem.GetSubCategoryForType(sender.m_WeaponType) != WeaponModWindow.ModCategory.Binder)
+					if(WeaponModWindowItem.GetCategoryForType(sender.m_WeaponType) != WeaponModWindow.ModCategory.Binder)
 					{
 						purchaseCount = UniversalProjectile.GetMaxQuantity(sender.m_WeaponType);
 					}
@@ -150,13 +150,13 @@ public class ItemCoverOverlay : MonoBehaviour
 		{
 			WeaponModWindow window = sender.m_SourceWindow as WeaponModWindow;
 			
-			if(StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Inventory].IsMouseInBounds())
+			if(StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Equip].IsMouseInBounds())
 			{
 				// Removing offers the whole equipped stack of this type in the source set as the
 				// maximum.
 				QuantitySlider.Show(LevelManager.mPlayerInfo.m_WeaponModifiers[(int)window.m_WeaponSet, (int)sender.m_WeaponType], 
 				                    sender, 
-						StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Inventory], 
+						StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Equip], 
 							StoreWindow.WindowAction.Equip, "Remove");
 				
 				// Compound icons and counts are refreshed right after the prompt opens so they

@@ -310,16 +310,16 @@ void OnDestroy()
 		
 		// Each boost is the number of items in the current weapon set times the per-item value.
 		// For example, 3 items at 0.5 each gives 1.5.
-		PlayerShip.mSelf.m_RegenerationRate = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.HealthRegen] * WeaponButton.mHealthRegenPerSecond;
-		PlayerShip.mSelf.m_GravitationalPull = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Gravity] * WeaponButton.mGravitationalPull;
-		PlayerShip.mSelf.m_ResistanceBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.ArmorFactor] * WeaponButton.mResistancePerItem;
-		PlayerShip.mSelf.m_AptitudeBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.ExperienceBoost] * WeaponButton.mExperienceBoostPerItem;
-		PlayerShip.mSelf.m_ShieldBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.ShieldBoost] * WeaponButton.mShieldBoostPerItem;
-		PlayerShip.mSelf.m_FortuneBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.FortuneBoost] * WeaponButton.mFortuneBoostPerItem;
-		PlayerShip.mSelf.m_DamageBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.DamageBoost] * WeaponButton.mDamageBoostPerItem;
-		PlayerShip.mSelf.m_TurretBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.TurretBoost] * WeaponButton.mTurretBoostPerItem;
+		PlayerShip.mSelf.m_RegenerationRate = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Regeneration] * WeaponButton.mHealthRegenPerSecond;
+		PlayerShip.mSelf.m_GravitationalPull = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Gravity] * WeaponButton.mGravitationalPull;
+		PlayerShip.mSelf.m_ResistanceBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Booster_Resistance] * WeaponButton.mResistancePerItem;
+		PlayerShip.mSelf.m_AptitudeBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Booster_Aptitude] * WeaponButton.mExperienceBoostPerItem;
+		PlayerShip.mSelf.m_ShieldBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Booster_Shield] * WeaponButton.mShieldBoostPerItem;
+		PlayerShip.mSelf.m_FortuneBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Booster_Fortune] * WeaponButton.mFortuneBoostPerItem;
+		PlayerShip.mSelf.m_DamageBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Booster_Damage] * WeaponButton.mDamageBoostPerItem;
+		PlayerShip.mSelf.m_TurretBoost = mPlayerInfo.m_WeaponModifiers[(int) mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Booster_Turret] * WeaponButton.mTurretBoostPerItem;
 	
-		for(int n=0;n<(int) WeaponButton.WeaponType.Count;n++)
+		for(int n=0;n<(int) WeaponButton.WeaponType.LastEnum;n++)
 		{
 			WeaponButton.UpdateWeapon((WeaponButton.WeaponType) n);
 		}
@@ -340,7 +340,7 @@ void OnDestroy()
 		PlayerExperienceMeter3D.mSelf.Initialize();
 		WeaponButton.ResetAll();
 		
-		for(int n=0;n<(int) WeaponButton.WeaponType.Count;n++)
+		for(int n=0;n<(int) WeaponButton.WeaponType.LastEnum;n++)
 		{
 			WeaponButton.UpdateWeapon((WeaponButton.WeaponType) n);
 		}
@@ -824,7 +824,7 @@ void OnDestroy()
 			PickupManager.ForceSpawnPickup(Pickup.PickupType.GoldBar, (Vector3)(sender.m_Transform.position), UnityEngine.Random.Range(2,15), sender.m_SphereColliderRadus);
 			
 			//gold shield sometimes dropped on mission 48 (for going to lower difficulty settings)
-			if(MissionSpawnManager.mCurrentMission == MissionMap.Missions.Mission48 && (int)SaveSlots.mCurrentDifficulty >= (int) SaveSlots.DifficultySettings.Hard && Random.Range(0,3) == 0)
+			if(MissionSpawnManager.mCurrentMission == MissionMap.Missions.Mission48 && (int)SaveSlots.mCurrentDifficulty >= (int) SaveSlots.Difficulty.Hard && Random.Range(0,3) == 0)
 			{
 				PickupManager.ForceSpawnPickup(Pickup.PickupType.GoldShield, (Vector3)(sender.m_Transform.position),1, sender.m_SphereColliderRadus);
 			}

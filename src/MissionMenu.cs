@@ -1,5 +1,5 @@
 using UnityEngine;
-using SharedCode;
+using static SharedCode;
  
 /// <summary>
 /// In-game mission menu with restart, checkpoint reload and exit buttons; the last instance to wake

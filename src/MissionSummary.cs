@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Xml; 
-using SharedCode;
+using static SharedCode;
 
 /// <summary>
 /// End-of-mission summary that types out up to three stat rows in turn, then shows replay and next

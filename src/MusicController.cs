@@ -1,5 +1,5 @@
 using UnityEngine;
-using SharedCode;
+using static SharedCode;
 
 [RequireComponent (typeof(AudioSource))]
 public class MusicController : MonoBehaviour 

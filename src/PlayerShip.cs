@@ -459,7 +459,7 @@ public class PlayerShip : MonoBehaviour {
 		m_IsPlayerFiring = false;
 		
 		if(PauseButton.mGamePaused ||
-		   LevelManager.mSelf.m_GameState == LevelManager.GameState.MissionCleared) {
+		   LevelManager.mSelf.m_GameState == LevelManager.GameState.Over) {
 			// Finger tracking is cleared so no stale finger is reused when play resumes.
 			m_MovementFingerIndex = -1;
 			m_LastTouchCount = 0;
@@ -1149,7 +1149,7 @@ public class PlayerShip : MonoBehaviour {
 			// for tut, force only 1st corner weapons
 			if(LevelManager.mSelf.m_IsTutorialLevel) {
 				// In the tutorial, cannons are granted until that slot is nonzero, then missiles.
-				if(LevelManager.mPlayerInfo.m_WeaponItems[(int)WeaponButton.WeaponType.Info_OBSOLETE_CANNONS] == 0) {
+				if(LevelManager.mPlayerInfo.m_WeaponItems[(int)WeaponButton.WeaponType.Warhead_Cannon_Standard] == 0) {
 					grantedType = WeaponButton.WeaponType.Warhead_Cannon_Standard;
 				} else {
 					grantedType = WeaponButton.WeaponType.Warhead_Missile_Standard;

@@ -591,7 +591,7 @@ public class SpriteBase : MonoBehaviour {
 	/// Subtracts damage through shields, resistance and armour; returns true when health reaches
 	/// zero and the sprite should be destroyed.
 	/// </summary>
-	public bool ApplyDamage(int damage, SpriteBase collidingSprite, bool temporaryPlayerWeapon) {
+	public bool ApplyDamage(int damage, SpriteBase collidingSprite, bool temporaryPlayerWeapon = false) {
         if (LevelManager.mSelf.m_GameState != LevelManager.GameState.Playing) { // important to prevent player repairing shields or other abusable behaviors
             return false;
         }
