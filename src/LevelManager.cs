@@ -231,7 +231,7 @@ void OnDestroy()
   		int timeRequirement=0;
 		// The base time requirement is 1, and it doubles to 2 for sequence missions.
 		timeRequirement = 1;//each sequence has its own base time-duration.
-		if(MissionSpawnManager.mCurrentMissionType == MissionSpawnManager.MissionType.Sequence)
+		if(MissionSpawnManager.CurrentMissionType == MissionSpawnManager.MissionType.Sequence)
 		{
 			timeRequirement*=2;
 		}
@@ -466,6 +466,7 @@ void OnDestroy()
 	public static void ExitMission()
 	{
 		mPlayerInfo.SaveCumulativeStats();
+		SharedCode.CheckPoint.DeleteBackup();
 		SharedCode.AddIns.ResetToMission();
 		// Fades out to the MissionMap scene over 3 seconds.
 		ScreenFade.mSelf.StartFadeOut("MissionMap",3.0f);
@@ -591,7 +592,7 @@ void OnDestroy()
 			switch(m_MissionChallengeState)
 			{
 			case MissionChallengeState.NotStarted:
-				switch(MissionSpawnManager.mCurrentMissionType)
+				switch(MissionSpawnManager.CurrentMissionType)
 				{
 				case MissionSpawnManager.MissionType.BossBattle:
 					// Boss and sequence missions expect no checkpoints, which makes
@@ -647,7 +648,7 @@ void OnDestroy()
 
 				break;
 			case MissionChallengeState.Started:
-				switch(MissionSpawnManager.mCurrentMissionType)
+				switch(MissionSpawnManager.CurrentMissionType)
 				{
 				case MissionSpawnManager.MissionType.BossBattle:
 					break;
@@ -673,7 +674,7 @@ void OnDestroy()
 	private void QueueMissionChallenge()
 	{		
 		m_MissionChallengeState = MissionChallengeState.Queued;
-		switch(MissionSpawnManager.mCurrentMissionType)
+		switch(MissionSpawnManager.CurrentMissionType)
 		{
 		case MissionSpawnManager.MissionType.BossBattle:
 			break;
@@ -784,7 +785,7 @@ void OnDestroy()
 		// Completion waits until every active pickup is gone, so drops can still be collected.
 		if(m_MissionChallengeState == MissionChallengeState.Completed && CountActiveSpritesForLayer("Pickup") == 0 )
 		{
-			switch(MissionSpawnManager.mCurrentMissionType)
+			switch(MissionSpawnManager.CurrentMissionType)
 			{
 			case MissionSpawnManager.MissionType.Sequence:
 	
