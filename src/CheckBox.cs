@@ -56,9 +56,9 @@ public class CheckBox : MonoBehaviour
     /// </summary>
     bool ValidateWeaponSet()
     {
-        for ( WeaponButton.WeaponType type = WeaponButton.WeaponType.None; type < WeaponButton.WeaponType.FIRST_INVALID_WEAPON_TYPE; ++type )
+        for ( WeaponButton.WeaponType type = WeaponButton.WeaponType.Useable_Nuke; type < WeaponButton.WeaponType.LastEnum; ++type )
         {
-            if ( WeaponModWindowItem.GetCategoryForType( type ) == WeaponModWindow.ItemCategory.Primary )
+            if ( WeaponModWindowItem.GetCategoryForType( type ) == WeaponModWindow.ModCategory.Warhead )
             {
                 if ( LevelManager.mPlayerInfo.m_WeaponModifiers[ (int)m_WeaponSet, (int)type ] > 0 )
                 {
