@@ -166,7 +166,7 @@ public class SaveSlots : MonoBehaviour
     {
         // Delete and Back only work once the fade-in has finished, so a press during a transition
         // cannot start a second fade or prompt.
-        if (ScreenFade.mSelf.CurrentState != ScreenFade.FadeState.FadeIn)
+        if (ScreenFade.mSelf.CurrentState != ScreenFade.FadeState.None)
             return;
 
         if (m_SelectedSlotIndex != -1)
@@ -181,7 +181,7 @@ public class SaveSlots : MonoBehaviour
 
     void m_ButtonBack_OnMouseUp(object sender, int fingerID)
     {
-        if (ScreenFade.mSelf.CurrentState != ScreenFade.FadeState.FadeIn)
+        if (ScreenFade.mSelf.CurrentState != ScreenFade.FadeState.None)
             return;
         m_SelectedSlotIndex = -1;
         ScreenFade.mSelf.StartFadeOut("Profiles", 3f);
