@@ -299,8 +299,10 @@ public class GameServer : IDisposable
 				return "true";
 
 			case "GetGameSaveData":
+				// forced is "1" while the device has its own save: nothing is sent then, so a visit to
+				// the map never rolls a save back. Without one, the device's last upload comes back.
 				// Raw XML, the game does not unescape this one.
-				return data == null || data.GameSave == null ? string.Empty : data.GameSave;
+				return Field(f, "forced") == "1" || data == null || data.GameSave == null ? string.Empty : data.GameSave;
 
 			case "SaveAddInsLog":
 				data = DataFor(did);
@@ -310,12 +312,12 @@ public class GameServer : IDisposable
 					data.AddIns = Unescaped(f, "data");
 				return "true";
 
+			// The _Forced forms come while the device has its own add-in data: as above, only a device
+			// without any gets its last upload back.
 			case "GetAddInsLog":
-			case "GetAddInsLog_Forced":
 				return data == null || data.AddIns == null ? string.Empty : Uri.EscapeDataString(data.AddIns);
 
 			case "GetAddInsLogUsed":
-			case "GetAddInsLogUsed_Forced":
 				return data == null || data.AddInsUsed == null ? string.Empty : Uri.EscapeDataString(data.AddInsUsed);
 
 			case "SaveMemberDevice":
