@@ -24,15 +24,15 @@ public class PlayerShipGunner : MonoBehaviour
     void Awake()
     {
         m_GunnerRenderers = GetComponentsInChildren<MeshRenderer>();
-        // The first gunner to wake lands in slot 1, and every later one overwrites slot 0, so a
+        // The first gunner to wake lands in slot 0, and every later one overwrites slot 1, so a
         // third gunner replaces the second.
         if (mPlayerShipGunners[0] == null)
         {
-            mPlayerShipGunners[1] = this;
+            mPlayerShipGunners[0] = this;
         }
         else
         {
-            mPlayerShipGunners[0] = this;
+            mPlayerShipGunners[1] = this;
         }
     }
 

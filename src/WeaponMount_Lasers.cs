@@ -120,11 +120,11 @@ public class WeaponMount_Lasers : MonoBehaviour
 		int _laserDurationMods = 0;
 		int _laserTilt = 0;
 		
-		_rearLaserSets = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Laser_RearSets];
+		_rearLaserSets = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Cannon_Laser];
 		_laserDamageMods = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Laser_Damage];
 		_laserDurationMods = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Laser_Duration];
-		// The tilt count is read from the Homing_Missile_Damage slot of the modifier table.
-		_laserTilt = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Homing_Missile_Damage];
+		// The tilt count is the laser spread enhancer ("+2 degrees spread, 2 or more lasers required").
+		_laserTilt = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Laser_Spread];
 		
 		float angledLength = 2.5f;		
 		
