@@ -14,6 +14,6 @@ public class AnimateRotation : MonoBehaviour
 	void Update()
 	{
 		if(!m_BypassRotation)
-			transform.Rotate(m_RotationSpeed * Time.deltaTime);
+			transform.localRotation = transform.localRotation * Quaternion.Euler(m_RotationSpeed * Time.deltaTime);
 	}
 }
