@@ -9,6 +9,6 @@ public class AutoRotate : MonoBehaviour
 	
 	void Update()
 	{
-		transform.Rotate(m_DegreesPerSecond * Time.deltaTime);
+		transform.eulerAngles += m_DegreesPerSecond * Time.deltaTime;
 	}
 }

@@ -42,7 +42,7 @@ public class LightningBolt : MonoBehaviour
 		Vector3 end = target.position;
 		for(int i = 0; i <= m_Segments; i++)
 		{
-			Vector3 point = Vector3.Lerp(start, end, (float)i / m_Segments);
+			Vector3 point = start + (end - start) * ((float)i / m_Segments);
 			if(i > 0 && i < m_Segments)
 			{
 				point += new Vector3(Random.Range(-m_Noise, m_Noise), Random.Range(-m_Noise, m_Noise), 0);

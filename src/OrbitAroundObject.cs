@@ -6,7 +6,7 @@ using UnityEngine;
 public class OrbitAroundObject : MonoBehaviour
 {
 	public Transform m_TargetObject;
-	public Vector3 m_Axis = Vector3.forward;
+	public Vector3 m_Axis = new Vector3(0, 0, 1);
 	// degrees per second
 	public float m_Speed = 180f;
 	
@@ -16,7 +16,6 @@ public class OrbitAroundObject : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 center = m_TargetObject.position;
-		transform.position = center + Quaternion.AngleAxis(m_Speed * Time.deltaTime, m_Axis) * (transform.position - center);
+		transform.RotateAround(m_TargetObject.position, m_Axis, m_Speed * Time.deltaTime);
 	}
 }

@@ -55,7 +55,7 @@ public class PickupManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Spawns quantity pickups of the type scattered within radius of position, as many as its pool
+	/// Spawns quantity pickups of the type scattered around position (up to radius on each axis), as many as its pool
 	/// has free.
 	/// </summary>
 	public static void ForceSpawnPickup(Pickup.PickupType type, Vector3 position, int quantity, float radius)
@@ -69,8 +69,7 @@ public class PickupManager : MonoBehaviour
 		{
 			if(pool[i].m_SpriteBase.m_Available)
 			{
-				Vector2 scatter = Random.insideUnitCircle * radius;
-				pool[i].m_SpriteBase.m_Transform.position = position + new Vector3(scatter.x, scatter.y, 0);
+				pool[i].m_SpriteBase.m_Transform.position = position + new Vector3(Random.Range(-radius, radius), Random.Range(-radius, radius), 0);
 				pool[i].m_SpriteBase.Spawn();
 				quantity--;
 			}
@@ -87,6 +86,6 @@ public class PickupManager : MonoBehaviour
 		{
 			return 0;
 		}
-		return Mathf.FloorToInt(baseQuantity * PlayerShip.mSelf.m_FortuneBoost + Random.value);
+		return (int)(baseQuantity * PlayerShip.mSelf.m_FortuneBoost + Random.value);
 	}
 }
