@@ -44,7 +44,13 @@ namespace UnityEngine
 
 		static void Set(string type, string key, string value)
 		{
+			mValues.Remove("i" + key); mValues.Remove("f" + key); mValues.Remove("s" + key);
 			mValues[type + key] = value;
+			Save();
+		}
+
+		public static void Save()
+		{
 			StringBuilder b = new StringBuilder();
 			foreach (var kv in mValues) b.Append(kv.Key.Substring(0, 1)).Append('\t').Append(Escape(kv.Key.Substring(1))).Append('\t').Append(Escape(kv.Value)).Append('\n');
 			File.WriteAllText(mFile, b.ToString(), Encoding.UTF8);
@@ -57,6 +63,9 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Set("s", key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue) { string v = Get("i", key); return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
 		public static float GetFloat(string key, float defaultValue) { string v = Get("f", key); return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
+		public static bool HasKey(string key) { return Get("i", key) != null || Get("f", key) != null || Get("s", key) != null; }
+		public static void DeleteKey(string key) { mValues.Remove("i" + key); mValues.Remove("f" + key); mValues.Remove("s" + key); Save(); }
+		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v = Get("s", key); return v ?? defaultValue; }
 	}
 }

@@ -32,6 +32,8 @@ namespace UnityEngine
 		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Engine.Log("log: " + message); }
 		public static void LogError(object message) { Engine.Log("log: " + message); }
+		public static void LogWarning(object message) { Engine.Log("log: " + message); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public static class Gizmos
@@ -64,6 +66,15 @@ namespace UnityEngine
 		internal static Dictionary<string, Object> mAssets = new Dictionary<string, Object>();
 		public static Object Load(string path) { Object o; return mAssets.TryGetValue(path, out o) ? o : null; }
 		public static void UnloadAsset(Object asset) { }
+		// What is loaded: the objects of the scenes and the player's resources.
+		public static Object[] FindObjectsOfTypeAll(System.Type type)
+		{
+			List<Object> found = new List<Object>(Object.FindObjectsOfType(type));
+			foreach (Object o in mAssets.Values) if (type.IsInstanceOfType(o) && !found.Contains(o)) found.Add(o);
+			System.Array a = System.Array.CreateInstance(type, found.Count);
+			for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
+			return (Object[])a;
+		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
