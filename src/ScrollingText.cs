@@ -83,7 +83,7 @@ public class ScrollingText : MonoBehaviour
 			return;
 		}
 		
-		Vector2 velocity = Vector2.Lerp(m_StartVelocity, m_EndVelocity, elapsed / m_Duration);
-		m_LocalTransform.position += new Vector3(velocity.x, velocity.y, 0) * SpriteBase.mMovementSpeedOffset * Time.deltaTime;
+		Vector3 velocity = (Vector3)m_StartVelocity + ((Vector3)m_EndVelocity - (Vector3)m_StartVelocity) * (elapsed / m_Duration);
+		m_LocalTransform.position += velocity * SpriteBase.mMovementSpeedOffset * Time.deltaTime;
 	}
 }

@@ -86,13 +86,13 @@ public static partial class SharedCode
 		{
 			get
 			{
-				return PlayerPrefs.HasKey(BackupKey);
+				return PlayerPrefs.GetString(BackupKey, string.Empty) != string.Empty;
 			}
 		}
 		
 		public static void DeleteBackup()
 		{
-			PlayerPrefs.DeleteKey(BackupKey);
+			PlayerPrefs.SetString(BackupKey, string.Empty);
 			mPendingBackup = null;
 		}
 		
@@ -109,7 +109,7 @@ public static partial class SharedCode
 			}
 			
 			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(PlayerPrefs.GetString(BackupKey));
+			doc.LoadXml(PlayerPrefs.GetString(BackupKey, string.Empty));
 			XmlNode root = doc.DocumentElement;
 			
 			MissionSpawnManager.mCurrentMission = (MissionMap.Missions)Enum.Parse(typeof(MissionMap.Missions), root.Attributes["Mission"].Value);
@@ -148,7 +148,7 @@ public static partial class SharedCode
 				float[] p = ParseFloats(planets[n].Attributes["Position"].Value);
 				float[] r = ParseFloats(planets[n].Attributes["Rotation"].Value);
 				m_PlanetPositions[n] = new Vector3(p[0], p[1], p[2]);
-				m_PlanetRotations[n] = new Quaternion(r[0], r[1], r[2], r[3]);
+				m_PlanetRotations[n] = Quaternion.Euler(new Vector3(r[0], r[1], r[2]));
 			}
 			
 			XmlNodeList backgrounds = root.SelectNodes("Background");
@@ -185,9 +185,9 @@ public static partial class SharedCode
 			{
 				XmlElement planet = doc.CreateElement("Planet");
 				Vector3 p = m_PlanetPositions[n];
-				Quaternion r = m_PlanetRotations[n];
+				Vector3 r = m_PlanetRotations[n].eulerAngles;
 				planet.SetAttribute("Position", JoinFloats(new float[] { p.x, p.y, p.z }));
-				planet.SetAttribute("Rotation", JoinFloats(new float[] { r.x, r.y, r.z, r.w }));
+				planet.SetAttribute("Rotation", JoinFloats(new float[] { r.x, r.y, r.z }));
 				root.AppendChild(planet);
 			}
 			
@@ -206,7 +206,6 @@ public static partial class SharedCode
 			}
 			
 			PlayerPrefs.SetString(BackupKey, doc.OuterXml);
-			PlayerPrefs.Save();
 		}
 		
 		/// <summary>

@@ -86,13 +86,13 @@ public static partial class SharedCode
 				{
 					return 0;
 				}
-				return Mathf.Clamp(Mathf.FloorToInt(m_EnemiesKilled * 100f / m_EnemiesSpawned), 0, 100);
+				return Mathf.Clamp(m_EnemiesKilled * 100 / m_EnemiesSpawned, 0, 100);
 			}
 		}
 		
 		private static string FormatTime(float seconds)
 		{
-			int total = Mathf.FloorToInt(seconds);
+			int total = (int)seconds;
 			return (total / 60) + ":" + (total % 60).ToString("00");
 		}
 		
