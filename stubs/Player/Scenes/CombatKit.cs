@@ -1,0 +1,148 @@
+// The combat part of the "GlobalMission" scene: the shared particle emitters, the pickups with their
+// pool, and the placeholder prefabs the player's ship, its shield and the bosses instantiate (shots,
+// missiles, gunner shots, corkscrew missiles, effect emitters, the reflection beam, the boss
+// explosion). The mission scene calls AddTo after building the ship and the boss list.
+using UnityEngine;
+
+public static class CombatKit
+{
+	public static void AddTo(GameObject root)
+	{
+		GameObject particles = Kit.Obj("ParticleSpawnManager", root);
+		ParticleSpawnManager psm = Kit.Add<ParticleSpawnManager>(particles);
+		psm.m_EmitterPrefabs = new ParticleEmitter[] { null, Emitter("SmallExplosion") };
+		psm.m_HTSpriteSheetEmitterPrefabs = new ParticleEmitter[] { null, Emitter("HTExplosion") };
+
+		GameObject pickups = Kit.Obj("PickupManager", root);
+		PickupManager pm = Kit.Add<PickupManager>(pickups);
+		pm.m_TotalPerType = 8;
+		pm.m_PickupPrefabs = new Pickup[(int)Pickup.PickupType.Length];
+		for (int i = 0; i < pm.m_PickupPrefabs.Length; i++)
+			pm.m_PickupPrefabs[i] = PickupPrefab((Pickup.PickupType)i);
+
+		PlayerShip ship = root.GetComponentInChildren<PlayerShip>();
+		if (ship != null)
+		{
+			if (ship.m_ProjectilePrefab == null) { ship.m_ProjectilePrefab = Shot("CannonShot", 0f); ship.m_TotalProjectiles = 40; }
+			if (ship.m_MissileProjectilePrefab == null) { ship.m_MissileProjectilePrefab = Shot("Missile", 3f); ship.m_TotalMissiles = 12; }
+			if (ship.m_GunnerProjectilePrefab == null) { ship.m_GunnerProjectilePrefab = Shot("GunnerShot", 0f); ship.m_TotalGunnerProjectiles = 20; }
+			if (ship.m_WeaponButtonPressPrefab == null) ship.m_WeaponButtonPressPrefab = Emitter("WeaponButtonPress");
+			if (ship.m_NukePrefab == null) ship.m_NukePrefab = Emitter("NukeBlastRing");
+			if (ship.m_ForceBlastPrefab == null) ship.m_ForceBlastPrefab = Emitter("ForceBlastRing");
+			if (ship.m_SpiralFireBlastPrefab == null) ship.m_SpiralFireBlastPrefab = SpiralBlast("SpiralFireBlast");
+			if (ship.m_SpiralIceBlastPrefab == null) ship.m_SpiralIceBlastPrefab = SpiralBlast("SpiralIceBlast");
+			if (ship.m_Shield == null) ship.m_Shield = Kit.Obj("Shield", ship.gameObject);
+			if (ship.m_Shield.GetComponentInChildren<ForceField>() == null) Shield(ship.m_Shield);
+		}
+
+		EnemyList enemies = root.GetComponentInChildren<EnemyList>();
+		if (enemies != null && enemies.m_BossManagers != null)
+			foreach (BossManager manager in enemies.m_BossManagers)
+				if (manager != null && manager.m_EnemyBossShipPrefab != null)
+					Explosion(manager.m_EnemyBossShipPrefab.gameObject);
+	}
+
+	/// <summary>The explosion chain a boss plays when it dies (added once).</summary>
+	public static void Explosion(GameObject boss)
+	{
+		if (boss.GetComponentInChildren<MeshExplosionSequence>() == null)
+			Kit.Add<MeshExplosionSequence>(boss).m_Interval = 0.1f;
+	}
+
+	/// <summary>A lightning bolt under parent (its target is set by whoever switches it on).</summary>
+	public static LightningBolt Lightning(GameObject parent)
+	{
+		GameObject go = Kit.Obj("LightningBolt", parent);
+		Kit.Add<LineRenderer>(go);
+		return Kit.Add<LightningBolt>(go);
+	}
+
+	/// <summary>The layer of that name, naming a free one if the scene has not named it yet.</summary>
+	public static int Layer(string name)
+	{
+		int layer = LayerMask.NameToLayer(name);
+		if (layer >= 0) return layer;
+		for (layer = 8; LayerMask.LayerToName(layer) != ""; layer++) { }
+		LayerMask.SetName(layer, name);
+		return layer;
+	}
+
+	static ParticleEmitter Emitter(string name)
+	{
+		ParticleEmitter e = Kit.Add<ParticleEmitter>(Kit.Prefab(name));
+		e.emit = false;
+		return e;
+	}
+
+	static SpriteBase Sprite(GameObject go, string layer, int health, int damage, float radius)
+	{
+		go.layer = Layer(layer);
+		Kit.Add<MeshRenderer>(go).m_Size = new Vector3(2 * radius, 2 * radius, 1);
+		Kit.Add<SphereCollider>(go).radius = radius;
+		SpriteBase sprite = Kit.Add<SpriteBase>(go);
+		sprite.m_MaxHealth = health;
+		sprite.m_Damage = damage;
+		sprite.m_DetonationEmitter1 = ParticleSpawnManager.Emitters.SmallExplosion;
+		return sprite;
+	}
+
+	// A player shot; a homing range above 0 adds the homing trigger (a child tagged HomingCollider).
+	static UniversalProjectile Shot(string name, float homingRange)
+	{
+		GameObject go = Kit.Prefab(name);
+		Sprite(go, "PlayerWeapon", 1, 10, 0.15f);
+		Projectile projectile = Kit.Add<Projectile>(go);
+		UniversalProjectile shot = Kit.Add<UniversalProjectile>(go);
+		shot.m_Projectile = projectile;
+		shot.m_BaseHomingRange = homingRange;
+		if (homingRange > 0)
+		{
+			GameObject homing = Kit.Obj("Homing", go);
+			homing.m_Tag = "HomingCollider";
+			homing.layer = go.layer;
+			Kit.Add<SphereCollider>(homing).radius = homingRange;
+			Kit.Add<HomingProjectile>(homing).m_Projectile = projectile;
+		}
+		return shot;
+	}
+
+	static ProjectileManager SpiralBlast(string name)
+	{
+		GameObject shot = Kit.Prefab(name + "Missile");
+		SpriteBase sprite = Sprite(shot, "PlayerWeapon", 1, 40, 0.15f);
+		sprite.m_FaceSpawnDirection = true;
+		Projectile projectile = Kit.Add<Projectile>(shot);
+		ProjectileManager manager = Kit.Add<ProjectileManager>(Kit.Prefab(name));
+		manager.m_ProjectilePrefab = projectile;
+		manager.m_TotalWeapons = 8;
+		manager.m_ManageSpawnType = ProjectileManager.ManageSpawnType.Manual;
+		return manager;
+	}
+
+	static Pickup PickupPrefab(Pickup.PickupType type)
+	{
+		GameObject go = Kit.Prefab("Pickup_" + type);
+		Sprite(go, "Pickup", 1, 0, 0.3f).m_DetonationEmitter1 = ParticleSpawnManager.Emitters.None;
+		Pickup pickup = Kit.Add<Pickup>(go);
+		pickup.m_PickupType = type;
+		return pickup;
+	}
+
+	static void Shield(GameObject shield)
+	{
+		shield.layer = Layer("ForceField");
+		Kit.Add<MeshRenderer>(shield).m_Size = new Vector3(2.4f, 2.4f, 1);
+		Kit.Add<SphereCollider>(shield).radius = 1.2f;
+		ForceField field = Kit.Add<ForceField>(shield);
+
+		GameObject beam = Kit.Prefab("ReflectedLaserBeam");
+		Kit.Add<LineRenderer>(beam).SetVertexCount(2);
+		Kit.Add<AudioSource>(beam);
+		LaserBeam laser = Kit.Add<LaserBeam>(beam);
+		laser.m_DirectionType = LaserBeam.DirectionType.Manual;
+		laser.m_MaxBeamDistance = 30f;
+		laser.m_HitLayers = new string[] { "Enemy", "EnemyBoss", "EnemyWeaponShootable", "Environment" };
+		foreach (string layer in laser.m_HitLayers) Layer(layer);
+		field.m_ReflectedLaserBeamPrefab = laser;
+	}
+}
