@@ -280,7 +280,9 @@ public class ProjectileManager : MonoBehaviour
 		float angle = Mathf.Atan2(m_Velocity.y, m_Velocity.x);
 		// m_VelocityDeviation is in radians.
 		angle = Random.Range(angle - m_VelocityDeviation, angle + m_VelocityDeviation);
-		angle = Mathf.Clamp(angle, 0, Mathf.PI * 2.0f);
+		// Atan2 gives -PI..PI: a negative angle is wrapped into 0..2PI (a clamp would turn every
+		// down-and-left shot to +x).
+		if(angle < 0) angle += Mathf.PI * 2.0f;
 		// The speed of m_Velocity is kept, and z is always zero.
 		return new Vector3(Mathf.Cos(angle) * m_Velocity.magnitude, Mathf.Sin(angle) * m_Velocity.magnitude, 0);
 	}
