@@ -24,6 +24,7 @@ public class InputPromoCodeDialog : MonoBehaviour
 		m_CodeButton.OnMouseUp += new Clickable3DObject.OnMouseUp_EventHandler(m_CodeButton_OnMouseUp);
 		m_Button_OK.OnMouseUp += new Clickable3DObject.OnMouseUp_EventHandler(m_Button_OK_OnMouseUp);
 		m_Button_Cancel.OnMouseUp += new Clickable3DObject.OnMouseUp_EventHandler(m_Button_Cancel_OnMouseUp);
+		m_CodeField.InputComplete += new InputField.InputComplete_EventHandler(m_CodeField_InputComplete);
 	}
 	
 	void OnDestroy()
@@ -44,6 +45,11 @@ public class InputPromoCodeDialog : MonoBehaviour
 	{
 		m_CodeField.Hide();
 		gameObject.SetActive(false);
+	}
+	
+	void m_CodeField_InputComplete(InputField sender, string text)
+	{
+		m_CodeButton.m_Text.text = text;
 	}
 	
 	void m_CodeButton_OnMouseUp(object sender, int fingerID)
