@@ -1,7 +1,8 @@
 // The combat part of the "GlobalMission" scene: the shared particle emitters, the pickups with their
 // pool, and the placeholder prefabs the player's ship, its shield and the bosses instantiate (shots,
 // missiles, gunner shots, corkscrew missiles, effect emitters, the reflection beam, the boss
-// explosion). The mission scene calls AddTo after building the ship and the boss list.
+// explosion). The mission scene calls AddTo after building the ship and the boss list; AddTo sets
+// these on them whatever they held.
 using UnityEngine;
 
 public static class CombatKit
@@ -20,22 +21,26 @@ public static class CombatKit
 		for (int i = 0; i < pm.m_PickupPrefabs.Length; i++)
 			pm.m_PickupPrefabs[i] = PickupPrefab((Pickup.PickupType)i);
 
-		PlayerShip ship = root.GetComponentInChildren<PlayerShip>();
+		// the ship's pools, effects and shield, and the bosses' explosion (wherever the scene put them)
+		PlayerShip ship = (PlayerShip)Object.FindObjectOfType(typeof(PlayerShip));
 		if (ship != null)
 		{
-			if (ship.m_ProjectilePrefab == null) { ship.m_ProjectilePrefab = Shot("CannonShot", 0f); ship.m_TotalProjectiles = 40; }
-			if (ship.m_MissileProjectilePrefab == null) { ship.m_MissileProjectilePrefab = Shot("Missile", 3f); ship.m_TotalMissiles = 12; }
-			if (ship.m_GunnerProjectilePrefab == null) { ship.m_GunnerProjectilePrefab = Shot("GunnerShot", 0f); ship.m_TotalGunnerProjectiles = 20; }
-			if (ship.m_WeaponButtonPressPrefab == null) ship.m_WeaponButtonPressPrefab = Emitter("WeaponButtonPress");
-			if (ship.m_NukePrefab == null) ship.m_NukePrefab = Emitter("NukeBlastRing");
-			if (ship.m_ForceBlastPrefab == null) ship.m_ForceBlastPrefab = Emitter("ForceBlastRing");
-			if (ship.m_SpiralFireBlastPrefab == null) ship.m_SpiralFireBlastPrefab = SpiralBlast("SpiralFireBlast");
-			if (ship.m_SpiralIceBlastPrefab == null) ship.m_SpiralIceBlastPrefab = SpiralBlast("SpiralIceBlast");
+			ship.m_ProjectilePrefab = Shot("CannonShot", 0f);
+			ship.m_TotalProjectiles = 40;
+			ship.m_MissileProjectilePrefab = Shot("Missile", 3f);
+			ship.m_TotalMissiles = 12;
+			ship.m_GunnerProjectilePrefab = Shot("GunnerShot", 0f);
+			ship.m_TotalGunnerProjectiles = 20;
+			ship.m_WeaponButtonPressPrefab = Emitter("WeaponButtonPress");
+			ship.m_NukePrefab = Emitter("NukeBlastRing");
+			ship.m_ForceBlastPrefab = Emitter("ForceBlastRing");
+			ship.m_SpiralFireBlastPrefab = SpiralBlast("SpiralFireBlast");
+			ship.m_SpiralIceBlastPrefab = SpiralBlast("SpiralIceBlast");
 			if (ship.m_Shield == null) ship.m_Shield = Kit.Obj("Shield", ship.gameObject);
-			if (ship.m_Shield.GetComponentInChildren<ForceField>() == null) Shield(ship.m_Shield);
+			Shield(ship.m_Shield);
 		}
 
-		EnemyList enemies = root.GetComponentInChildren<EnemyList>();
+		EnemyList enemies = (EnemyList)Object.FindObjectOfType(typeof(EnemyList));
 		if (enemies != null && enemies.m_BossManagers != null)
 			foreach (BossManager manager in enemies.m_BossManagers)
 				if (manager != null && manager.m_EnemyBossShipPrefab != null)
@@ -128,12 +133,15 @@ public static class CombatKit
 		return pickup;
 	}
 
+	// The shield object: layer ForceField, a trigger around the ship, a ForceField with its reflection beam.
 	static void Shield(GameObject shield)
 	{
 		shield.layer = Layer("ForceField");
-		Kit.Add<MeshRenderer>(shield).m_Size = new Vector3(2.4f, 2.4f, 1);
-		Kit.Add<SphereCollider>(shield).radius = 1.2f;
-		ForceField field = Kit.Add<ForceField>(shield);
+		if (shield.GetComponent<MeshRenderer>() == null) Kit.Add<MeshRenderer>(shield);
+		shield.GetComponent<MeshRenderer>().m_Size = new Vector3(2.4f, 2.4f, 1);
+		if (shield.GetComponent<SphereCollider>() == null) Kit.Add<SphereCollider>(shield);
+		shield.GetComponent<SphereCollider>().radius = 1.2f;
+		ForceField field = shield.GetComponentInChildren<ForceField>() ?? Kit.Add<ForceField>(shield);
 
 		GameObject beam = Kit.Prefab("ReflectedLaserBeam");
 		Kit.Add<LineRenderer>(beam).SetVertexCount(2);
