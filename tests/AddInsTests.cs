@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using AddInType = AddInsWindow.AddInType;
+
+/// <summary>
+/// Add-ins (issue 10): the rules of the inventory (counts per save slot, use, the server's copy,
+/// the signed validation reply), then the Add-Ins page jobs driven through the player.
+/// </summary>
+public class AddInsTests
+{
+	static string NewDataDir()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "addins-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		return data;
+	}
+
+	/// <summary>A fresh engine (empty PlayerPrefs) and an empty add-in inventory.</summary>
+	static void Fresh()
+	{
+		Engine.Reset(NewDataDir(), line => { });
+		SharedCode.AddIns.Load(true);
+		SharedCode.AddIns.ClearEventLog();
+	}
+
+	static int Count(AddInType type)
+	{
+		return SharedCode.AddIns.GetPurchasedAddins(type);
+	}
+
+	// ---- rules ----
+
+	[Fact]
+	public void Consumables_AreSharedByTheSaveSlots_AndADeletedSlotGivesBackWhatItUsed()
+	{
+		Fresh();
+		SharedCode.AddIns.IncreaseAddIn(AddInType.gold_10k, 2);
+		SharedCode.AddIns.Save_Permanent();
+
+		SaveSlots.mCurrentSaveGameID = "1";
+		SharedCode.AddIns.UseAddIn(AddInType.gold_10k, 1);
+		SaveSlots.mCurrentSaveGameID = "2";
+		Assert.Equal(1, Count(AddInType.gold_10k));
+		SharedCode.AddIns.UseAddIn(AddInType.gold_10k, 1);
+		SharedCode.AddIns.UseAddIn(AddInType.gold_10k, 1); // none left: nothing is used
+		Assert.Equal(0, Count(AddInType.gold_10k));
+
+		// stored: a restart reads the same, and deleting save 1 releases its use
+		SharedCode.AddIns.Load(true);
+		Assert.Equal(0, Count(AddInType.gold_10k));
+		SharedCode.AddIns.Release_SaveSlotUsed("SG_1");
+		SharedCode.AddIns.Load(true);
+		Assert.Equal(1, Count(AddInType.gold_10k));
+		Assert.Equal(0, Count(AddInType.gold_50k));
+	}
+
+	[Fact]
+	public void PermanentAddIns_CountOneOnceBought_AndNothingUnlocksThemUnbought()
+	{
+		Fresh();
+		foreach (AddInType type in new[] { AddInType.ranks_advanced, AddInType.advanced_stacking, AddInType.mission_pack_1 })
+			Assert.Equal(0, Count(type));
+		Assert.False(AppGlobal.mIsPaidVersion);
+
+		SharedCode.AddIns.IncreaseAddIn(AddInType.mission_pack_1, 1);
+		SharedCode.AddIns.IncreaseAddIn(AddInType.mission_pack_1, 1);
+		Assert.Equal(1, Count(AddInType.mission_pack_1)); // the Deep Space gate tests == 1
+	}
+
+	[Fact]
+	public void ServerCopy_ReplacesTheInventory_ButNotWithTextThatIsNotXml()
+	{
+		Fresh();
+		SharedCode.AddIns.Overwrite_Permanent("<AddIns ranks_advanced=\"1\" gold_50k=\"3\" />");
+		SharedCode.AddIns.Overwrite_Used("<AddIns_Used><Slot ID=\"SG_7\" gold_50k=\"1\" /></AddIns_Used>");
+		Assert.Equal(1, Count(AddInType.ranks_advanced));
+		Assert.Equal(2, Count(AddInType.gold_50k));
+		Assert.True(SharedCode.AddIns.DataExists);
+
+		SharedCode.AddIns.Overwrite_Permanent("failed");
+		Assert.Equal(1, Count(AddInType.ranks_advanced));
+	}
+
+	[Fact]
+	public void UsesOutsideAMission_AreKept_WhenAMissionIsReset()
+	{
+		Fresh();
+		SharedCode.AddIns.IncreaseAddIn(AddInType.attribute_points, 1);
+		SaveSlots.mCurrentSaveGameID = "1";
+		SharedCode.AddIns.UseAddIn(AddInType.attribute_points, 1);
+		SharedCode.AddIns.CheckpointReached();
+		SharedCode.AddIns.ResetToCheckpoint();
+		SharedCode.AddIns.ResetToMission();
+		Assert.Equal(0, Count(AddInType.attribute_points));
+	}
+
+	static string Signed(string body)
+	{
+		return body + "|!|" + SharedCode.CreateSerial(body);
+	}
+
+	[Theory]
+	[InlineData("signed", 1)]
+	[InlineData("wrong signature", 0)]
+	[InlineData("unsigned", 0)]
+	[InlineData("failed", 0)]
+	[InlineData("", 0)]
+	public void ValidationReply_AddsThePurchaseOnlyWhenItsSignatureMatches(string reply, int expected)
+	{
+		Fresh();
+		string body = "gold_10k|1|T100";
+		switch (reply)
+		{
+			case "signed": reply = Signed(body); break;
+			case "wrong signature": reply = body + "|!|" + SharedCode.CreateSerial("gold_10k|5|T100"); break;
+			case "unsigned": reply = body; break;
+		}
+		StoreKitValidationDialog.HandleValdationResponse(reply);
+		Assert.Equal(expected, Count(AddInType.gold_10k));
+		SharedCode.AddIns.Load(true);
+		Assert.Equal(expected, Count(AddInType.gold_10k));
+	}
+}
