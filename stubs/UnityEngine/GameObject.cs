@@ -25,6 +25,8 @@ namespace UnityEngine
 			if (!InTemplate) Engine.Objects.Add(this);
 		}
 
+		public GameObject(string name) : this(name, null, false) { }
+
 		internal bool InTemplate { get { return m_Transform.root.gameObject.m_Template; } }
 
 		public Transform transform { get { return m_Transform; } }

@@ -51,6 +51,7 @@ namespace UnityEngine
 
 		public static void Save()
 		{
+			if (mFile == null) return;   // no player yet: kept in memory
 			StringBuilder b = new StringBuilder();
 			foreach (var kv in mValues) b.Append(kv.Key.Substring(0, 1)).Append('\t').Append(Escape(kv.Key.Substring(1))).Append('\t').Append(Escape(kv.Value)).Append('\n');
 			File.WriteAllText(mFile, b.ToString(), Encoding.UTF8);
@@ -63,6 +64,7 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Set("s", key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue) { string v = Get("i", key); return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
 		public static float GetFloat(string key, float defaultValue) { string v = Get("f", key); return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
+		public static void DeleteAll() { mValues.Clear(); Save(); }
 		public static bool HasKey(string key) { return Get("i", key) != null || Get("f", key) != null || Get("s", key) != null; }
 		public static void DeleteKey(string key) { mValues.Remove("i" + key); mValues.Remove("f" + key); mValues.Remove("s" + key); Save(); }
 		public static string GetString(string key) { return GetString(key, ""); }
