@@ -343,8 +343,10 @@ namespace UnityEngine
 				if (m != null) Call(i.m_Target, m);
 			}
 
-			foreach (Coroutine c in Coroutines.ToArray())
-				if (!c.m_Done && c.Ready) c.Step();
+			// Newest first, so a coroutine waiting on a nested one goes on in the frame that one ends.
+			Coroutine[] routines = Coroutines.ToArray();
+			for (int i = routines.Length - 1; i >= 0; i--)
+				if (!routines[i].m_Done && routines[i].Ready) routines[i].Step();
 
 			foreach (MonoBehaviour mb in all) if (Live(mb) && mb.m_Started) Callback(mb, "LateUpdate");
 			GUI.BeginFrame();
