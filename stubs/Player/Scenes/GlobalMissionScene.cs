@@ -11,7 +11,7 @@ static class GlobalMissionScene
 	public static void BuildMission(bool tutorial)
 	{
 		foreach (string layer in new[] { "Player", "PlayerWeapon", "PlayerGunner", "Enemy", "EnemyBoss", "EnemyWeapon", "EnemyWeaponShootable", "Environment", "Invulnerable", "SequenceObject", "Pickup", "ForceField" })
-			Layer(layer);
+			CombatKit.Layer(layer);
 
 		Kit.Add<CameraHelper>(Kit.Cam("Main Camera").gameObject);
 		Kit.Cam("Background Camera", "BackgroundCamera", true, 10f, -20f);
@@ -56,17 +56,11 @@ static class GlobalMissionScene
 		Kit.Add<ScrollingBackgroundOverlaysLoaded>(Kit.Obj("BackgroundOverlays"));
 
 		PlayerShipObject();
+		CombatKit.AddTo(level);
 		Hud();
+		InventoryHud.Build();
 		Panels();
 		Fade();
-	}
-
-	static void Layer(string name)
-	{
-		if (LayerMask.NameToLayer(name) >= 0) return;
-		int free = 8;
-		while (LayerMask.LayerToName(free) != "") free++;
-		LayerMask.SetName(free, name);
 	}
 
 	static Material Colored(Color c)
@@ -169,7 +163,6 @@ static class GlobalMissionScene
 		EnemyBossShip bossShip = Kit.Add<EnemyBossShip>(ship);
 		bossShip.m_BossRoot = ship.transform;
 		bossShip.m_AnimationClipSequence = new[] { clip };
-		Kit.Add<MeshExplosionSequence>(Kit.Obj("Explosion", ship));
 		Kit.Add<EnemyPrimaryWeaponController>(ship).m_ShotGap = 1f;
 		Pool(Kit.Obj("BossGun", ship), ProjectilePrefab("BossShot", "EnemyWeapon", 15), 6, new Vector3(-0.3f, 0, 0));
 
@@ -230,25 +223,7 @@ static class GlobalMissionScene
 		sprite.m_IgnoreScreenBounds = true;
 		PlayerShip player = Kit.Add<PlayerShip>(ship);
 		player.m_CameraTag = "MainCamera";
-
-		player.m_ProjectilePrefab = PlayerShot("CannonShot");
-		player.m_MissileProjectilePrefab = PlayerShot("Missile");
-		player.m_GunnerProjectilePrefab = PlayerShot("GunnerShot");
-		player.m_TotalProjectiles = 30;
-		player.m_TotalMissiles = 8;
-		player.m_TotalGunnerProjectiles = 10;
-		player.m_WeaponButtonPressPrefab = Emitter("WeaponButtonPress");
-		player.m_NukePrefab = Emitter("NukeRing");
-		player.m_ForceBlastPrefab = Emitter("ForceBlastRing");
-		player.m_SpiralFireBlastPrefab = SpiralBlast("SpiralFireBlast");
-		player.m_SpiralIceBlastPrefab = SpiralBlast("SpiralIceBlast");
-
-		GameObject shield = Kit.Obj("Shield", ship);
-		shield.layer = LayerMask.NameToLayer("ForceField");
-		Kit.Add<MeshRenderer>(shield);
-		Kit.Add<SphereCollider>(shield);
-		Kit.Add<ForceField>(shield);
-		player.m_Shield = shield;
+		// shots, effects and shield: CombatKit
 
 		WeaponMount front = Kit.Add<WeaponMount>(Kit.Obj("FrontMount", ship, 1, 0));
 		front.m_WeaponMountType = WeaponMount.WeaponMountType.Front;
@@ -266,22 +241,6 @@ static class GlobalMissionScene
 			mount.m_ProjectileType = UniversalProjectile.ProjectileType.Gunner;
 			Kit.Add<PlayerShipGunner>(gunner).m_WeaponMount = mount;
 		}
-	}
-
-	static UniversalProjectile PlayerShot(string name)
-	{
-		Projectile shot = ProjectilePrefab(name, "PlayerWeapon", 10);
-		return Kit.Add<UniversalProjectile>(shot.gameObject);
-	}
-
-	static ParticleEmitter Emitter(string name)
-	{
-		return Kit.Add<ParticleEmitter>(Kit.Prefab(name));
-	}
-
-	static ProjectileManager SpiralBlast(string name)
-	{
-		return Pool(Kit.Prefab(name), ProjectilePrefab(name + "Missile", "PlayerWeapon", 20), 8, new Vector3(0.4f, 0, 0));
 	}
 
 	// ---- HUD ----
