@@ -122,4 +122,109 @@ public class AddInsTests
 		SharedCode.AddIns.Load(true);
 		Assert.Equal(expected, Count(AddInType.gold_10k));
 	}
+
+	// ---- jobs, through the player: the Add-Ins page of the map's shop ----
+
+	const string Save = "<Profiles NextIdentity=\"2\"><Profile Name=\"Pilot\"><SaveGame ID=\"1\" Difficulty=\"Easy\" CaptionID=\"1\"><PlayerInfo><m_Gold>500</m_Gold><m_AttributePoints>2</m_AttributePoints></PlayerInfo><Missions/></SaveGame></Profile></Profiles>";
+
+	/// <summary>The mission map of save 1 (500 gold), after grant (a test's own call), with the Add-Ins page open.</summary>
+	static PlayerSession AddInsPage(StringWriter output, Action grant = null)
+	{
+		string data = NewDataDir();
+		File.WriteAllText(Path.Combine(data, "playerprefs.txt"), "s\tProfiles\t" + Save + "\n");
+		Profiles.mCurrentProfile = "Pilot";
+		SaveSlots.mCurrentSaveGameID = "1";
+		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Easy;
+		PlayerSession session = new PlayerSession(data, output, "Logo");
+		SharedCode.AddIns.Load(true);
+		SharedCode.AddIns.ClearEventLog();
+		if (grant != null)
+			grant();
+		Application.LoadLevel("MissionMap");
+		session.Do("wait 3");
+		session.Do("click Shop");
+		session.Do("wait 3");
+		session.Do("click ADD-INS");
+		session.Do("wait 1");
+		return session;
+	}
+
+	static string Shown(PlayerSession session)
+	{
+		return session.Show();
+	}
+
+	[Fact]
+	public void OpenPage_ShowsEveryAddInWithTitleAndPrice()
+	{
+		PlayerSession s = AddInsPage(new StringWriter());
+		string shown = Shown(s);
+		for (int i = 0; i < (int)AddInType.Length; i++)
+			Assert.Contains(AddInsWindow.GetItemTitle((AddInType)i) + "\n$", shown);
+		Assert.Contains("$10,000 Gold\n$0.99\n", shown);
+		Assert.Contains("Deep Space\n$1.99\n", shown);
+	}
+
+	[Fact]
+	public void Buy_IsRefusedByTheStore_NothingIsAdded_AndTheLogRecordsIt()
+	{
+		PlayerSession s = AddInsPage(new StringWriter());
+		s.Do("click Buy");
+		Assert.Contains("Add $10,000 gold to your inventory.", Shown(s));
+		s.Do("click Purchase");
+		Assert.Contains("Purchase Failed!", Shown(s));
+		Assert.Equal(0, Count(AddInType.gold_10k));
+		Assert.Contains("GoogleIABManager_purchaseFailedEvent", SharedCode.AddIns.GetEventLog());
+		Assert.StartsWith("Errors occurred", SharedCode.AddIns.GetEventLog());
+	}
+
+	[Fact]
+	public void Restore_FindsNothingBought()
+	{
+		PlayerSession s = AddInsPage(new StringWriter());
+		s.Do("click Support");
+		s.Do("click Restore");
+		Assert.Contains("Restore request sent!", Shown(s));
+		Assert.Contains("queryInventorySucceededEvent | arg1: 0", SharedCode.AddIns.GetEventLog());
+		for (int i = 0; i < (int)AddInType.Length; i++)
+			Assert.Equal(0, Count((AddInType)i));
+	}
+
+	[Fact]
+	public void Support_OpensTheSupportPageOfThisInstallAndGame()
+	{
+		PlayerSession s = AddInsPage(new StringWriter());
+		s.Do("click Support");
+		s.Do("click Contact");
+		string url = Application.mOpenedURLs[Application.mOpenedURLs.Count - 1];
+		Assert.StartsWith(SharedCode.TELLEREN_Support + "?did=", url);
+		Assert.Contains("&inid=" + AppGlobal.InstallID + "&sid=" + SharedCode.CreateSerial(AppGlobal.InstallID + ":" + SharedCode.mGameID) + "&dif=", url);
+		Assert.EndsWith("&gid=" + SharedCode.mGameID, url);
+	}
+
+	[Fact]
+	public void PromoCode_AnEmptyCodeIsRefused()
+	{
+		PlayerSession s = AddInsPage(new StringWriter());
+		s.Do("click Redeem");
+		s.Do("click Promo OK");
+		Assert.Contains("Please enter a promo code", Shown(s));
+		Assert.True(InputPromoCodeDialog.mSelf.gameObject.activeSelf);
+		Assert.DoesNotContain("PromoCode", SharedCode.AddIns.GetEventLog());
+	}
+
+	[Fact]
+	public void Use_AGrantedGoldAddIn_AddsGold_AndCountsItDown()
+	{
+		PlayerSession s = AddInsPage(new StringWriter(), () =>
+		{
+			SharedCode.AddIns.IncreaseAddIn(AddInType.gold_10k, 1);
+			SharedCode.AddIns.Save_Permanent();
+		});
+		Assert.Contains("x 1", Shown(s));
+		s.Do("click Use");
+		Assert.Equal(10500, LevelManager.mPlayerInfo.m_Gold);
+		Assert.Equal(0, Count(AddInType.gold_10k));
+		Assert.Contains("+ $10,000", Shown(s));
+	}
 }
