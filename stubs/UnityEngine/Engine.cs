@@ -54,11 +54,11 @@ namespace UnityEngine
 
 		// ---- methods by name (engine callbacks, Invoke, SendMessage) ----
 
-		static Dictionary<string, MethodInfo> mMethods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string, int), MethodInfo> mMethods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		internal static MethodInfo FindMethod(Type type, string name, int args)
 		{
-			string key = type.FullName + ":" + name + ":" + args;
+			var key = (type, name, args);
 			MethodInfo found;
 			if (mMethods.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)

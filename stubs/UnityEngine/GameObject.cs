@@ -94,7 +94,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false); }
+		// Not to inactive objects.
+		public void SendMessage(string methodName, SendMessageOptions options) { if (activeInHierarchy) Engine.Send(this, methodName, null, false); }
 
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
 		{

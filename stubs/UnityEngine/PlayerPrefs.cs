@@ -54,7 +54,7 @@ namespace UnityEngine
 			if (mFile == null) return;   // no player yet: kept in memory
 			StringBuilder b = new StringBuilder();
 			foreach (var kv in mValues) b.Append(kv.Key.Substring(0, 1)).Append('\t').Append(Escape(kv.Key.Substring(1))).Append('\t').Append(Escape(kv.Value)).Append('\n');
-			File.WriteAllText(mFile, b.ToString(), Encoding.UTF8);
+			File.WriteAllText(mFile, b.ToString(), new UTF8Encoding(false));
 		}
 
 		static string Get(string type, string key) { string v; return mValues.TryGetValue(type + key, out v) ? v : null; }
