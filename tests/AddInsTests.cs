@@ -227,4 +227,32 @@ public class AddInsTests
 		Assert.Equal(0, Count(AddInType.gold_10k));
 		Assert.Contains("+ $10,000", Shown(s));
 	}
+
+	[Fact]
+	public void LevelCap_StopsExperienceAtTheAdvancedRankLimit_AndShowsTheAdvancedRanksPrompt()
+	{
+		string data = NewDataDir();
+		File.WriteAllText(Path.Combine(data, "playerprefs.txt"), "s\tProfiles\t" + Save.Replace("<m_Gold>", "<m_Level>19</m_Level><m_Gold>") + "\n");
+		Profiles.mCurrentProfile = "Pilot";
+		SaveSlots.mCurrentSaveGameID = "1";
+		MissionSpawnManager.mCurrentMission = MissionMap.mSelectedMission = MissionMap.Missions.Mission4;
+		PlayerSession s = new PlayerSession(data, new StringWriter(), "GlobalMission");
+		SharedCode.AddIns.Load(true);
+		s.Do("wait 3");
+		s.Do("click Play");
+		s.Do("wait 2");
+
+		PlayerExperienceMeter3D.IncrementExperience(LevelManager.mPlayerInfo.m_ExperienceToNextLevel);
+		Assert.Equal(AddInsWindow.mAdvancedRankLimit, LevelManager.mPlayerInfo.m_Level);
+		s.Do("wait 2");
+		Assert.Contains("Level 20 reached!", Shown(s));
+
+		int experience = LevelManager.mPlayerInfo.m_ExperienceTotalCurrent;
+		PlayerExperienceMeter3D.IncrementExperience(50);
+		Assert.Equal(experience, LevelManager.mPlayerInfo.m_ExperienceTotalCurrent);
+
+		s.Do("click Advanced Rank Add-Ins");
+		Assert.True(AddInsOverlay.mSelf.gameObject.activeInHierarchy);
+		Assert.Contains("Advanced Ranks\n$2.99", Shown(s));
+	}
 }
