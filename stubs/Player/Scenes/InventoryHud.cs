@@ -94,6 +94,8 @@ public static class InventoryHud
 		camera.m_OrthographicSize = 10;
 
 		InventoryHUD_BG bg = Kit.Add<InventoryHUD_BG>(hud);
+		// What the scene stores: the HUD hides itself on its first Update as if closed from there.
+		bg.m_MenuSource = Object.FindObjectOfType(typeof(MissionMap)) != null ? InventoryHUD_BG.MenuSource.MissionMap : InventoryHUD_BG.MenuSource.Pregame;
 		// InventoryHUD_BG.ButtonElements order; the captions are the page names.
 		bg.m_ScreenButtons = new[]
 		{
@@ -128,6 +130,16 @@ public static class InventoryHud
 
 		if (Object.FindObjectOfType(typeof(HelpDialog)) == null)
 			BuildHelpDialog();
+		// The slider colours its texts through the scene's ScrollingTextManager.
+		if (Object.FindObjectOfType(typeof(ScrollingTextManager)) == null)
+		{
+			ScrollingTextManager texts = Kit.Add<ScrollingTextManager>(Kit.Obj("Scrolling Texts"));
+			GameObject prefab = Kit.Prefab("ScrollingText");
+			Kit.Add<MeshRenderer>(prefab);
+			Kit.Add<TextMesh>(prefab);
+			texts.m_ScrollingTextPrefab = Kit.Add<ScrollingText>(prefab);
+			texts.m_ColorMaterials = new[] { Mat("White"), Mat("Red"), Mat("Green"), Mat("Yellow"), Mat("Cyan") };
+		}
 		if (Object.FindObjectOfType(typeof(EventCaption)) == null)
 		{
 			GameObject caption = Kit.Obj("Event Caption", null, 0, 3, -8);
@@ -216,7 +228,7 @@ public static class InventoryHud
 		GameObject page = Kit.Obj("Shop Page", hud, 0, 0, -0.5f);
 		InventoryOverlay overlay = Kit.Add<InventoryOverlay>(page);
 		StoreWindowItem itemPrefab = ItemPrefab();
-		ItemCoverOverlay cover = CoverOverlay("Shop Cover", page, -1, -0.5f, 20, 12);
+		ItemCoverOverlay cover = CoverOverlay("Shop Cover", page, -1, -0.5f, 20, 14);
 		overlay.m_Buy = Window("Buy Window", page, StoreWindow.WindowAction.Buy, -6, -0.5f, cover, itemPrefab);
 		overlay.m_Sell = Window("Sell Window", page, StoreWindow.WindowAction.Sell, 4, -0.5f, cover, itemPrefab);
 		overlay.m_BuyGold = Button("Buy Gold", page, 10, -8, "Buy Gold");
@@ -231,7 +243,7 @@ public static class InventoryHud
 	{
 		GameObject page = Kit.Obj("Equip Page", hud, 0, 0, -0.5f);
 		EquipOverlay overlay = Kit.Add<EquipOverlay>(page);
-		ItemCoverOverlay cover = CoverOverlay("Equip Cover", page, -1, -0.5f, 22, 12);
+		ItemCoverOverlay cover = CoverOverlay("Equip Cover", page, -1, -0.5f, 22, 14);
 		overlay.m_Equip = Window("Equip Window", page, StoreWindow.WindowAction.Equip, -8, -0.5f, cover, ItemPrefab());
 
 		// Three rows of sets, one column a ModCategory; slots are stacked icons in the column.
