@@ -264,8 +264,8 @@ public class ScreenDeviceData : MonoBehaviour
                 {
                     Vector3 pos = Vector3.zero;
 
-                    // The old rows are not destroyed before this array is replaced, so reloading
-                    // with XML leaves earlier row objects in the scene.
+                    // The old rows go first, so a reload (e.g. after registering) lists each device once.
+                    LoadDevices(string.Empty);
                     m_DeviceDataRows = new DeviceDataRow[xDoc.DocumentElement.ChildNodes.Count];
 
                     for (int i = 0; i < xDoc.DocumentElement.ChildNodes.Count; ++i)
