@@ -193,11 +193,10 @@ public static partial class SharedCode
 					LevelManager.mSceneInfo.GetMissionStatValuesForRowType(MissionSpawnManager.mCurrentMission, (MissionMapStarRow.RowType)i, out value, out goals, out stars, out existingStars, mission);
 					// the shown value (Health, Time, Kills) is kept with the best stars of its row
 					string row = ((MissionMapStarRow.RowType)i).ToString();
-					if (stars > existingStars || mission.Attributes[row] == null)
-					{
+					if (stars > existingStars)
 						SetAttributeValue(mission, row + "_Stars", stars.ToString(), SetAttributeCondition.None);
+					if (stars > existingStars || mission.Attributes[row] == null)
 						SetAttributeValue(mission, row, value, SetAttributeCondition.None);
-					}
 				}
 			}
 
