@@ -45,11 +45,13 @@ static class MissionMapScene
 		map.m_LineMaterial = Mat("Line");
 		map.m_LineColor = Color.white;
 
-		// One anchor per mission, 2 units apart along the map (the first at the screen centre).
+		// One anchor per mission, 2 units apart along the map (the first at the screen centre); The End
+		// sits above Mission30, the last base mission.
 		for (int i = 0; i < (int)MissionMap.Missions.Length; i++)
 		{
 			MissionMap.Missions mission = (MissionMap.Missions)i;
-			GameObject go = Kit.Quad(mission.ToString(), mapObject, 2 * i, 0, 0, 1, 1);
+			bool end = mission == MissionMap.Missions.TheEnd;
+			GameObject go = Kit.Quad(mission.ToString(), mapObject, end ? 2 * (int)MissionMap.Missions.Mission30 : 2 * i, end ? 3 : 0, 0, 1, 1);
 			Clickable3DObject click = Kit.Add<Clickable3DObject>(go);
 			click.m_CameraTag = "MainCamera";
 			MissionAnchor anchor = Kit.Add<MissionAnchor>(go);
