@@ -255,4 +255,30 @@ public class AddInsTests
 		Assert.True(AddInsOverlay.mSelf.gameObject.activeInHierarchy);
 		Assert.Contains("Advanced Ranks\n$2.99", Shown(s));
 	}
+
+	[Fact]
+	public void UseDuringAMission_IsGivenBack_WhenTheMissionIsLeftUnsaved()
+	{
+		string data = NewDataDir();
+		File.WriteAllText(Path.Combine(data, "playerprefs.txt"), "s\tProfiles\t" + Save + "\n");
+		Profiles.mCurrentProfile = "Pilot";
+		SaveSlots.mCurrentSaveGameID = "1";
+		MissionSpawnManager.mCurrentMission = MissionMap.mSelectedMission = MissionMap.Missions.Mission4;
+		PlayerSession s = new PlayerSession(data, new StringWriter(), "GlobalMission");
+		SharedCode.AddIns.Load(true);
+		SharedCode.AddIns.IncreaseAddIn(AddInType.attribute_points_5, 1);
+		SharedCode.AddIns.Save_Permanent();
+		s.Do("wait 3");
+		s.Do("click Play");
+		s.Do("wait 2");
+		s.Do("click PauseButton");
+		s.Do("click ADD-INS");
+		s.Do("wait 0.5");
+		s.Do("click Use");
+		Assert.Equal(7, LevelManager.mPlayerInfo.m_AttributePoints);
+		Assert.Equal(0, Count(AddInType.attribute_points_5));
+
+		LevelManager.ExitMission();
+		Assert.Equal(1, Count(AddInType.attribute_points_5));
+	}
 }
