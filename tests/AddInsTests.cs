@@ -21,6 +21,7 @@ public class AddInsTests
 	static void Fresh()
 	{
 		Engine.Reset(NewDataDir(), line => { });
+		LevelManager.mSelf = null; // the objects of an earlier session are gone
 		SharedCode.AddIns.Load(true);
 		SharedCode.AddIns.ClearEventLog();
 	}
