@@ -97,7 +97,7 @@ public class CreditsBG : MonoBehaviour
 	{
 		m_FadeOutStarted = false;
 		ScreenFade.mSelf.OnFadeComplete += new ScreenFade.OnFadeComplete_EventHandler(mSelf_OnFadeComplete);
-		m_Copyright.text = "Copyright � 2011" + (DateTime.Today.Year > 2011 ? "-" + DateTime.Today.Year + " " : " ") + "RaldaDex Games, all rights reserved.";
+		m_Copyright.text = "Copyright © 2011" + (DateTime.Today.Year > 2011 ? "-" + DateTime.Today.Year + " " : " ") + "RaldaDex Games, all rights reserved.";
 	}
 
 	void m_Back_OnMouseUp(object sender, int TouchID)
