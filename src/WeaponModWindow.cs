@@ -160,7 +160,11 @@ public class WeaponModWindow : MonoBehaviour
 		if (category != m_ModCategory)
 			return mWeaponModWindows[(int)m_WeaponSet, (int)category].CountOpenSlotsForType(type);
 		
-		return Mathf.Max(0, UniversalProjectile.GetMaxQuantity(type) - WeaponModWindowItem.GetEquippedCount(m_WeaponSet, type));
+		int max = UniversalProjectile.GetMaxQuantity(type);
+		// -1 is no stack limit (binders)
+		if (max < 0)
+			return int.MaxValue;
+		return Mathf.Max(0, max - WeaponModWindowItem.GetEquippedCount(m_WeaponSet, type));
 	}
 	
 	/// <summary>
