@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
@@ -48,13 +47,5 @@ namespace UnityEngine
 		// Both ends included for floats; the maximum is excluded for ints.
 		public static float Range(float min, float max) { return min + (float)mRandom.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : mRandom.Next(min, max); }
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				double a = mRandom.NextDouble() * 2 * Math.PI, r = Math.Sqrt(mRandom.NextDouble());
-				return new Vector2((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)));
-			}
-		}
 	}
 }

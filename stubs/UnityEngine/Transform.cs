@@ -75,8 +75,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return Quaternion.Rotate(rotation, Vector3.forward); } }
 
-		public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
-
 		public Vector3 TransformDirection(Vector3 direction) { return Quaternion.Rotate(rotation, direction); }
 
 		public void Translate(Vector3 translation, Space relativeTo)
