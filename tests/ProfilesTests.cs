@@ -313,6 +313,8 @@ public class ProfilesTests
 			stars += SharedCode.ParseInt(mission.Attributes[row].Value);
 		Assert.True(stars >= 3);
 		Assert.Equal(7 + stars, SharedCode.SceneInfo.GetTotalStarCount("1"));
+		MissionSpawnManager.mCurrentMission = MissionMap.Missions.Mission1;
+		LevelManager.mSceneInfo = null;
 	}
 
 	[Fact]
