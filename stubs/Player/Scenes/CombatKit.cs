@@ -1,5 +1,5 @@
-// The combat part of the "GlobalMission" scene: the shared particle emitters, the pickups with their
-// pool, and the placeholder prefabs the player's ship, its shield and the bosses instantiate (shots,
+// The combat part of the "GlobalMission" scene: the shared particle emitters, the thumbstick, the pickups with their
+// pool, the weapon mounts the ship lacks, and the placeholder prefabs the player's ship, its shield and the bosses instantiate (shots,
 // missiles, gunner shots, corkscrew missiles, effect emitters, the reflection beam, the boss
 // explosion). The mission scene calls AddTo after building the ship and the boss list; AddTo sets
 // these on them whatever they held.
@@ -36,6 +36,8 @@ public static class CombatKit
 			ship.m_ForceBlastPrefab = Emitter("ForceBlastRing");
 			ship.m_SpiralFireBlastPrefab = SpiralBlast("SpiralFireBlast");
 			ship.m_SpiralIceBlastPrefab = SpiralBlast("SpiralIceBlast");
+			if (ship.m_MovementStick == null) ship.m_MovementStick = Stick(root);
+			Mounts(ship);
 			if (ship.m_Shield == null) ship.m_Shield = Kit.Obj("Shield", ship.gameObject);
 			Shield(ship.m_Shield);
 		}
@@ -70,6 +72,57 @@ public static class CombatKit
 		for (layer = 8; LayerMask.LayerToName(layer) != ""; layer++) { }
 		LayerMask.SetName(layer, name);
 		return layer;
+	}
+
+	// Every cannon/missile mount the ship lacks (each fires at its own shot counts) and the three laser mounts.
+	static void Mounts(PlayerShip ship)
+	{
+		System.Collections.Generic.List<WeaponMount> mounts = new System.Collections.Generic.List<WeaponMount>();
+		if (ship.m_WeaponMounts != null) mounts.AddRange(ship.m_WeaponMounts);
+		float[] x = { 1, 0, 0, -1, 0, 0, 0, 0.2f, 0.5f, 0.5f, -0.8f, 0 };
+		float[] y = { 0, 0.4f, -0.4f, 0, 0, 0, 0.5f, 0, 0.3f, -0.3f, 0, 0 };
+		for (int i = 0; i < (int)WeaponMount.WeaponMountType.Length; i++)
+		{
+			WeaponMount.WeaponMountType type = (WeaponMount.WeaponMountType)i;
+			if (type == WeaponMount.WeaponMountType.GunnerTop || type == WeaponMount.WeaponMountType.GunnerBottom || mounts.Exists(m => m.m_WeaponMountType == type)) continue;
+			WeaponMount mount = Kit.Add<WeaponMount>(Kit.Obj(type + "Mount", ship.gameObject, x[i], y[i]));
+			mount.m_WeaponMountType = type;
+			mounts.Add(mount);
+		}
+		ship.m_WeaponMounts = mounts.ToArray();
+		if (ship.GetComponentInChildren<WeaponMount_Lasers>() != null) return;
+		for (int i = 0; i < (int)WeaponMount_Lasers.WeaponMount_LaserType.Length; i++)
+		{
+			// a laser beams along its forward axis: turned to face +x
+			GameObject go = Kit.Obj("Laser" + (WeaponMount_Lasers.WeaponMount_LaserType)i, ship.gameObject, 1, 0.3f * (i == 1 ? 1 : i == 2 ? -1 : 0));
+			go.transform.localRotation = Quaternion.Euler(new Vector3(0, 90, 0));
+			WeaponMount_Lasers mount = Kit.Add<WeaponMount_Lasers>(go);
+			mount.m_WeaponMount_LaserType = (WeaponMount_Lasers.WeaponMount_LaserType)i;
+			mount.m_LaserBeam = Beam(Kit.Obj("LaserBeam", go));
+		}
+	}
+
+	// A laser beam hitting the enemies' layers.
+	static LaserBeam Beam(GameObject go)
+	{
+		Kit.Add<LineRenderer>(go).SetVertexCount(2);
+		Kit.Add<AudioSource>(go);
+		LaserBeam laser = Kit.Add<LaserBeam>(go);
+		laser.m_MaxBeamDistance = 30f;
+		laser.m_HitLayers = new string[] { "Enemy", "EnemyBoss", "EnemyWeaponShootable", "Environment" };
+		foreach (string layer in laser.m_HitLayers) Layer(layer);
+		return laser;
+	}
+
+	// The on-screen stick of the thumbstick steering style, lower left (the ship shows it in that style only).
+	static Thumbstick3D Stick(GameObject root)
+	{
+		GameObject go = Kit.Obj("Thumbstick", root, -10.5f, -6.5f);
+		Kit.Add<MeshRenderer>(go).m_Size = new Vector3(4, 4, 1);
+		Thumbstick3D stick = Kit.Add<Thumbstick3D>(go);
+		stick.m_CameraTag = "MainCamera";
+		stick.m_ThumbstickCenter = Kit.Obj("ThumbstickCenter", go).transform;
+		return stick;
 	}
 
 	static ParticleEmitter Emitter(string name)
@@ -143,14 +196,8 @@ public static class CombatKit
 		shield.GetComponent<SphereCollider>().radius = 1.2f;
 		ForceField field = shield.GetComponentInChildren<ForceField>() ?? Kit.Add<ForceField>(shield);
 
-		GameObject beam = Kit.Prefab("ReflectedLaserBeam");
-		Kit.Add<LineRenderer>(beam).SetVertexCount(2);
-		Kit.Add<AudioSource>(beam);
-		LaserBeam laser = Kit.Add<LaserBeam>(beam);
+		LaserBeam laser = Beam(Kit.Prefab("ReflectedLaserBeam"));
 		laser.m_DirectionType = LaserBeam.DirectionType.Manual;
-		laser.m_MaxBeamDistance = 30f;
-		laser.m_HitLayers = new string[] { "Enemy", "EnemyBoss", "EnemyWeaponShootable", "Environment" };
-		foreach (string layer in laser.m_HitLayers) Layer(layer);
 		field.m_ReflectedLaserBeamPrefab = laser;
 	}
 }
