@@ -1,0 +1,232 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The jobs that talk to the game server, run through the game's own classes against the server
+/// stand-in on a free loopback port; and the stat counting they rest on.
+/// </summary>
+public class ServerTests
+{
+	const string Profile = "Pilot";
+
+	/// <summary>One profile with one save; userID signs the profile in to the leaderboard.</summary>
+	static string Profiles_(int userID)
+	{
+		return "<Profiles NextIdentity=\"2\"><Profile Name=\"" + Profile + "\"" + (userID > 0 ? " UserID=\"" + userID + "\" UserName=\"bob\">" : ">")
+			+ "<SaveGame ID=\"1\" Difficulty=\"Easy\" CaptionID=\"1\"><PlayerInfo><m_HighestMissionCompleted>0</m_HighestMissionCompleted>"
+			+ "<m_LastMissionPlayed>0</m_LastMissionPlayed></PlayerInfo><Missions><Mission1 Health_Stars=\"1\" Time_Stars=\"1\" Kills_Stars=\"1\"/></Missions>"
+			+ "</SaveGame></Profile></Profiles>";
+	}
+
+	/// <summary>The server stand-in on a free port, the game's server settings pointing at it.</summary>
+	static GameServer StartServer()
+	{
+		GameServer server = new GameServer(GameServer.FreePort());
+		server.Start();
+		PointAt(server.BaseUrl);
+		return server;
+	}
+
+	static void PointAt(string baseUrl)
+	{
+		SharedCode.TELLEREN_Data = baseUrl + "/data";
+		SharedCode.TELLEREN_Support = baseUrl + "/support";
+		SharedCode.LVG_Data = baseUrl + "/lvg";
+	}
+
+	/// <summary>A player started at the first scene (which makes the kept objects), then sent to scene.</summary>
+	static PlayerSession Play(string scene, string profiles, StringWriter output)
+	{
+		string data = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		if (profiles != null)
+			File.WriteAllText(Path.Combine(data, "playerprefs.txt"), "s\tProfiles\t" + profiles + "\n");
+		Profiles.mCurrentProfile = Profile;
+		SaveSlots.mCurrentSaveGameID = "1";
+		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Easy;
+		PlayerSession session = new PlayerSession(data, output, "Logo");
+		if (scene != "Logo")
+			Application.LoadLevel(scene);
+		// past the scene's fade-in, during which no button takes a click
+		session.Do("wait 4");
+		return session;
+	}
+
+	static void SignIn(PlayerSession s, string name, string password)
+	{
+		s.Do("click Member Name");
+		s.Do("type " + name);
+		s.Do("click Password");
+		s.Do("type " + password);
+		s.Do("click Sign In OK");
+		s.Do("wait 0.5");
+	}
+
+	static void GiveStats(GameServer server, int id, double kills, double stars)
+	{
+		GameServer.Account a = server.mState.Accounts.First(x => x.Id == id);
+		a.Stats["kills"] = kills;
+		a.Stats["stars"] = stars;
+	}
+
+	[Fact]
+	public void Leaderboard_ShowsServerRows_AndSignsInOnlyWithTheRightPassword()
+	{
+		using (GameServer server = StartServer())
+		{
+			int bob = server.Register("bob", "pw");
+			GiveStats(server, bob, 7, 2);
+			GiveStats(server, server.Register("amy", "x"), 30, 1);
+			PlayerSession s = Play("Leaderboard", Profiles_(0), new StringWriter());
+
+			string board = s.Show();
+			Assert.Contains("(not signed in)", board);
+			Assert.True(board.IndexOf("amy") < board.IndexOf("bob"), board);
+
+			s.Do("click Sign In");
+			SignIn(s, "bob", "nope");
+			Assert.Contains("Invalid member name or password.", s.Show());
+			Assert.Equal(0, Profiles.GetUserID());
+
+			s.Do("click Sign In Error OK");
+			s.Do("click Password");
+			s.Do("type pw");
+			s.Do("click Sign In OK");
+			s.Do("wait 0.5");
+			Assert.Contains("Signed in as bob", s.Show());
+			Assert.Equal(bob, Profiles.GetUserID());
+
+			s.Do("click Sign In");
+			Assert.Contains("(not signed in)", s.Show());
+			Assert.Equal(0, Profiles.GetUserID());
+		}
+	}
+
+	[Fact]
+	public void Ticker_ShowsTheTopPlayersFromTheServer()
+	{
+		using (GameServer server = StartServer())
+		{
+			GiveStats(server, server.Register("bob", "pw"), 7, 2);
+			PlayerSession s = Play("Logo", null, new StringWriter());
+			s.Do("wait 1");
+			Assert.Contains("#1   bob   Score:  270", s.Show());
+		}
+	}
+
+	[Fact]
+	public void MissionMap_ShowsTheSignedInUsersScore_AndItsBackgroundRequestsRunClean()
+	{
+		using (GameServer server = StartServer())
+		{
+			int bob = server.Register("bob", "pw");
+			GiveStats(server, bob, 7, 2);
+			StringWriter output = new StringWriter();
+			PlayerSession s = Play("MissionMap", Profiles_(bob), output);
+
+			Assert.Contains("SCORE:  270", s.Show());
+			Assert.True(AppGlobal.InstallID > 0);
+			Assert.False(s.Quit);
+			Assert.DoesNotContain("exception", output.ToString());
+		}
+	}
+
+	[Fact]
+	public void SavedMission_UploadsTheStats_WhichThenAppearOnTheBoard()
+	{
+		using (GameServer server = StartServer())
+		{
+			int bob = server.Register("bob", "pw");
+			PlayerSession s = Play("MissionMap", Profiles_(bob), new StringWriter());
+			SharedCode.LeaderBoardStats.ResetAll();
+			SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.kills, 4);
+			SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.stars, 1);
+
+			SavingMessage.mSelf.Show(true);
+			s.Do("wait 10");
+
+			Assert.False(SharedCode.LeaderBoardStats.WaitingToUpload);
+			Application.LoadLevel("Leaderboard");
+			s.Do("wait 1");
+			string board = s.Show();
+			Assert.Contains("bob", board);
+			Assert.Contains("140", board);
+		}
+	}
+
+	[Fact]
+	public void DeviceData_RegistersThisDevice_AndRestoresAnothersSave()
+	{
+		using (GameServer server = StartServer())
+		{
+			int bob = server.Register("bob", "pw");
+			const string otherSave = "<Profiles NextIdentity=\"2\"><Profile Name=\"Other\" /></Profiles>";
+			server.mState.Devices.Add(new GameServer.MemberDevice { Id = 500, AccountId = bob, DeviceID = "tablet-1", DeviceModel = "Tablet", InstallID = 77 });
+			server.mState.Data["tablet-1"] = new GameServer.DeviceData { GameSave = otherSave, LastUpdate = DateTime.Now };
+
+			StringWriter output = new StringWriter();
+			PlayerSession s = Play("DeviceData", Profiles_(0), output);
+			Assert.Contains("This device has not been registered.", s.Show());
+
+			s.Do("click Sign In");
+			SignIn(s, "bob", "pw");
+			s.Do("click Register Device");
+			s.Do("wait 0.5");
+			string list = s.Show();
+			Assert.Contains("Tablet", list + output);
+			Assert.Contains("Current Device (cannot restore to self)", list);
+			Assert.Equal(2, server.mState.Devices.Count(d => d.AccountId == bob));
+
+			s.Do("click Restore");
+			s.Do("click Confirm Yes");
+			s.Do("wait 5");
+			Assert.Equal(otherSave, PlayerPrefs.GetString("Profiles"));
+			Assert.Contains("load: Splash", output.ToString());
+			Assert.Single(server.mState.ClearQueue, q => q.MemberDeviceId == 500);
+		}
+	}
+
+	[Fact]
+	public void WithoutTheServer_TheScreensReportTheFailure()
+	{
+		PointAt("http://127.0.0.1:" + GameServer.FreePort());
+		StringWriter output = new StringWriter();
+		PlayerSession s = Play("Leaderboard", Profiles_(0), output);
+		Assert.Contains("Failed to download leaderboard statistics.", s.Show());
+
+		s.Do("click Sign In");
+		SignIn(s, "bob", "pw");
+		Assert.Equal(0, Profiles.GetUserID());
+		Assert.DoesNotContain("exception", output.ToString());
+	}
+
+	[Fact]
+	public void LeaderBoardStats_CountPerProfile_KeptUntilUploaded()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "stats-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.Load(dir);
+		Profiles.mCurrentProfile = "A";
+		SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.kills, 2);
+		SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.kills, 1.5f);
+		Profiles.mCurrentProfile = "B";
+		SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.deaths, 1);
+		Assert.Contains("kills=\"0\"", SharedCode.LeaderBoardStats.Data);
+
+		// A restart reads back what each profile counted.
+		PlayerPrefs.Load(dir);
+		Profiles.mCurrentProfile = "A";
+		Assert.Contains("kills=\"3.5\"", SharedCode.LeaderBoardStats.Data);
+		Assert.False(SharedCode.LeaderBoardStats.WaitingToUpload);   // nobody signed in
+
+		SharedCode.LeaderBoardStats.ResetAll();
+		Assert.Contains("kills=\"0\"", SharedCode.LeaderBoardStats.Data);
+		PlayerPrefs.Load(dir);
+		Profiles.mCurrentProfile = "B";
+		Assert.Contains("deaths=\"1\"", SharedCode.LeaderBoardStats.Data);
+		Profiles.mCurrentProfile = "A";
+		Assert.Contains("kills=\"0\"", SharedCode.LeaderBoardStats.Data);
+	}
+}
