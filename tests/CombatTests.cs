@@ -232,9 +232,11 @@ public class CombatTests
 		HoldFire(s, 3);
 		Assert.InRange(bosses.TotalCurrentBossHealthPercentage, 0.01f, 0.99f);
 		Assert.True(PlayerHUD3D.mSelf.m_BossHealthMeter.transform.localScale.x < 1f);
-		sprite.ApplyDamage(sprite.m_Health, null);
-		sprite.Detonate();
-		Assert.True(sprite.m_Detonating);
+		// the last hit
+		sprite.m_Health = 1;
+		Mouse(s, Screen(Ship.m_Transform.position), "down");
+		s.Do("wait 1");
+		Assert.True(sprite.m_Detonating, "the killing shot set off its explosion sequence");
 		s.Do("wait 3");
 		Assert.True(sprite.m_Available, "the explosion sequence ended in the boss's kill");
 	}
