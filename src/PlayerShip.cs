@@ -466,11 +466,10 @@ public class PlayerShip : MonoBehaviour {
 			return;
 		}
 
-		// Input is dropped while the ship is dead and not blinking, and also once
-		// m_IgnoreInputUntil is set and already in the past. The clear below runs only when
-		// neither holds.
+		// Input is dropped while the ship is dead and not blinking, and also while
+		// m_IgnoreInputUntil is set and still ahead. The clear below runs only when neither holds.
 		if(( !(m_IsAlive || m_ColliderEnableCounter > 0) )
-			|| (m_IgnoreInputUntil > 0 && m_IgnoreInputUntil < LevelManager.mSceneInfo.m_Time)) {
+			|| (m_IgnoreInputUntil > 0 && m_IgnoreInputUntil > LevelManager.mSceneInfo.m_Time)) {
 			m_MovementFingerIndex = -1;
 			m_LastTouchCount = 0;
 			return;
