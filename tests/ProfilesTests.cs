@@ -271,6 +271,17 @@ public class ProfilesTests
 	}
 
 	[Fact]
+	public void LeavingTheTutorial_MarksItDone_WithoutStoringItsDefaultPlayer()
+	{
+		FreshSave(Profiles("", Saved(false)));
+		Kit.Add<LevelManager>(Kit.Obj("LevelManager")).m_IsTutorialLevel = true;
+		LevelManager.mPlayerInfo.SaveCumulativeStats();
+		LevelManager.mSelf = null;
+		Assert.True(SharedCode.PlayerInfo.GetTutorialComplete());
+		Assert.Equal("345", Stored().SelectSingleNode("//m_TotalKills").InnerText);
+	}
+
+	[Fact]
 	public void CheckpointCopy_KeepsTheLifetimeTotals()
 	{
 		SharedCode.PlayerInfo checkpoint = new SharedCode.PlayerInfo();
