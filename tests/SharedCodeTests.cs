@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using Xunit;
@@ -210,5 +211,117 @@ public class SharedCodeTests
 		Assert.True(SharedCode.GameOptions.mInvertForward);
 		FreshPrefs();
 		SharedCode.GameOptions.Load();
+	}
+
+	// ---- jobs: the MENU pages of the inventory HUD (opened with the map's Shop button) ----
+
+	static string NewData()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "playerprefs.txt"), "s\tProfiles\t<Profiles NextIdentity=\"2\"><Profile Name=\"Pilot\"><SaveGame ID=\"1\" Difficulty=\"Easy\" CaptionID=\"1\">"
+			+ "<PlayerInfo><m_HighestMissionCompleted>3</m_HighestMissionCompleted><m_TutorialComplete>1</m_TutorialComplete></PlayerInfo><Missions /></SaveGame></Profile></Profiles>\n");
+		return data;
+	}
+
+	/// <summary>The player on the map of profile Pilot with the MENU page of the HUD open on page.</summary>
+	static PlayerSession MenuPage(string data, string page)
+	{
+		Profiles.mCurrentProfile = "Pilot";
+		SaveSlots.mCurrentSaveGameID = "1";
+		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Easy;
+		InventoryHUD_BG.mLastSelectedScreen = "MENU";
+		PlayerSession s = new PlayerSession(data, new StringWriter(), "Logo");
+		Application.LoadLevel("MissionMap");
+		s.Do("wait 4");
+		s.Do("click Shop");
+		s.Do("wait 0.5");
+		s.Do("click " + page);
+		return s;
+	}
+
+	/// <summary>A restart of the player: the options in memory forgotten, the first scene loaded.</summary>
+	static PlayerSession Restart(string data)
+	{
+		SharedCode.GameOptions.mSoundOn = SharedCode.GameOptions.mShowDamageCaptions = true;
+		SharedCode.GameOptions.mVerticalLayout = SharedCode.GameOptions.mInvertForward = false;
+		SharedCode.GameOptions.mMusicVolume = 0.25f;
+		SharedCode.GameOptions.mTiltAngle = 90;
+		return new PlayerSession(data, new StringWriter(), "Logo");
+	}
+
+	static GameObject Named(string name)
+	{
+		return Engine.Objects.Find(go => go.name == name && go.activeInHierarchy);
+	}
+
+	static string ScreenPoint(Vector3 world)
+	{
+		Vector3 p = GameObject.FindGameObjectWithTag("InventoryCamera").GetComponent<Camera>().WorldToScreenPoint(world);
+		return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+	}
+
+	[Fact]
+	public void Options_SetInTheMenu_AreReadBackAfterARestart()
+	{
+		string data = NewData();
+		PlayerSession s = MenuPage(data, "Options");
+		s.Do("click Sound Off");
+		s.Do("click Damage Captions Off");
+		s.Do("click Item Layout Vertical");
+		// Drag the music volume to the left end of its track.
+		Renderer knob = Named("Music Volume Button").renderer;
+		Renderer track = Named("Music Volume").renderer;
+		s.Do("mouse " + ScreenPoint(knob.bounds.center) + " down");
+		s.Do("mouse " + ScreenPoint(track.bounds.min) + " down");
+		s.Do("mouse " + ScreenPoint(track.bounds.min) + " up");
+		float music = SharedCode.GameOptions.MusicVolume;
+		Assert.True(music < 0.1f, "music volume " + music);
+		Assert.True(MusicController.mSelf.audio.volume <= music);
+		s.Do("click Controls");   // leaving the page saves the options
+
+		Restart(data);
+		Assert.False(SharedCode.GameOptions.mSoundOn);
+		Assert.False(SharedCode.GameOptions.mShowDamageCaptions);
+		Assert.True(SharedCode.GameOptions.mVerticalLayout);
+		Assert.Equal(music, SharedCode.GameOptions.MusicVolume, 3);
+	}
+
+	[Fact]
+	public void Controls_TiltCalibrationAndInvertForward_AreSavedForTheProfile()
+	{
+		string data = NewData();
+		PlayerSession s = MenuPage(data, "Controls");
+		s.Do("click Tilt");
+		s.Do("click Calibrate");
+		s.Do("tilt -0.5 0 -0.866");
+		s.Do("click Calibrate");
+		s.Do("click Invert Forward");
+		Assert.Contains("Tilt Center: -30", s.Show());
+
+		Restart(data);
+		Profiles.mCurrentProfile = "Pilot";
+		SharedCode.GameOptions.Load();
+		PlayerShip.LoadControlSettings();
+		Assert.Equal(60f, SharedCode.GameOptions.mTiltAngle, 1);
+		Assert.True(SharedCode.GameOptions.mInvertForward);
+		Assert.Equal(PlayerShip.ControlStyle.Accelerometer, PlayerShip.mControlStyle);
+
+		Profiles.mCurrentProfile = "Other";
+		SharedCode.GameOptions.Load();
+		Assert.Equal(90f, SharedCode.GameOptions.mTiltAngle);
+		Assert.False(SharedCode.GameOptions.mInvertForward);
+	}
+
+	[Fact]
+	public void Graphics_QualityChosenInTheMenu_AppliesAtTheNextStart()
+	{
+		string data = NewData();
+		PlayerSession s = MenuPage(data, "Graphics");
+		s.Do("click Fastest");
+		s.Do("wait 1");
+
+		Restart(data);
+		Assert.Equal(QualityLevel.Fastest, QualitySettings.currentLevel);
 	}
 }
