@@ -266,6 +266,11 @@ public class MapTests
 		Assert.Equal("1", Stored().Attribute("//Profile", "LeaderboardPrompted"));
 		session.Do("click Start");                                      // the map ignores its buttons meanwhile
 		Assert.Equal(ScreenFade.FadeState.None, ScreenFade.mSelf.CurrentState);
+		session.Do("click Sign In");                                    // the sign-in screen replaces the box; Back brings it back
+		Assert.True(LeaderBoardSignIn.mSelf.gameObject.activeSelf);
+		Assert.False(LeaderboardSignInPrompt.mSelf.m_PromptBox.activeSelf);
+		session.Do("click Sign In Back");
+		Assert.True(LeaderboardSignInPrompt.mSelf.m_PromptBox.activeSelf);
 		session.Do("click Not Now");
 		Assert.False(LeaderboardSignInPrompt.mSelf.gameObject.activeSelf);
 

@@ -174,7 +174,7 @@ static class MissionMapScene
 		signIn.m_JoinButton = ProfilesScene.Button("Join", signInObject, 6, -6, "Join");
 
 		GameObject error = Kit.Obj("Sign In Error", signInObject, 0, 0, -1);
-		ErrorMessageDialog dialog = Kit.Add<ErrorMessageDialog>(error);
+		ErrorMessageDialog dialog = signIn.m_ErrorMessage = Kit.Add<ErrorMessageDialog>(error);
 		dialog.m_Caption = Kit.Text("Sign In Error Text", error, "", 0, 1);
 		dialog.m_ButtonOk = ProfilesScene.Button("Sign In Error OK", error, 0, -3, "OK");
 	}
