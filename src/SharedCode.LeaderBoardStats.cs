@@ -79,13 +79,16 @@ public static partial class SharedCode
 		}
 
 		/// <summary>
-		/// Adds to a stat and keeps it in PlayerPrefs (written to disk with the next PlayerPrefs.Save).
+		/// Adds to a stat and keeps the stats in PlayerPrefs whenever its whole part changes (the play
+		/// time grows every frame but is stored once a second).
 		/// </summary>
 		public static void IncrementValue(StatType stat, float value)
 		{
 			EnsureLoaded();
+			float before = mValues[(int)stat];
 			mValues[(int)stat] += value;
-			PlayerPrefs.SetString(PrefsKey(mLoadedProfile), Data);
+			if (Math.Floor(before) != Math.Floor(mValues[(int)stat]))
+				PlayerPrefs.SetString(PrefsKey(mLoadedProfile), Data);
 		}
 
 		/// <summary>
