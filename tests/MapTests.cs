@@ -253,7 +253,10 @@ public class MapTests
 		Assert.True(end.gameObject.activeSelf);
 		Assert.True(end.Locked);                                         // 72 of the 73 stars Mission30 needs
 		Assert.True(anchors[7].Completed);
-		Assert.True(anchors[8].Locked == (MissionAnchor.GetTotalStarsToUnlockMission(MissionMap.Missions.Mission9) > 72));
+		Assert.False(anchors[28].Locked);                                // Mission29 needs 70
+		Assert.True(anchors[29].Locked);                                 // Mission30 needs 73, shown in red on the anchor
+		Assert.Equal("73", anchors[29].m_Title.text);
+		Assert.Same(anchors[29].m_RedText, anchors[29].m_Title.renderer.sharedMaterial);
 	}
 
 	[Fact]
