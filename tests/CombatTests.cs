@@ -275,6 +275,31 @@ public class CombatTests
 		Assert.Equal(shield != null && shield != ForceField.ShieldType.Gold, Ship.m_SpriteBase.IsPlayerShieldEnabled);
 	}
 
+	[Fact]
+	public void ReflectionShieldCastsAnEnemyBeamBack()
+	{
+		PlayerSession s = Mission();
+		s.Do("wait 0.5");
+		Ship.EnableShield(LevelManager.mSceneInfo.m_Time, ForceField.ShieldType.Reflection);
+		SpriteBase enemy = Enemy(Ship.m_Transform.position.x + 5, Ship.m_Transform.position.y);
+		foreach (EnemyPrimaryWeaponController gun in enemy.GetComponentsInChildren<EnemyPrimaryWeaponController>()) gun.enabled = false;
+		int health = enemy.m_Health = 1000;
+		// an enemy beam from further along the same line, hitting only the ship
+		GameObject go = Kit.Obj("EnemyLaser", null, Ship.m_Transform.position.x + 8, Ship.m_Transform.position.y);
+		Kit.Add<LineRenderer>(go).SetVertexCount(2);
+		Kit.Add<AudioSource>(go);
+		LaserBeam beam = Kit.Add<LaserBeam>(go);
+		beam.m_HitLayers = new[] { "Player" };
+		beam.ComputeHitLayerMask();
+		beam.m_DirectionType = LaserBeam.DirectionType.Manual;
+		beam.SetDirection(new Vector3(-1, 0, 0));
+		s.Do("wait 0.1");
+		beam.FireConstant();
+		s.Do("wait 1");
+		Assert.Equal(30, Ship.m_SpriteBase.m_Health);
+		Assert.True(enemy.m_Health < health);
+	}
+
 	// A pickup that reaches the ship adds to its item's stock (the gold bar to the gold).
 	[Theory]
 	[InlineData(Pickup.PickupType.Health, WT.Useable_HealthPack)]
