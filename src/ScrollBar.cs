@@ -332,10 +332,9 @@ public class ScrollBar : MonoBehaviour {
 		
 		Vector3 boundsMin = m_ScrollableBounds.min;
 		Vector3 boundsMax = m_ScrollableBounds.max;
-		boundsMin.y = m_Top;
-		// The min takes the larger top value and the max the smaller bottom; SetMinMax reorders
-		// them, so assignment order does not matter here.
-		boundsMax.y = m_Bottom;
+		boundsMin.y = m_Bottom;
+		// SetMinMax does not reorder, so the min takes the smaller bottom value and the max the top.
+		boundsMax.y = m_Top;
 		
 		m_ScrollableBounds.SetMinMax( boundsMin, boundsMax );
 		

@@ -55,6 +55,11 @@ public class ServerTests
 		return session;
 	}
 
+	static GameObject Named(string name)
+	{
+		return Engine.Objects.Find(go => go.name == name && go.activeInHierarchy);
+	}
+
 	static void SignIn(PlayerSession s, string name, string password)
 	{
 		s.Do("click Member Name");
@@ -80,11 +85,23 @@ public class ServerTests
 			int bob = server.Register("bob", "pw");
 			GiveStats(server, bob, 7, 2);
 			GiveStats(server, server.Register("amy", "x"), 30, 1);
+			for (int i = 1; i <= 6; i++)
+				GiveStats(server, server.Register("low" + i, "x"), 0, 0);
 			PlayerSession s = Play("Leaderboard", Profiles_(0), new StringWriter());
 
 			string board = s.Show();
 			Assert.Contains("(not signed in)", board);
 			Assert.True(board.IndexOf("amy") < board.IndexOf("bob"), board);
+			Assert.DoesNotContain("low6", board);
+
+			// A page holds six rows: dragging the scroll bar down shows the last ones.
+			Camera cam = Camera.main;
+			Vector3 knob = cam.WorldToScreenPoint(Named("Leaderboard Scroll Button").renderer.bounds.center);
+			Vector3 end = cam.WorldToScreenPoint(Named("Leaderboard Scroll Bar").renderer.bounds.min);
+			s.Do(FormattableString.Invariant($"mouse {knob.x} {knob.y} down"));
+			s.Do(FormattableString.Invariant($"mouse {knob.x} {end.y} down"));
+			s.Do(FormattableString.Invariant($"mouse {knob.x} {end.y} up"));
+			Assert.Contains("low6", s.Show());
 
 			s.Do("click Sign In");
 			SignIn(s, "bob", "nope");
