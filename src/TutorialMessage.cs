@@ -22,9 +22,9 @@ public class TutorialMessage : MonoBehaviour
 	public TextMesh m_Caption;
 	public Clickable3DObject m_Next;
 	/// <summary>
-	/// Where the crates appear, relative to the player's ship.
+	/// Where the crates appear, relative to the player's ship: ahead of it, so they drift onto it.
 	/// </summary>
-	public Vector3 m_CrateOffset = new Vector3(0f, 3f, 0f);
+	public Vector3 m_CrateOffset = new Vector3(6f, 0f, 0f);
 	public float m_CrateInterval = 10f;
 	
 	/// <summary>
