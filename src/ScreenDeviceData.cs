@@ -186,12 +186,13 @@ public class ScreenDeviceData : MonoBehaviour
 
     void mSelf_OnRegisterDeviceComplete(string response)
     {
-        // After a registration the list is refetched so the new device and the device limit are
-        // shown.
+        // After a registration the list and the status are refetched so the new device, the
+        // device limit and "registered" are shown.
         if (m_UserAccountID > 0)
         {
             WebInterface.mSelf.StartGetMemberDevices(m_UserAccountID);
         }
+        WebInterface.mSelf.StartCheckMemberDeviceID();
     }
 
     void mSelf_OnSignInComplete(DeviceDataSignInDialog sender, int userid, string username)

@@ -195,6 +195,7 @@ public class ServerTests
 			string list = s.Show();
 			Assert.Contains("Tablet", list + output);
 			Assert.Contains("Current Device (cannot restore to self)", list);
+			Assert.Contains("This device is registered.", list);
 			Assert.Equal(2, server.mState.Devices.Count(d => d.AccountId == bob));
 
 			s.Do("click Restore");
