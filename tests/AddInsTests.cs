@@ -8,8 +8,15 @@ using AddInType = AddInsWindow.AddInType;
 /// Add-ins (issue 10): the rules of the inventory (counts per save slot, use, the server's copy,
 /// the signed validation reply), then the Add-Ins page jobs driven through the player.
 /// </summary>
-public class AddInsTests
+public class AddInsTests : IDisposable
 {
+	/// <summary>Leaves no add-ins, page choice or mission behind for the next test.</summary>
+	public void Dispose()
+	{
+		InventoryHUD_BG.mLastSelectedScreen = "MENU";
+		Fresh();
+	}
+
 	static string NewDataDir()
 	{
 		string data = Path.Combine(Path.GetTempPath(), "addins-" + Guid.NewGuid().ToString("N"));
