@@ -22,10 +22,8 @@ public class MenuTests
 		SaveSlots.mCurrentSaveGameID = "1";
 		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Easy;
 		InventoryHUD_BG.mLastSelectedScreen = "MENU";
+		LevelManager.mSelf = null;   // a mission scene of an earlier test is forgotten, not destroyed
 		PlayerSession session = new PlayerSession(data, output, "Logo");
-		Func<string, Action> find = Engine.FindScene;
-		// The map scene builds the HUD; added here only while it does not.
-		Engine.FindScene = name => name != "MissionMap" ? find(name) : () => { find(name)(); if (UnityEngine.Object.FindObjectOfType(typeof(InventoryHUD_BG)) == null) InventoryHud.Build(); };
 		Application.LoadLevel("MissionMap");
 		session.Do("wait 4");
 		session.Do("click Shop");
