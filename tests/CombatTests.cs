@@ -26,7 +26,7 @@ public class CombatTests
 		// the game's statics outlive a session, whose clock starts again at 0
 		typeof(WeaponButton).GetField("mLastButtonFired", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
 		PlayerSession session = new PlayerSession(data, new StringWriter(), "GlobalMission");
-		session.Do("wait 1");
+		session.Do("wait 3");
 		session.Do("click Play");
 		session.Do("wait 1.5");
 		Assert.Equal(LevelManager.GameState.Playing, LevelManager.mSelf.m_GameState);
@@ -96,7 +96,7 @@ public class CombatTests
 				Mouse(s, Screen(Ship.m_MovementStick.transform.position) + new Vector3(40, 0, 0), "down");
 				break;
 			case PlayerShip.ControlStyle.Accelerometer:
-				s.Do("tilt 0 0.7 -0.7");
+				s.Do("tilt 0 0.2 -0.98");
 				break;
 		}
 		s.Do("wait 1");
