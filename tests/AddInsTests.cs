@@ -289,4 +289,32 @@ public class AddInsTests : IDisposable
 		LevelManager.ExitMission();
 		Assert.Equal(1, Count(AddInType.attribute_points_5));
 	}
+
+	[Fact]
+	public void PurchaseTheStoreReports_GoesToTheServer_WhoseReceiptCheckRefusesIt_AndTheLogIsUploaded()
+	{
+		string dataUrl = SharedCode.TELLEREN_Data;
+		using (GameServer server = new GameServer(GameServer.FreePort()))
+		{
+			server.Start();
+			SharedCode.TELLEREN_Data = server.BaseUrl + "/data";
+			try
+			{
+				PlayerSession s = AddInsPage(new StringWriter());
+				GoogleIAB.CompletePurchaseForTest(new GooglePurchase { productId = "gold_10k", orderId = "GPA.1", originalJson = "{}", signature = "sig" });
+				s.Do("wait 2");
+				Assert.Contains(server.mState.Transactions, t => t.StartsWith("SaveADTrans") && t.Contains("pid=gold_10k"));
+				Assert.Equal(0, Count(AddInType.gold_10k));
+
+				s.Do("click Done");
+				s.Do("wait 2");
+				Assert.Contains(server.mState.Log, l => l.StartsWith("LogIABEvent") && l.Contains("HandleValdationResponse = failed"));
+				Assert.Equal(0, Count(AddInType.gold_10k));
+			}
+			finally
+			{
+				SharedCode.TELLEREN_Data = dataUrl;
+			}
+		}
+	}
 }
