@@ -23,6 +23,7 @@ namespace UnityEngine
 
 		readonly Task m_Task;
 		string m_Text = "";
+		bool m_Done;
 		internal string m_Error;
 
 		public WWW(string url) : this(url, null) { }
@@ -47,17 +48,21 @@ namespace UnityEngine
 			catch (Exception e) { m_Error = e.Message; }
 		}
 
-		public bool isDone { get { return m_Task.IsCompleted; } }
-		public string text { get { return isDone ? m_Text : ""; } }
+		public bool isDone { get { return m_Done; } }
+		public string text { get { return m_Done ? m_Text : ""; } }
 
-		/// <summary>The player's frames are faster than real time: a frame waits for the requests begun
-		/// before it, so each answer is in by the next frame.</summary>
+		/// <summary>The player's frames are faster than real time: each frame first waits for the requests
+		/// begun before it, so every answer is in (always) by the next frame.</summary>
 		internal static void WaitPending()
 		{
 			WWW[] pending;
 			lock (mPending) { pending = mPending.ToArray(); mPending.Clear(); }
 			foreach (WWW w in pending)
+			{
 				try { w.m_Task.Wait(TimeSpan.FromSeconds(15)); } catch (Exception) { }
+				if (!w.m_Task.IsCompleted) w.m_Error = "timed out";
+				w.m_Done = true;
+			}
 		}
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
