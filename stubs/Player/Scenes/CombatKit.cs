@@ -1,8 +1,8 @@
-// The combat part of the "GlobalMission" scene: the shared particle emitters, the thumbstick, the pickups with their
-// pool, the weapon mounts the ship lacks, and the placeholder prefabs the player's ship, its shield and the bosses instantiate (shots,
-// missiles, gunner shots, corkscrew missiles, effect emitters, the reflection beam, the boss
-// explosion). The mission scene calls AddTo after building the ship and the boss list; AddTo sets
-// these on them whatever they held.
+// The combat part of the "GlobalMission" scene: the shared particle emitters, the pickups with
+// their pool, the thumbstick, the weapon mounts the ship lacks, and the placeholder prefabs the
+// player's ship, its shield and the bosses instantiate (shots, missiles, gunner shots, corkscrew
+// missiles, effect emitters, the reflection beam, the boss explosion). The mission scene calls
+// AddTo after building the ship and the boss list; AddTo sets these on them whatever they held.
 using UnityEngine;
 
 public static class CombatKit
@@ -49,19 +49,11 @@ public static class CombatKit
 					Explosion(manager.m_EnemyBossShipPrefab.gameObject);
 	}
 
-	/// <summary>The explosion chain a boss plays when it dies (added once).</summary>
-	public static void Explosion(GameObject boss)
+	// The explosion chain a boss plays when it dies (added once).
+	static void Explosion(GameObject boss)
 	{
 		if (boss.GetComponentInChildren<MeshExplosionSequence>() == null)
 			Kit.Add<MeshExplosionSequence>(boss).m_Interval = 0.1f;
-	}
-
-	/// <summary>A lightning bolt under parent (its target is set by whoever switches it on).</summary>
-	public static LightningBolt Lightning(GameObject parent)
-	{
-		GameObject go = Kit.Obj("LightningBolt", parent);
-		Kit.Add<LineRenderer>(go);
-		return Kit.Add<LightningBolt>(go);
 	}
 
 	/// <summary>The layer of that name, naming a free one if the scene has not named it yet.</summary>
