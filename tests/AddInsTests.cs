@@ -131,7 +131,7 @@ public class AddInsTests : IDisposable
 		Assert.Equal(expected, Count(AddInType.gold_10k));
 	}
 
-	// ---- jobs, through the player: the Add-Ins page of the map's shop ----
+	// ---- the jobs of the Add-Ins page, through the player (the map's shop, a mission) ----
 
 	const string Save = "<Profiles NextIdentity=\"2\"><Profile Name=\"Pilot\"><SaveGame ID=\"1\" Difficulty=\"Easy\" CaptionID=\"1\"><PlayerInfo><m_Gold>500</m_Gold><m_AttributePoints>2</m_AttributePoints></PlayerInfo><Missions/></SaveGame></Profile></Profiles>";
 
@@ -157,16 +157,11 @@ public class AddInsTests : IDisposable
 		return session;
 	}
 
-	static string Shown(PlayerSession session)
-	{
-		return session.Show();
-	}
-
 	[Fact]
 	public void OpenPage_ShowsEveryAddInWithTitleAndPrice()
 	{
 		PlayerSession s = AddInsPage(new StringWriter());
-		string shown = Shown(s);
+		string shown = s.Show();
 		for (int i = 0; i < (int)AddInType.Length; i++)
 			Assert.Contains(AddInsWindow.GetItemTitle((AddInType)i) + "\n$", shown);
 		Assert.Contains("$10,000 Gold\n$0.99\n", shown);
@@ -178,9 +173,9 @@ public class AddInsTests : IDisposable
 	{
 		PlayerSession s = AddInsPage(new StringWriter());
 		s.Do("click Buy");
-		Assert.Contains("Add $10,000 gold to your inventory.", Shown(s));
+		Assert.Contains("Add $10,000 gold to your inventory.", s.Show());
 		s.Do("click Purchase");
-		Assert.Contains("Purchase Failed!", Shown(s));
+		Assert.Contains("Purchase Failed!", s.Show());
 		Assert.Equal(0, Count(AddInType.gold_10k));
 		Assert.Contains("GoogleIABManager_purchaseFailedEvent", SharedCode.AddIns.GetEventLog());
 		Assert.StartsWith("Errors occurred", SharedCode.AddIns.GetEventLog());
@@ -192,7 +187,7 @@ public class AddInsTests : IDisposable
 		PlayerSession s = AddInsPage(new StringWriter());
 		s.Do("click Support");
 		s.Do("click Restore");
-		Assert.Contains("Restore request sent!", Shown(s));
+		Assert.Contains("Restore request sent!", s.Show());
 		Assert.Contains("queryInventorySucceededEvent | arg1: 0", SharedCode.AddIns.GetEventLog());
 		for (int i = 0; i < (int)AddInType.Length; i++)
 			Assert.Equal(0, Count((AddInType)i));
@@ -216,7 +211,7 @@ public class AddInsTests : IDisposable
 		PlayerSession s = AddInsPage(new StringWriter());
 		s.Do("click Redeem");
 		s.Do("click Promo OK");
-		Assert.Contains("Please enter a promo code", Shown(s));
+		Assert.Contains("Please enter a promo code", s.Show());
 		Assert.True(InputPromoCodeDialog.mSelf.gameObject.activeSelf);
 		Assert.DoesNotContain("PromoCode", SharedCode.AddIns.GetEventLog());
 	}
@@ -229,11 +224,11 @@ public class AddInsTests : IDisposable
 			SharedCode.AddIns.IncreaseAddIn(AddInType.gold_10k, 1);
 			SharedCode.AddIns.Save_Permanent();
 		});
-		Assert.Contains("x 1", Shown(s));
+		Assert.Contains("x 1", s.Show());
 		s.Do("click Use");
 		Assert.Equal(10500, LevelManager.mPlayerInfo.m_Gold);
 		Assert.Equal(0, Count(AddInType.gold_10k));
-		Assert.Contains("+ $10,000", Shown(s));
+		Assert.Contains("+ $10,000", s.Show());
 	}
 
 	[Fact]
@@ -253,7 +248,7 @@ public class AddInsTests : IDisposable
 		PlayerExperienceMeter3D.IncrementExperience(LevelManager.mPlayerInfo.m_ExperienceToNextLevel);
 		Assert.Equal(AddInsWindow.mAdvancedRankLimit, LevelManager.mPlayerInfo.m_Level);
 		s.Do("wait 2");
-		Assert.Contains("Level 20 reached!", Shown(s));
+		Assert.Contains("Level 20 reached!", s.Show());
 
 		int experience = LevelManager.mPlayerInfo.m_ExperienceTotalCurrent;
 		PlayerExperienceMeter3D.IncrementExperience(50);
@@ -261,7 +256,7 @@ public class AddInsTests : IDisposable
 
 		s.Do("click Advanced Rank Add-Ins");
 		Assert.True(AddInsOverlay.mSelf.gameObject.activeInHierarchy);
-		Assert.Contains("Advanced Ranks\n$2.99", Shown(s));
+		Assert.Contains("Advanced Ranks\n$2.99", s.Show());
 	}
 
 	[Fact]
