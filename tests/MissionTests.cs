@@ -29,6 +29,9 @@ public class MissionTests
 		SaveSlots.mCurrentSaveGameID = "1";
 		SaveSlots.mCurrentDifficulty = difficulty;
 		MissionSpawnManager.mCurrentMission = MissionMap.mSelectedMission = mission;
+		// a fresh start of the program: nothing left of the last test's sprites
+		SpriteBase.ResetStatic();
+		PauseButton.mGamePaused = false;
 		return new PlayerSession(data ?? NewData(), output, "GlobalMission");
 	}
 
@@ -135,8 +138,9 @@ public class MissionTests
 		float checkpointTime = LevelManager.mSelf.m_CheckPoints[0].m_SceneInfo.m_Time;
 		s.Do("wait 10");
 
+		// the last life is lost: a lethal hit detonates the ship, as a collision does
 		LevelManager.mPlayerInfo.m_Lives = 1;
-		PlayerShip.mSelf.m_SpriteBase.ApplyDamage(10000, null);
+		if (PlayerShip.mSelf.m_SpriteBase.ApplyDamage(10000, null)) PlayerShip.mSelf.m_SpriteBase.Detonate();
 		Assert.True(WaitFor(s, () => GameOverBG.mSelf.gameObject.activeSelf, 30), output.ToString());
 		s.Do("wait 2");
 		s.Do("click Checkpoint");
@@ -159,6 +163,7 @@ public class MissionTests
 		// the app is closed here; the next start forgets the mission
 		MissionSpawnManager.mCurrentMission = Missions.Mission1;
 		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Insane;
+		SpriteBase.ResetStatic();
 		PlayerSession s = new PlayerSession(data, output, "Logo");
 		s.Do("wait 8");
 		Assert.Equal("GlobalMission", s.SceneName);
@@ -234,6 +239,7 @@ public class MissionTests
 		spawns.UpdateSpawn();
 		Assert.Equal(1, info.m_EnemySpawnIndex);
 		foreach (EnemyManager m in UnityEngine.Object.FindObjectsOfType(typeof(EnemyManager))) m.ResetAll();
+		info.m_Time = 63f;
 		spawns.UpdateSpawn();
 		Assert.Equal(2, info.m_EnemySpawnIndex);
 	}
