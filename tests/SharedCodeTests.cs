@@ -250,6 +250,14 @@ public class SharedCodeTests
 		return new PlayerSession(data, new StringWriter(), "Logo");
 	}
 
+	/// <summary>Default options and controls again, for the tests that follow in this process.</summary>
+	static void Defaults()
+	{
+		FreshPrefs();
+		SharedCode.GameOptions.Load();
+		PlayerShip.LoadControlSettings();
+	}
+
 	static GameObject Named(string name)
 	{
 		return Engine.Objects.Find(go => go.name == name && go.activeInHierarchy);
@@ -285,6 +293,7 @@ public class SharedCodeTests
 		Assert.False(SharedCode.GameOptions.mShowDamageCaptions);
 		Assert.True(SharedCode.GameOptions.mVerticalLayout);
 		Assert.Equal(music, SharedCode.GameOptions.MusicVolume, 3);
+		Defaults();
 	}
 
 	[Fact]
@@ -311,6 +320,7 @@ public class SharedCodeTests
 		SharedCode.GameOptions.Load();
 		Assert.Equal(90f, SharedCode.GameOptions.mTiltAngle);
 		Assert.False(SharedCode.GameOptions.mInvertForward);
+		Defaults();
 	}
 
 	[Fact]
@@ -323,5 +333,6 @@ public class SharedCodeTests
 
 		Restart(data);
 		Assert.Equal(QualityLevel.Fastest, QualitySettings.currentLevel);
+		Defaults();
 	}
 }
