@@ -110,6 +110,20 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void SequenceMission_EndsWhenItsPatternIsDone()
+	{
+		StringWriter output = new StringWriter();
+		PlayerSession s = Mission(Missions.Mission3, output);
+		Play(s);
+		PatternSpawnManager pattern = EnvironmentList.mSelf.m_FinalSequenceManager;
+		Assert.NotNull(pattern);
+		s.Do("wait 5");
+		Assert.True(pattern.enabled);
+		Assert.True(WaitFor(s, () => MissionSummary.mSelf.gameObject.activeSelf, 200), output.ToString());
+		Assert.True(pattern.AreAllProjectilesAvailable());
+	}
+
+	[Fact]
 	public void Death_WithTheLastLife_ShowsGameOver_AndRestartStartsTheMissionAgain()
 	{
 		StringWriter output = new StringWriter();
@@ -171,6 +185,36 @@ public class MissionTests
 		Assert.Equal(SaveSlots.Difficulty.Easy, SaveSlots.mCurrentDifficulty);
 		Assert.Equal(LevelManager.GameState.Playing, LevelManager.mSelf.m_GameState);
 		Assert.InRange(LevelManager.mSceneInfo.m_Time, checkpointTime, checkpointTime + 6);
+	}
+
+	[Fact]
+	public void Pause_MissionMenu_ReloadsTheCheckpoint_AndExitLeavesForTheMap()
+	{
+		StringWriter output = new StringWriter();
+		PlayerSession s = PlayToCheckpoint(output);
+		float checkpointTime = LevelManager.mSelf.m_CheckPoints[0].m_SceneInfo.m_Time;
+		s.Do("mouse 100 384 up");
+		s.Do("wait 10");
+
+		s.Do("click Pause");
+		s.Do("wait 1");
+		Assert.True(PauseButton.mGamePaused);
+		s.Do("click MENU");
+		s.Do("click Mission");
+		s.Do("wait 1");
+		s.Do("click Checkpoint");
+		s.Do("wait 6");
+		Assert.False(PauseButton.mGamePaused);
+		Assert.Equal(LevelManager.GameState.Playing, LevelManager.mSelf.m_GameState);
+		Assert.InRange(LevelManager.mSceneInfo.m_Time, checkpointTime, checkpointTime + 3);
+
+		s.Do("click Pause");
+		s.Do("click MENU");
+		s.Do("click Mission");
+		s.Do("wait 1");
+		s.Do("click Exit Mission");
+		s.Do("wait 5");
+		Assert.Equal("MissionMap", s.SceneName);
 	}
 
 	// ---- rules ----
