@@ -16,6 +16,9 @@ public class ScreenLogo : MonoBehaviour
 		// The logo is shown for 2 seconds before the fade starts.
 		Invoke("StartFadeOut", 2.0f);
         AppGlobal.InitInstallID();
+        // A save restored onto another device is cleared here (queued by that device's restore).
+        if (WebInterface.mSelf != null)
+            WebInterface.mSelf.StartCheckGameDataClearQueue();
 	}
 	
 	void StartFadeOut()

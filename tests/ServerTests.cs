@@ -208,6 +208,21 @@ public class ServerTests
 	}
 
 	[Fact]
+	public void RestoredDevice_ClearsItsOwnSaveAtTheNextStart()
+	{
+		using (GameServer server = StartServer())
+		{
+			int bob = server.Register("bob", "pw");
+			server.mState.Devices.Add(new GameServer.MemberDevice { Id = 500, AccountId = bob, DeviceID = SystemInfo.deviceUniqueIdentifier });
+			server.mState.ClearQueue.Add(new GameServer.ClearRequest { Id = 600, MemberDeviceId = 500 });
+
+			Play("Logo", Profiles_(0), new StringWriter());
+			Assert.Equal(Profiles.mEmptyProfileXML, PlayerPrefs.GetString("Profiles"));
+			Assert.Empty(server.mState.ClearQueue);
+		}
+	}
+
+	[Fact]
 	public void WithoutTheServer_TheScreensReportTheFailure()
 	{
 		PointAt("http://127.0.0.1:" + GameServer.FreePort());
