@@ -29,12 +29,7 @@ public static class AppGlobal
 
 	public static string VersionMessage
 	{
-		get
-		{
-			if (!string.IsNullOrEmpty(mMaxVersion) && mMaxVersion != mVersion)
-				return "Version " + mVersion + " (" + mMaxVersion + " available)";
-			return "Version " + mVersion;
-		}
+		get { return "Version " + mVersion; }
 	}
 
 	/// <summary>
