@@ -259,8 +259,10 @@ public class AddInsTests : IDisposable
 		Assert.Contains("Advanced Ranks\n$2.99", s.Show());
 	}
 
-	[Fact]
-	public void UseDuringAMission_IsGivenBack_WhenTheMissionIsLeftUnsaved()
+	[Theory]
+	[InlineData(false, 1)]
+	[InlineData(true, 0)]
+	public void UseDuringAMission_IsGivenBackWhenTheMissionIsLeft_UnlessItWasCompletedAndSaved(bool complete, int left)
 	{
 		string data = NewDataDir();
 		File.WriteAllText(Path.Combine(data, "playerprefs.txt"), "s\tProfiles\t" + Save + "\n");
@@ -280,9 +282,16 @@ public class AddInsTests : IDisposable
 		s.Do("click Use");
 		Assert.Equal(7, LevelManager.mPlayerInfo.m_AttributePoints);
 		Assert.Equal(0, Count(AddInType.attribute_points_5));
+		s.Do("click Done");
 
+		if (complete)
+		{
+			LevelManager.mSelf.HandleMissionComplete();
+			s.Do("wait 10");
+			Assert.Contains("<m_AttributePoints>7</m_AttributePoints>", PlayerPrefs.GetString(Profiles.PrefsKey, ""));
+		}
 		LevelManager.ExitMission();
-		Assert.Equal(1, Count(AddInType.attribute_points_5));
+		Assert.Equal(left, Count(AddInType.attribute_points_5));
 	}
 
 	[Fact]
