@@ -40,8 +40,7 @@ public class GoogleIABManager : MonoBehaviour
 
 public static class GoogleIAB
 {
-	// The billing service's "user cancelled" / "item unavailable" response codes.
-	internal const int ResultUserCanceled = 1;
+	// The billing service's "item unavailable" response code.
 	internal const int ResultItemUnavailable = 4;
 
 	public static void init(string publicKey)
