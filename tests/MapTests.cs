@@ -58,14 +58,13 @@ public class MapTests
 		return session;
 	}
 
-	class XmlDocumentReader
+	/// <summary>An attribute of the stored profiles document.</summary>
+	static string Stored(string path, string name)
 	{
-		readonly XmlDocument mDoc = new XmlDocument();
-		public XmlDocumentReader(string xml) { mDoc.LoadXml(xml); }
-		public string Attribute(string path, string name) { return mDoc.SelectSingleNode(path).Attributes[name].Value; }
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml(PlayerPrefs.GetString("Profiles"));
+		return doc.SelectSingleNode(path).Attributes[name].Value;
 	}
-
-	static XmlDocumentReader Stored() { return new XmlDocumentReader(PlayerPrefs.GetString("Profiles")); }
 
 	// ---- the jobs ----
 
@@ -193,12 +192,12 @@ public class MapTests
 		Assert.Contains("You completed the game on difficulty level \"1\"", session.Show());
 
 		session.Do("click Advance");
-		Assert.Equal("Normal", Stored().Attribute("/Profiles", "maxDifficulty"));
+		Assert.Equal("Normal", Stored("/Profiles", "maxDifficulty"));
 		session.Do("click DifficultyOk");
 		session.Do("click ConfirmYes");
 		session.Do("wait 2");
 		Assert.Equal("MissionMap", session.SceneName);
-		Assert.Equal("Normal", Stored().Attribute("//SaveGame", "Difficulty"));
+		Assert.Equal("Normal", Stored("//SaveGame", "Difficulty"));
 		Assert.Equal(SaveSlots.Difficulty.Normal, SaveSlots.mCurrentDifficulty);
 		Assert.Equal(-1, LevelManager.mPlayerInfo.m_HighestMissionCompleted);
 
@@ -208,7 +207,7 @@ public class MapTests
 		session.Do("click Back");
 		session.Do("wait 2");
 		Assert.Equal("MissionMap", session.SceneName);
-		Assert.Equal("Easy", Stored().Attribute("//SaveGame", "Difficulty"));
+		Assert.Equal("Easy", Stored("//SaveGame", "Difficulty"));
 	}
 
 	[Fact]
@@ -272,7 +271,7 @@ public class MapTests
 		session.Do("wait 5");
 		Assert.True(LeaderboardSignInPrompt.mSelf.gameObject.activeSelf);
 		Assert.False(RatingPrompt.mSelf.gameObject.activeSelf);
-		Assert.Equal("1", Stored().Attribute("//Profile", "LeaderboardPrompted"));
+		Assert.Equal("1", Stored("//Profile", "LeaderboardPrompted"));
 		session.Do("click Start");                                      // the map ignores its buttons meanwhile
 		Assert.Equal(ScreenFade.FadeState.None, ScreenFade.mSelf.CurrentState);
 		session.Do("click Sign In");                                    // the sign-in screen replaces the box; Back brings it back
@@ -288,7 +287,7 @@ public class MapTests
 		session.Do("wait 8");
 		Assert.False(LeaderboardSignInPrompt.mSelf.gameObject.activeSelf);
 		Assert.True(RatingPrompt.mSelf.gameObject.activeSelf);
-		Assert.Equal("1", Stored().Attribute("/Profiles", "RatingPrompt"));
+		Assert.Equal("1", Stored("/Profiles", "RatingPrompt"));
 		session.Do("click No Thanks");
 
 		MissionMap.mMissionCompletedLastGame = true;
