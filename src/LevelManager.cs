@@ -876,6 +876,7 @@ void OnDestroy()
 		
 		mPlayerInfo.m_TotalMissionsCompleted++;
 		SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.missionCompletions,1);
+		SharedCode.CheckPoint.DeleteBackup();
 		MissionSummary.mSelf.Show ();
 	}
 }

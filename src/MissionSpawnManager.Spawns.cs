@@ -68,7 +68,7 @@ public partial class MissionSpawnManager : MonoBehaviour
 			if(trigger.m_TriggerType != TriggerType.ShipGroup && trigger.m_TriggerType != TriggerType.Pause)
 			{
 				m_TotalEnemies += trigger.m_UnitsToSpawn;
-				m_TimeRequirement += trigger.m_UnitsToSpawn * trigger.UnitSpawnGap + trigger.UnitExpectedDuration;
+				m_TimeRequirement += trigger.m_UnitsToSpawn * trigger.UnitExpectedDuration;
 			}
 		}
 		

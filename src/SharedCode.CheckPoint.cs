@@ -11,7 +11,7 @@ public static partial class SharedCode
 	/// Snapshot of a mission at a checkpoint: player and scene info, planet and background
 	/// positions, player health and shield. Each new checkpoint is also kept in the prefs as a
 	/// backup, so a mission that was interrupted resumes from it on the next start (ScreenLogo
-	/// goes straight to GlobalMission while BackupExists). Leaving a mission deletes the backup.
+	/// goes straight to GlobalMission while BackupExists). Leaving or completing the mission deletes it.
 	/// </summary>
 	public class CheckPoint
 	{
