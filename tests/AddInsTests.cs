@@ -321,4 +321,33 @@ public class AddInsTests : IDisposable
 			}
 		}
 	}
+
+	[Fact]
+	public void ATransactionTheServerMissed_IsSentAgainOnTheNextVisit_AndForgottenOnceTheServerHasIt()
+	{
+		string dataUrl = SharedCode.TELLEREN_Data;
+		int port = GameServer.FreePort();
+		SharedCode.TELLEREN_Data = "http://127.0.0.1:" + port + "/data";
+		try
+		{
+			PlayerSession s = AddInsPage(new StringWriter());
+			string receipt = "{\"orderId\":\"GPA.1\",\"productId\":\"gold_10k\"}";
+			GoogleIAB.CompletePurchaseForTest(new GooglePurchase { productId = "gold_10k", orderId = "GPA.1", originalJson = receipt, signature = "s&g" });
+			s.Do("wait 2");
+			Assert.Contains("Trans productid=\"gold_10k\"", PlayerPrefs.GetString("translog", ""));
+
+			using (GameServer server = new GameServer(port))
+			{
+				server.Start();
+				AddInsOverlay.mSelf.Initialize();
+				s.Do("wait 2");
+				Assert.Contains(server.mState.Transactions, t => t.StartsWith("SaveADTrans") && t.Contains("pid=gold_10k"));
+				Assert.DoesNotContain("<Trans ", PlayerPrefs.GetString("translog", ""));
+			}
+		}
+		finally
+		{
+			SharedCode.TELLEREN_Data = dataUrl;
+		}
+	}
 }
