@@ -15,6 +15,12 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			Coroutine c = new Coroutine { m_Routine = routine, m_Owner = this };
+			if (!m_GameObject.activeInHierarchy)
+			{
+				Engine.Log("log: Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				c.m_Done = true;
+				return c;
+			}
 			Engine.Coroutines.Add(c);
 			c.Step();
 			return c;
