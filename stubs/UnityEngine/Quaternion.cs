@@ -29,11 +29,12 @@ namespace UnityEngine
 			{
 				// Inverse of Euler (rotation matrix of the ZXY order).
 				float sx = 2 * (w * x - y * z);
-				sx = Math.Max(-1f, Math.Min(1f, sx));
-				float ex = (float)Math.Asin(sx), ey, ez;
-				if (Math.Abs(sx) < 0.9999f)
+				float m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
+				float cx = (float)Math.Sqrt(m02 * m02 + m22 * m22);
+				float ex = (float)Math.Atan2(sx, cx), ey, ez;
+				if (cx > 1e-6f)
 				{
-					ey = (float)Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
+					ey = (float)Math.Atan2(m02, m22);
 					ez = (float)Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
 				}
 				else
