@@ -10,10 +10,11 @@ using AddInType = AddInsWindow.AddInType;
 /// </summary>
 public class AddInsTests : IDisposable
 {
-	/// <summary>Leaves no add-ins, page choice or mission behind for the next test.</summary>
+	/// <summary>Leaves no add-ins, open menu or mission behind for the next test.</summary>
 	public void Dispose()
 	{
 		InventoryHUD_BG.mLastSelectedScreen = "MENU";
+		PauseButton.mGamePaused = false;
 		Fresh();
 	}
 
