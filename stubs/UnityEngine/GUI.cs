@@ -40,10 +40,10 @@ namespace UnityEngine
 		public Vector2 CalcSize(GUIContent content)
 		{
 			string text = content != null && content.m_Text != null ? content.m_Text : "";
-			int longest = 0, lines = 1;
-			foreach (string line in text.Split('\n')) { if (line.Length > longest) longest = line.Length; }
-			lines = text.Split('\n').Length;
-			return new Vector2(longest * 8, lines * 16);
+			string[] lines = text.Split('\n');
+			int longest = 0;
+			foreach (string line in lines) if (line.Length > longest) longest = line.Length;
+			return new Vector2(longest * 8, lines.Length * 16);
 		}
 	}
 
