@@ -22,6 +22,15 @@ public class MissionTests
 		return data;
 	}
 
+	/// <summary>A fresh start of the program: the last test's scene goes (as a scene change would take
+	/// it) and nothing is left of its sprites or pause.</summary>
+	static void Fresh()
+	{
+		foreach (GameObject go in Engine.Objects.ToArray()) UnityEngine.Object.DestroyImmediate(go);
+		SpriteBase.ResetStatic();
+		PauseButton.mGamePaused = false;
+	}
+
 	/// <summary>The mission picked as the map does, in the save of "Pilot", loaded from a fresh data folder.</summary>
 	static PlayerSession Mission(Missions mission, StringWriter output, SaveSlots.Difficulty difficulty = SaveSlots.Difficulty.Easy, string data = null)
 	{
@@ -29,9 +38,7 @@ public class MissionTests
 		SaveSlots.mCurrentSaveGameID = "1";
 		SaveSlots.mCurrentDifficulty = difficulty;
 		MissionSpawnManager.mCurrentMission = MissionMap.mSelectedMission = mission;
-		// a fresh start of the program: nothing left of the last test's sprites
-		SpriteBase.ResetStatic();
-		PauseButton.mGamePaused = false;
+		Fresh();
 		return new PlayerSession(data ?? NewData(), output, "GlobalMission");
 	}
 
@@ -177,7 +184,7 @@ public class MissionTests
 		// the app is closed here; the next start forgets the mission
 		MissionSpawnManager.mCurrentMission = Missions.Mission1;
 		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Insane;
-		SpriteBase.ResetStatic();
+		Fresh();
 		PlayerSession s = new PlayerSession(data, output, "Logo");
 		s.Do("wait 8");
 		Assert.Equal("GlobalMission", s.SceneName);
@@ -322,6 +329,7 @@ public class MissionTests
 	[Fact]
 	public void CheckPoint_KeepsACopy_AndItsBackupRestoresPlayerAndScene()
 	{
+		Fresh();
 		Engine.Reset(NewData(), line => { });
 		MissionSpawnManager.mCurrentMission = Missions.Mission10;
 		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Hard;
