@@ -152,14 +152,21 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Checkpoint_AfterDeath_ReloadsTheMissionFromIt()
+	public void Death_RespawnsWhileLivesLast_ThenGameOverReloadsTheCheckpoint()
 	{
 		StringWriter output = new StringWriter();
 		PlayerSession s = PlayToCheckpoint(output);
 		float checkpointTime = LevelManager.mSelf.m_CheckPoints[0].m_SceneInfo.m_Time;
 		s.Do("wait 10");
 
-		// the last life is lost: a lethal hit detonates the ship, as a collision does
+		// a lethal hit detonates the ship, as a collision does: with lives left it comes back
+		int lives = LevelManager.mPlayerInfo.m_Lives;
+		if (PlayerShip.mSelf.m_SpriteBase.ApplyDamage(10000, null)) PlayerShip.mSelf.m_SpriteBase.Detonate();
+		s.Do("wait 4");
+		Assert.Equal(lives - 1, LevelManager.mPlayerInfo.m_Lives);
+		Assert.True(PlayerShip.mSelf.m_IsAlive);
+
+		// the last life is lost
 		LevelManager.mPlayerInfo.m_Lives = 1;
 		if (PlayerShip.mSelf.m_SpriteBase.ApplyDamage(10000, null)) PlayerShip.mSelf.m_SpriteBase.Detonate();
 		Assert.True(WaitFor(s, () => GameOverBG.mSelf.gameObject.activeSelf, 30), output.ToString());

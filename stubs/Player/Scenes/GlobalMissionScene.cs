@@ -13,6 +13,10 @@ static class GlobalMissionScene
 		foreach (string layer in new[] { "Player", "PlayerWeapon", "PlayerGunner", "Enemy", "EnemyBoss", "EnemyWeapon", "EnemyWeaponShootable", "Environment", "Invulnerable", "SequenceObject", "Pickup", "ForceField" })
 			CombatKit.Layer(layer);
 
+		// kept from the start of the program (Logo); started here directly it is made here
+		if (WebInterface.mSelf == null)
+			Kit.Add<WebInterface>(Kit.Obj("WebInterface"));
+
 		Kit.Add<CameraHelper>(Kit.Cam("Main Camera").gameObject);
 		Kit.Cam("Background Camera", "BackgroundCamera", true, 10f, -20f);
 
