@@ -6,7 +6,8 @@ using System.Collections.Generic;
 /// henchmen battles play two spans of waves, each ending in a checkpoint step (the first gives
 /// the checkpoint, the second ends the mission); sequences send a short looping list of
 /// escorts while the final sequence runs; boss battles spawn no waves. Enemy types come in by
-/// mission order: the newest type of a mission is its share of the EnemyType list.
+/// mission order: Mission1 meets the first EnemyType, Mission48 the last, each mission the
+/// type at its share of the list and the two before it.
 /// </summary>
 public partial class MissionSpawnManager : MonoBehaviour
 {
@@ -77,7 +78,7 @@ public partial class MissionSpawnManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The enemy type a mission brings in, i steps back from its newest one.
+	/// The enemy type a mission brings in, stepsBack types before its newest one.
 	/// </summary>
 	private static EnemyType GetEnemyType(MissionMap.Missions mission, int stepsBack)
 	{
