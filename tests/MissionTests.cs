@@ -70,6 +70,9 @@ public class MissionTests
 	{
 		PlayerSession s = Mission(Missions.Mission4, output, SaveSlots.Difficulty.Easy, data);
 		Play(s);
+		// the first wave flies in and fires at the ship
+		Assert.True(WaitFor(s, () => LevelManager.mSelf.CountActiveSpritesForLayer("EnemyWeapon") > 0, 60), output.ToString());
+		Assert.True(LevelManager.mSelf.CountActiveSpritesForLayer("Enemy") > 0);
 		Assert.True(WaitFor(s, () => LevelManager.mSelf.m_CheckPoints.Count == 1, 300), output.ToString());
 		return s;
 	}
