@@ -56,8 +56,8 @@ public class MissionTests
 	{
 		try
 		{
-			for (int i = 0; i < seconds && !done(); i += 5)
-				s.Do("wait 5");
+			for (int i = 0; i < seconds && !done(); i++)
+				s.Do("wait 1");
 		}
 		catch (NullReferenceException e)
 		{
@@ -84,6 +84,7 @@ public class MissionTests
 	{
 		StringWriter output = new StringWriter();
 		PlayerSession s = PlayToCheckpoint(output);
+		Assert.Contains("CHECKPOINT REACHED", s.Show());
 		Assert.True(LevelManager.mSceneInfo.m_ShotsFired > 0);
 
 		Assert.True(WaitFor(s, () => MissionSummary.mSelf.gameObject.activeSelf, 300), output.ToString());
