@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using AddInType = AddInsWindow.AddInType;
@@ -14,7 +15,6 @@ public class AddInsTests : IDisposable
 	public void Dispose()
 	{
 		InventoryHUD_BG.mLastSelectedScreen = "MENU";
-		PauseButton.mGamePaused = false;
 		Fresh();
 	}
 
@@ -25,11 +25,14 @@ public class AddInsTests : IDisposable
 		return data;
 	}
 
-	/// <summary>A fresh engine (empty PlayerPrefs) and an empty add-in inventory.</summary>
+	/// <summary>The last scene gone (as a scene change takes it), a fresh engine (empty PlayerPrefs)
+	/// and an empty add-in inventory.</summary>
 	static void Fresh()
 	{
+		foreach (GameObject go in Engine.Objects.ToArray())
+			UnityEngine.Object.DestroyImmediate(go);
 		Engine.Reset(NewDataDir(), line => { });
-		LevelManager.mSelf = null; // the objects of an earlier session are gone
+		LevelManager.mSelf = null;
 		SharedCode.AddIns.Load(true);
 		SharedCode.AddIns.ClearEventLog();
 	}
