@@ -22,7 +22,8 @@ public class MenuTests
 		SaveSlots.mCurrentSaveGameID = "1";
 		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Easy;
 		InventoryHUD_BG.mLastSelectedScreen = "MENU";
-		LevelManager.mSelf = null;   // a mission scene of an earlier test is forgotten, not destroyed
+		// the last test's scene goes, as a scene change would take it
+		foreach (GameObject go in Engine.Objects.ToArray()) UnityEngine.Object.DestroyImmediate(go);
 		PlayerSession session = new PlayerSession(data, output, "Logo");
 		Application.LoadLevel("MissionMap");
 		session.Do("wait 4");
@@ -203,6 +204,8 @@ public class MenuTests
 		s.Do("click Fastest");
 		s.Do("wait 1");
 		Assert.Equal(QualityLevel.Fastest, QualitySettings.currentLevel);
+		PlayerShip.mControlStyle = PlayerShip.ControlStyle.Swipe;   // the defaults other tests expect
+		SharedCode.GameOptions.mSoundOn = true;
 	}
 
 	[Fact]
@@ -297,6 +300,34 @@ public class MenuTests
 		Assert.Equal(1, Owned(WeaponButton.WeaponType.Enhancer_Cannon_Homing));
 		Assert.Equal(1, Equipped(WeaponButton.WeaponType.Enhancer_Cannon_Damage));
 		Assert.Equal(0, Owned(WeaponButton.WeaponType.Enhancer_Cannon_Damage));
+	}
+
+	[Fact]
+	public void ABinderAddsEnhancerSlotsAndTakingItOutSendsTheExtraBack()
+	{
+		PlayerSession s = Map(100000, 0, new StringWriter());
+		s.Do("click SHOP");
+		Drag(s, StoreWindow.WindowAction.Buy, WeaponButton.WeaponType.Enhancer_Cannon_Homing, "Sell Window");
+		s.Do("click Quantity OK");
+		Drag(s, StoreWindow.WindowAction.Buy, WeaponButton.WeaponType.Enhancer_Cannon_Damage, "Sell Window");
+		s.Do("click Quantity OK");
+		Drag(s, StoreWindow.WindowAction.Buy, WeaponButton.WeaponType.Enhancer_Compound_Double, "Sell Window");
+		s.Do("click Quantity OK");
+		s.Do("click EQUIP");
+		Drag(s, StoreWindow.WindowAction.Equip, WeaponButton.WeaponType.Enhancer_Compound_Double, "Set 1 Binder");
+		Drag(s, StoreWindow.WindowAction.Equip, WeaponButton.WeaponType.Enhancer_Cannon_Homing, "Set 1 Enhancer");
+		Drag(s, StoreWindow.WindowAction.Equip, WeaponButton.WeaponType.Enhancer_Cannon_Damage, "Set 1 Enhancer");
+		Assert.Equal(1, Equipped(WeaponButton.WeaponType.Enhancer_Cannon_Damage));
+
+		string from = At(Find("Set 1 Binder Slot 1").renderer.bounds.center), to = At(Find("Equip Window").renderer.bounds.center);
+		s.Do("mouse " + from + " down");
+		s.Do("mouse " + to + " down");
+		s.Do("mouse " + to + " up");
+		Assert.Equal(0, Equipped(WeaponButton.WeaponType.Enhancer_Compound_Double));
+		Assert.Equal(1, Equipped(WeaponButton.WeaponType.Enhancer_Cannon_Homing));
+		Assert.Equal(0, Equipped(WeaponButton.WeaponType.Enhancer_Cannon_Damage));
+		Assert.Equal(1, Owned(WeaponButton.WeaponType.Enhancer_Cannon_Damage));
+		Assert.Equal(1, Owned(WeaponButton.WeaponType.Enhancer_Compound_Double));
 	}
 
 	[Fact]
