@@ -82,7 +82,7 @@ public class WeaponModWindow : MonoBehaviour
 	}
 	
 	#region Hilite
-	public void ToggleTargetHilite(bool show)
+	void ToggleTargetHilite(bool show)
 	{
 		if (m_TargetHiliteBorder != null)
 		{
@@ -112,7 +112,7 @@ public class WeaponModWindow : MonoBehaviour
 	/// Slots of this column; for the enhancer column the largest binder equipped in the set raises
 	/// it to the number of types that binder binds.
 	/// </summary>
-	public int SlotCount
+	int SlotCount
 	{
 		get
 		{
