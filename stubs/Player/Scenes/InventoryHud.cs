@@ -410,7 +410,7 @@ public static class InventoryHud
 		mission.m_Exit = Button("Exit Mission", missionObject, 1, 6.5f, "Exit");
 		mission.m_CenterBox = Kit.Obj("Mission Box", missionObject, 1, 2);
 		mission.m_CenterBoxHeading = Kit.Text("Mission Heading", mission.m_CenterBox, "", 0, 2);
-		foreach (MissionMapStarRow.RowType type in System.Enum.GetValues(typeof(MissionMapStarRow.RowType)))
+		for (MissionMapStarRow.RowType type = 0; type < MissionMapStarRow.RowType.Length; type++)
 		{
 			GameObject rowObject = Kit.Obj(type + " Menu Row", mission.m_CenterBox, 0, -(int)type);
 			MenuStarRow row = Kit.Add<MenuStarRow>(rowObject);
