@@ -29,8 +29,6 @@ public class AddInsTests : IDisposable
 	/// and an empty add-in inventory.</summary>
 	static void Fresh()
 	{
-		foreach (GameObject go in Engine.Objects.ToArray())
-			UnityEngine.Object.DestroyImmediate(go);
 		Engine.Reset(NewDataDir(), line => { });
 		LevelManager.mSelf = null;
 		SharedCode.AddIns.Load(true);

@@ -13,8 +13,6 @@ public class CombatTests
 
 	static PlayerSession Mission(MissionMap.Missions mission = MissionMap.Missions.Mission4, PlayerShip.ControlStyle style = PlayerShip.ControlStyle.Swipe)
 	{
-		// the last test's scene goes, as a scene change would take it
-		foreach (GameObject go in Engine.Objects.ToArray()) UnityEngine.Object.DestroyImmediate(go);
 		string data = Path.Combine(Path.GetTempPath(), "combat-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data);
 		File.WriteAllText(Path.Combine(data, "playerprefs.txt"), "i\tControlStyle_Pilot\t" + (int)style + "\n");
@@ -23,8 +21,6 @@ public class CombatTests
 		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Easy;
 		MissionSpawnManager.mCurrentMission = mission;
 		MissionMap.mSelectedMission = mission;
-		// the game's statics outlive a session, whose clock starts again at 0
-		typeof(WeaponButton).GetField("mLastButtonFired", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
 		PlayerSession session = new PlayerSession(data, new StringWriter(), "GlobalMission");
 		session.Do("wait 3");
 		session.Do("click Play");

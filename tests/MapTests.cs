@@ -39,8 +39,6 @@ public class MapTests
 	/// <summary>A player started afresh on this save, on the map once its fade-in is over.</summary>
 	static PlayerSession Map(string profiles, StringWriter output, bool missionCompleted = false)
 	{
-		// the last test's scene goes, as a scene change would take it
-		foreach (GameObject go in Engine.Objects.ToArray()) UnityEngine.Object.DestroyImmediate(go);
 		// the game's statics outlive a session: no mission scene is left, and the map is seen for the first time
 		LevelManager.mSelf = null;
 		MissionSpawnManager.mSelf = null;

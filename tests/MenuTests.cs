@@ -22,8 +22,6 @@ public class MenuTests
 		SaveSlots.mCurrentSaveGameID = "1";
 		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Easy;
 		InventoryHUD_BG.mLastSelectedScreen = "MENU";
-		// the last test's scene goes, as a scene change would take it
-		foreach (GameObject go in Engine.Objects.ToArray()) UnityEngine.Object.DestroyImmediate(go);
 		PlayerSession session = new PlayerSession(data, output, "Logo");
 		Application.LoadLevel("MissionMap");
 		session.Do("wait 4");

@@ -26,7 +26,6 @@ public class MissionTests
 	/// it) and nothing is left of its sprites or pause.</summary>
 	static void Fresh()
 	{
-		foreach (GameObject go in Engine.Objects.ToArray()) UnityEngine.Object.DestroyImmediate(go);
 		SpriteBase.ResetStatic();
 		PauseButton.mGamePaused = false;
 	}

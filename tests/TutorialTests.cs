@@ -33,7 +33,6 @@ public class TutorialTests
 		Profiles.mCurrentProfile = "Pilot";
 		SaveSlots.mCurrentSaveGameID = "1";
 		InventoryHUD_BG.mLastSelectedScreen = "EQUIP";
-		foreach (GameObject go in Engine.Objects.ToArray()) UnityEngine.Object.DestroyImmediate(go);
 		StringWriter output = new StringWriter();
 		PlayerSession s = new PlayerSession(data, output, "Logo");
 		Assert.False(SharedCode.PlayerInfo.GetTutorialComplete());
@@ -69,6 +68,5 @@ public class TutorialTests
 		s.Do("click Tutorial");
 		s.Do("wait 4");
 		Assert.Equal("TutorialMission", s.SceneName);
-		foreach (GameObject go in Engine.Objects.ToArray()) UnityEngine.Object.DestroyImmediate(go);   // no tutorial left behind
 	}
 }

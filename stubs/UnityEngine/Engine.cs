@@ -28,11 +28,14 @@ namespace UnityEngine
 		/// <summary>Forgets every object, invoke, coroutine and input, and reloads the prefs of dataDir.</summary>
 		internal static void Reset(string dataDir, Action<string> output)
 		{
+			// The last session's objects go as they do when the app quits (OnDisable, OnDestroy).
+			foreach (GameObject go in Objects.ToArray())
+				if (!go.m_Destroyed && go.m_Transform.m_Parent == null) { try { DestroyNow(go); } catch (Exception e) { LogException(e); } }
 			Objects.Clear(); Behaviours.Clear(); Coroutines.Clear(); Invokes.Clear(); PendingDestroy.Clear();
 			InvokeOrder = Frame = 0; Building = false; PendingLevel = null; LoadedLevel = "";
 			mReported.Clear();
 			Output = output; DataDir = dataDir;
-			Time.m_Time = 0;
+			// Time.time runs on from the last session, as time since the process started.
 			Random.mRandom = new System.Random(1);
 			Input.Reset(); GUI.Reset(); Physics.Reset(); Application.Reset(); Resources.mAssets.Clear();
 			AudioSource.mPlayedAtPoint.Clear();
