@@ -38,7 +38,11 @@ namespace UnityEngine
 	public static class Physics
 	{
 		static HashSet<(Collider, Collider)> mTouching = new HashSet<(Collider, Collider)>();
-		internal static void Reset() { mTouching.Clear(); }
+		internal static void Reset() { mTouching.Clear(); mIgnoredLayers.Clear(); }
+
+		/// <summary>The project's layer collision matrix (set by the host): pairs of layers that never touch.</summary>
+		static HashSet<(int, int)> mIgnoredLayers = new HashSet<(int, int)>();
+		internal static void IgnoreLayers(int a, int b) { mIgnoredLayers.Add((a, b)); mIgnoredLayers.Add((b, a)); }
 
 		static List<Collider> ActiveColliders()
 		{
@@ -94,7 +98,7 @@ namespace UnityEngine
 			List<(Collider, Collider)> order = new List<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
-					if (all[i].m_GameObject != all[j].m_GameObject && bounds[i].Intersects(bounds[j]))
+					if (all[i].m_GameObject != all[j].m_GameObject && bounds[i].Intersects(bounds[j]) && !mIgnoredLayers.Contains((all[i].m_GameObject.layer, all[j].m_GameObject.layer)))
 						{ now.Add((all[i], all[j])); order.Add((all[i], all[j])); }
 			foreach (var pair in order)
 			{

@@ -12,6 +12,9 @@ static class GlobalMissionScene
 	{
 		foreach (string layer in new[] { "Player", "PlayerWeapon", "PlayerGunner", "Enemy", "EnemyBoss", "EnemyWeapon", "EnemyWeaponShootable", "Environment", "Invulnerable", "SequenceObject", "Pickup", "ForceField" })
 			CombatKit.Layer(layer);
+		// The project's layer collision matrix: the player's shots pass through the player's own side.
+		foreach (string layer in new[] { "Player", "PlayerWeapon", "PlayerGunner", "Pickup", "ForceField" })
+			Physics.IgnoreLayers(LayerMask.NameToLayer("PlayerWeapon"), LayerMask.NameToLayer(layer));
 
 		// kept from the start of the program (Logo); started here directly it is made here
 		if (WebInterface.mSelf == null)
