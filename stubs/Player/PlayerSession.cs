@@ -19,6 +19,8 @@ public sealed class PlayerSession
 	public PlayerSession(string dataDir, TextWriter output, string firstScene = "Logo")
 	{
 		mOutput = output;
+		// the device's locale: money shows as the game formats it there ("C0" gives $1,000)
+		CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
 		Engine.Reset(dataDir, line => mOutput.WriteLine(line));
 		Engine.FindScene = FindScene;
 		Engine.LoadLevelNow(firstScene);
