@@ -17,8 +17,12 @@ public class ScreenLogo : MonoBehaviour
 		Invoke("StartFadeOut", 2.0f);
         AppGlobal.InitInstallID();
         // A save restored onto another device is cleared here (queued by that device's restore).
+        // The newest version's number (shown beside this one) is asked for here too.
         if (WebInterface.mSelf != null)
+        {
             WebInterface.mSelf.StartCheckGameDataClearQueue();
+            WebInterface.mSelf.StartDownloadAppVersion();
+        }
 	}
 	
 	void StartFadeOut()

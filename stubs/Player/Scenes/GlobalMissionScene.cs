@@ -277,7 +277,7 @@ static class GlobalMissionScene
 		h.m_BossHealthMeterParent = Kit.Obj("BossHealth", hud, 0, -8);
 		h.m_BossHealthMeter = Renderer("BossHealthMeter", h.m_BossHealthMeterParent);
 		h.m_DamageOverlay = Renderer("DamageOverlay", hud);
-		h.m_NoExperienceSymbol = Kit.Add<AnimateVisibility>(Kit.Obj("NoExperience", hud, -4, 8));
+		h.m_NoExperienceSymbol = Kit.Add<AnimateVisibility>(Kit.Quad("NoExperience", hud, -4, 8));
 		h.m_BuyAdvRanksButton = Button("BuyRanks", hud, -4, 7);
 
 		GameObject exp = Kit.Obj("ExperienceMeter", hud, 0, 8);
