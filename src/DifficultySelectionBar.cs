@@ -114,11 +114,11 @@ public class DifficultySelectionBar : MonoBehaviour
 	public static SaveSlots.Difficulty GetMaxDifficulty()
 	{
 		try {
-			// A missing attribute falls back to Insane, and so does a name that fails to parse.
-			return (SaveSlots.Difficulty)System.Enum.Parse(typeof(SaveSlots.Difficulty), Profiles.GetRootAttribute("maxDifficulty", SaveSlots.Difficulty.Insane.ToString()));
+			// A missing attribute falls back to Hard (the highest difficulty with a description; Advance unlocks the rest), and so does a name that fails to parse.
+			return (SaveSlots.Difficulty)System.Enum.Parse(typeof(SaveSlots.Difficulty), Profiles.GetRootAttribute("maxDifficulty", SaveSlots.Difficulty.Hard.ToString()));
 		} catch (System.Exception) {}
 		
-		return SaveSlots.Difficulty.Insane;
+		return SaveSlots.Difficulty.Hard;
 	}
 	
 	public static void SetMaxDifficulty(SaveSlots.Difficulty difficulty)

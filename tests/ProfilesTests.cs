@@ -218,7 +218,7 @@ public class ProfilesTests
 	[Theory]
 	[InlineData(" maxDifficulty=\"Normal\"", 3, "Normal")]
 	[InlineData(" maxDifficulty=\"Hard\"", 1, "Normal")]
-	[InlineData("", 9, "Insane")]
+	[InlineData("", 9, "Hard")]
 	public void NewSaveDifficulty_IsCappedByTheUnlockedMaximum(string rootAttributes, int ups, string difficulty)
 	{
 		StringWriter output = new StringWriter();
