@@ -86,7 +86,7 @@ public class SharedCodeTests
 	[InlineData(0f, -10f, 0f, 360f, 180f, 0f)]
 	public void RotateZTowardsPosition_TurnsByAtMostTheLimit_AndReturnsWhatIsLeft(float start, float tx, float ty, float limit, float after, float left)
 	{
-		Transform t = new GameObject("turner").transform;
+		Transform t = Kit.Obj("turner").transform;
 		t.eulerAngles = new Vector3(0, 0, start);
 
 		float remaining = SharedCode.RotateZTowardsPosition(t, new Vector3(tx, ty, 0), limit, 1f);

@@ -25,7 +25,6 @@ namespace UnityEngine
 			if (!InTemplate) Engine.Objects.Add(this);
 		}
 
-		public GameObject(string name) : this(name, null, false) { }
 
 		internal bool InTemplate { get { return m_Transform.root.gameObject.m_Template; } }
 
