@@ -34,6 +34,18 @@ static class SavedGamesScene
 		slots.m_ButtonDelete = ProfilesScene.Button("Delete", screen, 4, -4, "Delete");
 		slots.m_ButtonChangeDifficulty = ProfilesScene.Button("ChangeDifficulty", screen, 8, -4, "Change Difficulty");
 
+		DifficultyBar(-2, -6);
+
+		GameObject delete = Kit.Obj("DeleteSaveGameConfirmationPrompt", null, 0, -6, -2);
+		DeleteSaveGameConfirmationPrompt deletePrompt = Kit.Add<DeleteSaveGameConfirmationPrompt>(delete);
+		deletePrompt.m_Caption = Kit.Text("DeleteSaveCaption", delete, "", 0, 1);
+		deletePrompt.m_ButtonYes = ProfilesScene.Button("DeleteSaveYes", delete, -3, 0, "Yes");
+		deletePrompt.m_ButtonCancel = ProfilesScene.Button("DeleteSaveCancel", delete, 3, 0, "Cancel");
+	}
+
+	/// <summary>The difficulty bar with its confirmation prompt prefab (also in "GameOverSequence").</summary>
+	public static void DifficultyBar(float buttonY, float promptY)
+	{
 		GameObject bar = Kit.Obj("DifficultySelectionBar", null, 0, 0, -2);
 		DifficultySelectionBar selection = Kit.Add<DifficultySelectionBar>(bar);
 		selection.m_Placeholder = Kit.Add<MeshRenderer>(Kit.Obj("DifficultyPlaceholder", bar, -4, 2));
@@ -45,23 +57,17 @@ static class SavedGamesScene
 		selection.m_Heading = Kit.Text("DifficultyHeading", bar, "", 0, 5);
 		selection.m_SubDescription = Kit.Text("DifficultyDescription", bar, "", 0, 4);
 		selection.m_Warning = Kit.Text("DifficultyWarning", bar, "", 0, 0);
-		selection.m_Button_Down = ProfilesScene.Button("DifficultyDown", bar, -6, -2, "Down");
-		selection.m_Button_Up = ProfilesScene.Button("DifficultyUp", bar, -2, -2, "Up");
-		selection.m_Button_Ok = ProfilesScene.Button("DifficultyOk", bar, 2, -2, "OK");
-		selection.m_Button_Back = ProfilesScene.Button("DifficultyBack", bar, 6, -2, "Back");
+		selection.m_Button_Down = ProfilesScene.Button("DifficultyDown", bar, -6, buttonY, "Down");
+		selection.m_Button_Up = ProfilesScene.Button("DifficultyUp", bar, -2, buttonY, "Up");
+		selection.m_Button_Ok = ProfilesScene.Button("DifficultyOk", bar, 2, buttonY, "OK");
+		selection.m_Button_Back = ProfilesScene.Button("DifficultyBack", bar, 6, buttonY, "Back");
 
 		GameObject confirm = Kit.Prefab("ConfirmationPrompt");
 		ConfirmationPrompt prompt = Kit.Add<ConfirmationPrompt>(confirm);
-		confirm.transform.position = new Vector3(0, -6, -4);
+		confirm.transform.position = new Vector3(0, promptY, -4);
 		prompt.m_Caption = Kit.Text("ConfirmCaption", confirm, "", 0, 1);
 		prompt.m_ButtonYes = ProfilesScene.Button("ConfirmYes", confirm, -3, 0, "Yes");
 		prompt.m_ButtonNo = ProfilesScene.Button("ConfirmNo", confirm, 3, 0, "No");
 		selection.m_ConfirmationPromptPrefab = prompt;
-
-		GameObject delete = Kit.Obj("DeleteSaveGameConfirmationPrompt", null, 0, -6, -2);
-		DeleteSaveGameConfirmationPrompt deletePrompt = Kit.Add<DeleteSaveGameConfirmationPrompt>(delete);
-		deletePrompt.m_Caption = Kit.Text("DeleteSaveCaption", delete, "", 0, 1);
-		deletePrompt.m_ButtonYes = ProfilesScene.Button("DeleteSaveYes", delete, -3, 0, "Yes");
-		deletePrompt.m_ButtonCancel = ProfilesScene.Button("DeleteSaveCancel", delete, 3, 0, "Cancel");
 	}
 }
