@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Text box for a promo code. An empty code is refused; a code is sent to the server with the
-/// add-in event log (act LogIABEvent, the only request that carries free text), and the server's
+/// add-in event log (act LogIABEvent), and the server's
 /// copy of the purchased add-ins is downloaded again, which brings any add-in it granted.
 /// </summary>
 public class InputPromoCodeDialog : MonoBehaviour
