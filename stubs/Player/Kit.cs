@@ -66,6 +66,13 @@ public static class Kit
 	}
 
 	/// <summary>What Resources.Load(path) returns.</summary>
+	public static Material Mat(string name)
+	{
+		Material m = new Material();
+		m.name = name;
+		return m;
+	}
+
 	public static void Resource(string path, Object asset)
 	{
 		Resources.mAssets[path] = asset;

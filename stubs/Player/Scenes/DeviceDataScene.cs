@@ -8,8 +8,7 @@ static class DeviceDataScene
 	public static void Build()
 	{
 		ProfilesScene.CameraAndFade();
-		if (WebInterface.mSelf == null)
-			Kit.Add<WebInterface>(Kit.Obj("WebInterface"));
+		ProfilesScene.WebInterfaceIfNone();
 
 		GameObject screen = Kit.Obj("Device Data");
 		ScreenDeviceData data = Kit.Add<ScreenDeviceData>(screen);

@@ -16,9 +16,7 @@ static class GlobalMissionScene
 		foreach (string layer in new[] { "Player", "PlayerWeapon", "PlayerGunner", "Pickup", "ForceField" })
 			Physics.IgnoreLayers(LayerMask.NameToLayer("PlayerWeapon"), LayerMask.NameToLayer(layer));
 
-		// kept from the start of the program (Logo); started here directly it is made here
-		if (WebInterface.mSelf == null)
-			Kit.Add<WebInterface>(Kit.Obj("WebInterface"));
+		ProfilesScene.WebInterfaceIfNone();
 
 		Kit.Add<CameraHelper>(Kit.Cam("Main Camera").gameObject);
 		Kit.Cam("Background Camera", "BackgroundCamera", true, 10f, -20f);

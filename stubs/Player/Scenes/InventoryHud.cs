@@ -11,13 +11,6 @@ public static class InventoryHud
 {
 	const string mCameraTag = "InventoryCamera";
 
-	static Material Mat(string name)
-	{
-		Material m = new Material();
-		m.name = name;
-		return m;
-	}
-
 	static Clickable3DObject Button(string name, GameObject parent, float x, float y, string caption, float w = 2.2f, float h = 0.8f)
 	{
 		GameObject go = Kit.Quad(name, parent, x, y, -0.1f, w, h);
@@ -38,8 +31,8 @@ public static class InventoryHud
 	{
 		Clickable3DObject c = Button(name, parent, x, y, caption, 1.6f, 0.6f);
 		Clickable3DCheckbox box = Kit.Add<Clickable3DCheckbox>(c.gameObject);
-		box.m_MaterialChecked = Mat("Checked");
-		box.m_MaterialUnchecked = Mat("Unchecked");
+		box.m_MaterialChecked = Kit.Mat("Checked");
+		box.m_MaterialUnchecked = Kit.Mat("Unchecked");
 		return box;
 	}
 
@@ -138,7 +131,7 @@ public static class InventoryHud
 			Kit.Add<MeshRenderer>(prefab);
 			Kit.Add<TextMesh>(prefab);
 			texts.m_ScrollingTextPrefab = Kit.Add<ScrollingText>(prefab);
-			texts.m_ColorMaterials = new[] { Mat("White"), Mat("Red"), Mat("Green"), Mat("Yellow"), Mat("Cyan") };
+			texts.m_ColorMaterials = new[] { Kit.Mat("White"), Kit.Mat("Red"), Kit.Mat("Green"), Kit.Mat("Yellow"), Kit.Mat("Cyan") };
 		}
 		if (Object.FindObjectOfType(typeof(EventCaption)) == null)
 		{
@@ -255,8 +248,8 @@ public static class InventoryHud
 			float y = 4 - 4.2f * s;
 			CheckBox check = Kit.Add<CheckBox>(Button("Set " + (s + 1), sets, -2.5f, y, "Set " + (s + 1), 1.4f, 1).gameObject);
 			check.m_WeaponSet = (WeaponModWindow.WeaponSet)s;
-			check.m_MaterialChecked = Mat("Checked");
-			check.m_MaterialUnchecked = Mat("Unchecked");
+			check.m_MaterialChecked = Kit.Mat("Checked");
+			check.m_MaterialUnchecked = Kit.Mat("Unchecked");
 			for (int c = 0; c < (int)WeaponModWindow.ModCategory.Length; c++)
 			{
 				string name = "Set " + (s + 1) + " " + (WeaponModWindow.ModCategory)c;
@@ -321,7 +314,7 @@ public static class InventoryHud
 		AttributeLineBlock block = Kit.Add<AttributeLineBlock>(blockPrefab);
 		block.m_ForeGroundMesh = Kit.Add<MeshRenderer>(blockPrefab);
 		block.m_ForeGroundMesh.m_Size = new Vector3(0.5f, 0.5f, 1);
-		block.m_Materials = new[] { Mat("Empty"), Mat("Filled"), Mat("Temp"), Mat("Default") };
+		block.m_Materials = new[] { Kit.Mat("Empty"), Kit.Mat("Filled"), Kit.Mat("Temp"), Kit.Mat("Default") };
 
 		// AttributeLineBlockRow.AttributeType order
 		string[] names = { "Health", "Shields", "Fortune", "Barter", "Gunners", "Armor" };
@@ -334,7 +327,7 @@ public static class InventoryHud
 			Kit.Add<AnimateScale>(buttonPrefab);
 			AttributeLineBlock_Button button = Kit.Add<AttributeLineBlock_Button>(buttonPrefab);
 			button.m_ForeGroundMesh = mesh;
-			button.m_Materials = new[] { Mat("Add"), Mat("Subtract"), Mat("AddDisabled"), Mat("SubtractDisabled") };
+			button.m_Materials = new[] { Kit.Mat("Add"), Kit.Mat("Subtract"), Kit.Mat("AddDisabled"), Kit.Mat("SubtractDisabled") };
 
 			GameObject go = Kit.Obj(names[r] + " Row", page, -11, 5 - 2 * r, 0);
 			Kit.Text(names[r] + " Row Caption", go, names[r], -0.5f, 0.5f);

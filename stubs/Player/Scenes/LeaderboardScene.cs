@@ -54,8 +54,7 @@ static class LeaderboardScene
 	public static void Build()
 	{
 		ProfilesScene.CameraAndFade();
-		if (WebInterface.mSelf == null)
-			Kit.Add<WebInterface>(Kit.Obj("WebInterface"));
+		ProfilesScene.WebInterfaceIfNone();
 
 		GameObject screen = Kit.Obj("Leaderboard");
 		ScreenLeaderboard board = Kit.Add<ScreenLeaderboard>(screen);

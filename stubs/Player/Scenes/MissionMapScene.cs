@@ -17,21 +17,13 @@ static class MissionMapScene
 		return Kit.Add<MeshRenderer>(go);
 	}
 
-	static Material Mat(string name)
-	{
-		Material m = new Material();
-		m.name = name;
-		return m;
-	}
-
 	[Scene("MissionMap")]
 	public static void Build()
 	{
 		ProfilesScene.CameraAndFade();
-		if (WebInterface.mSelf == null)
-			Kit.Add<WebInterface>(Kit.Obj("WebInterface"));
+		ProfilesScene.WebInterfaceIfNone();
 
-		Material red = Mat("Red Text");
+		Material red = Kit.Mat("Red Text");
 
 		// The frame the map must keep covered, fixed on screen; the map moves under it.
 		GameObject overlay = Kit.Obj("Map Overlay", null, 0, 0, 5);
@@ -42,7 +34,7 @@ static class MissionMapScene
 		map.m_MapOverlay = overlay.renderer;
 		map.m_MapBG = Mesh("Map Background", mapObject, 96, 0, 6);
 		map.m_MapBG.m_Size = new Vector3(232, 24, 1);
-		map.m_LineMaterial = Mat("Line");
+		map.m_LineMaterial = Kit.Mat("Line");
 		map.m_LineColor = Color.white;
 
 		// One anchor per mission, 2 units apart along the map (the first at the screen centre); The End
@@ -120,9 +112,9 @@ static class MissionMapScene
 		details.m_Title = Typing("Details Title", box, 0, 1.5f);
 		details.m_StarRequirementText = Kit.Text("Details Star Requirement", box, "", 0, 0.8f);
 		details.m_RedText = red;
-		details.m_TypeMaterials = new[] { Mat("Henchmen Battle"), Mat("Sequence"), Mat("Boss Battle") };
+		details.m_TypeMaterials = new[] { Kit.Mat("Henchmen Battle"), Kit.Mat("Sequence"), Kit.Mat("Boss Battle") };
 
-		Material blank = Mat("Blank Star"), filled = Mat("Filled Star");
+		Material blank = Kit.Mat("Blank Star"), filled = Kit.Mat("Filled Star");
 		details.m_StarRows = new MissionMapStarRow[(int)MissionMapStarRow.RowType.Length];
 		for (int i = 0; i < details.m_StarRows.Length; i++)
 		{

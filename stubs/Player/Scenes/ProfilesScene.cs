@@ -24,6 +24,13 @@ static class ProfilesScene
 		Kit.Add<ScreenFade>(fade).m_ScreenFadeCamera = fadeCamera;
 	}
 
+	/// <summary>A WebInterface for a scene started directly; otherwise the one kept from Logo serves.</summary>
+	internal static void WebInterfaceIfNone()
+	{
+		if (WebInterface.mSelf == null)
+			Kit.Add<WebInterface>(Kit.Obj("WebInterface"));
+	}
+
 	[Scene("Profiles")]
 	public static void Build()
 	{

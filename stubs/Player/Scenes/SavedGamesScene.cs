@@ -4,13 +4,6 @@ using UnityEngine;
 
 static class SavedGamesScene
 {
-	static Material Mat(string name)
-	{
-		Material m = new Material();
-		m.name = name;
-		return m;
-	}
-
 	[Scene("SavedGames")]
 	public static void Build()
 	{
@@ -51,9 +44,9 @@ static class SavedGamesScene
 		selection.m_Placeholder = Kit.Add<MeshRenderer>(Kit.Obj("DifficultyPlaceholder", bar, -4, 2));
 		GameObject block = Kit.Prefab("DifficultyBlock");
 		selection.m_BlockPrefab = Kit.Add<MeshRenderer>(block);
-		selection.m_Checked = Mat("Checked");
-		selection.m_Unchecked = Mat("Unchecked");
-		selection.m_Disabled = Mat("Disabled");
+		selection.m_Checked = Kit.Mat("Checked");
+		selection.m_Unchecked = Kit.Mat("Unchecked");
+		selection.m_Disabled = Kit.Mat("Disabled");
 		selection.m_Heading = Kit.Text("DifficultyHeading", bar, "", 0, 5);
 		selection.m_SubDescription = Kit.Text("DifficultyDescription", bar, "", 0, 4);
 		selection.m_Warning = Kit.Text("DifficultyWarning", bar, "", 0, 0);
