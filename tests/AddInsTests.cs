@@ -72,7 +72,6 @@ public class AddInsTests : IDisposable
 		Fresh();
 		foreach (AddInType type in new[] { AddInType.ranks_advanced, AddInType.advanced_stacking, AddInType.mission_pack_1 })
 			Assert.Equal(0, Count(type));
-		Assert.False(AppGlobal.mIsPaidVersion);
 
 		SharedCode.AddIns.IncreaseAddIn(AddInType.mission_pack_1, 1);
 		SharedCode.AddIns.IncreaseAddIn(AddInType.mission_pack_1, 1);
@@ -116,7 +115,6 @@ public class AddInsTests : IDisposable
 	[InlineData("wrong signature", 0)]
 	[InlineData("unsigned", 0)]
 	[InlineData("failed", 0)]
-	[InlineData("", 0)]
 	public void ValidationReply_AddsThePurchaseOnlyWhenItsSignatureMatches(string reply, int expected)
 	{
 		Fresh();

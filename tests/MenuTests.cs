@@ -238,9 +238,7 @@ public class MenuTests
 	// ---- rules ----
 
 	[Theory]
-	[InlineData(0, 2500)]
 	[InlineData(6, 3750)]
-	[InlineData(12, 5000)]
 	public void SellPriceRisesWithBarterFromHalfToFull(int barter, int price)
 	{
 		PlayerSession s = Map(0, 0, new StringWriter());

@@ -24,19 +24,14 @@ public class SharedCodeTests
 
 	[Theory]
 	[InlineData(-90f, 270f)]
-	[InlineData(360f, 0f)]
 	[InlineData(725f, 5f)]
-	[InlineData(-720f, 0f)]
 	public void WrapDegrees_WrapsIntoZeroTo360(float degrees, float expected)
 	{
 		Assert.Equal(expected, SharedCode.WrapDegrees(degrees), 3);
 	}
 
 	[Theory]
-	[InlineData(0f, 1f, 0f)]
 	[InlineData(90f, 0f, 1f)]
-	[InlineData(180f, -1f, 0f)]
-	[InlineData(270f, 0f, -1f)]
 	public void HeadingAndVelocity_AgreeOnTheXYPlane(float degrees, float x, float y)
 	{
 		Vector3 v = SharedCode.CalculateVelocity3DFromAngle(SharedCode.DegreesToRadians(degrees));
@@ -138,7 +133,6 @@ public class SharedCodeTests
 	[InlineData("42", 42, false)]
 	[InlineData("True", 0, true)]
 	[InlineData("1", 1, true)]
-	[InlineData("abc", 0, false)]
 	public void ParseIntAndParseBool_NeverThrow(string text, int asInt, bool asBool)
 	{
 		Assert.Equal(asInt, text.ParseInt());

@@ -1,6 +1,6 @@
 // Stand-in for the game's server (the real one cannot be had). A small HTTP service on 127.0.0.1 that
-// answers the requests the game sends to SharedCode.TELLEREN_Data (path /data), LVG_Data (/lvg) and
-// TELLEREN_Support (/support), in the formats the game parses (WebInterface, TickerTape,
+// answers the requests the game sends to SharedCode.TELLEREN_Data (path /data) and LVG_Data (/lvg),
+// in the formats the game parses (WebInterface, TickerTape,
 // LeaderBoardSignIn, DeviceDataSignInDialog, ScreenLeaderboard, ScreenDeviceData). It keeps what it
 // is sent in memory (and, with --state FILE, in a JSON file).
 //
@@ -252,11 +252,6 @@ public class GameServer : IDisposable
 				return "0";
 			return Register(Field(f, "name"), Field(f, "password")).ToString();
 		}
-		if (path == "/support")
-		{
-			mState.Log.Add("support: did=" + Field(f, "did") + " inid=" + Field(f, "inid") + " gid=" + Field(f, "gid"));
-			return "Support request received.";
-		}
 		if (path != "/data" && path != "/lvg")
 			return string.Empty;
 
@@ -360,9 +355,8 @@ public class GameServer : IDisposable
 				return "failed";
 
 			case "LogIABEvent":
-			case "SaveDemoActivity":
 			case "SaveGameError":
-				mState.Log.Add(act + ": " + Unescaped(f, act == "SaveGameError" ? "error" : act == "LogIABEvent" ? "data" : "event"));
+				mState.Log.Add(act + ": " + Unescaped(f, act == "SaveGameError" ? "error" : "data"));
 				return "true";
 		}
 		return string.Empty;

@@ -64,7 +64,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Set("s", key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue) { string v = Get("i", key); return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
 		public static float GetFloat(string key, float defaultValue) { string v = Get("f", key); return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
-		public static void DeleteAll() { mValues.Clear(); Save(); }
 		public static bool HasKey(string key) { return Get("i", key) != null || Get("f", key) != null || Get("s", key) != null; }
 		public static void DeleteKey(string key) { mValues.Remove("i" + key); mValues.Remove("f" + key); mValues.Remove("s" + key); Save(); }
 		public static string GetString(string key) { return GetString(key, ""); }

@@ -86,10 +86,15 @@ static class LeaderboardScene
 		Kit.Add<MeshRenderer>(knob).m_Size = new Vector3(0.6f, 0.5f, 1);
 		Kit.Add<ScrollBarButton>(knob);
 
-		GameObject prefab = Kit.Prefab("Leaderboard Sign In");
-		LeaderBoardSignIn signIn = Kit.Add<LeaderBoardSignIn>(prefab);
+		board.m_SignInDialogPrefab = LeaderboardSignIn(Kit.Prefab("Leaderboard Sign In"));
+	}
+
+	/// <summary>The leaderboard sign-in screen on go (the board's prefab, the map's prompt).</summary>
+	internal static LeaderBoardSignIn LeaderboardSignIn(GameObject go)
+	{
+		LeaderBoardSignIn signIn = Kit.Add<LeaderBoardSignIn>(go);
 		signIn.m_CameraTag = "MainCamera";
-		SignInParts p = SignIn(prefab, "LEADERBOARD SIGN IN");
+		SignInParts p = SignIn(go, "LEADERBOARD SIGN IN");
 		signIn.m_BackButton = p.Back;
 		signIn.m_OkButton = p.Ok;
 		signIn.m_JoinButton = p.Join;
@@ -100,6 +105,6 @@ static class LeaderboardScene
 		signIn.m_GamertagField = p.NameField;
 		signIn.m_PasswordField = p.PasswordField;
 		signIn.m_ErrorMessage = p.Error;
-		board.m_SignInDialogPrefab = signIn;
+		return signIn;
 	}
 }

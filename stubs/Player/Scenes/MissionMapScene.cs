@@ -153,30 +153,6 @@ static class MissionMapScene
 		prompt.m_ButtonSignIn = ProfilesScene.Button("Sign In", prompt.m_PromptBox, -3, -6, "Sign In");
 		prompt.m_ButtonNotNow = ProfilesScene.Button("Not Now", prompt.m_PromptBox, 3, -6, "Not Now");
 
-		GameObject signInObject = Kit.Obj("Leaderboard Sign In", root);
-		LeaderBoardSignIn signIn = Kit.Add<LeaderBoardSignIn>(signInObject);
-		signIn.m_Heading = Kit.Text("Sign In Heading", signInObject, "LEADERBOARD SIGN IN", 0, 8);
-		signIn.m_Description = Kit.Text("Sign In Description", signInObject, "", 0, 4);
-		signIn.m_GamertagButton = ProfilesScene.Button("Member Name", signInObject, -4, 6, "");
-		signIn.m_PasswordButton = ProfilesScene.Button("Password", signInObject, 4, 6, "");
-		signIn.m_GamertagField = Field("Member Name Field", signInObject, -9, 7.5f, false);
-		signIn.m_PasswordField = Field("Password Field", signInObject, 9, 7.5f, true);
-		signIn.m_OkButton = ProfilesScene.Button("Sign In OK", signInObject, -6, -6, "OK");
-		signIn.m_BackButton = ProfilesScene.Button("Sign In Back", signInObject, 0, -6, "Back");
-		signIn.m_JoinButton = ProfilesScene.Button("Join", signInObject, 6, -6, "Join");
-
-		GameObject error = Kit.Obj("Sign In Error", signInObject, 0, 0, -1);
-		ErrorMessageDialog dialog = signIn.m_ErrorMessage = Kit.Add<ErrorMessageDialog>(error);
-		dialog.m_Caption = Kit.Text("Sign In Error Text", error, "", 0, 1);
-		dialog.m_ButtonOk = ProfilesScene.Button("Sign In Error OK", error, 0, -3, "OK");
-	}
-
-	static InputField Field(string name, GameObject parent, float x, float y, bool password)
-	{
-		GameObject go = Kit.Quad(name, parent, x, y, 0, 2, 0.5f);
-		Kit.Add<Clickable3DObject>(go).m_CameraTag = "MainCamera";
-		InputField field = Kit.Add<InputField>(go);
-		field.m_IsPassword = password;
-		return field;
+		LeaderboardScene.LeaderboardSignIn(Kit.Obj("Leaderboard Sign In", root));
 	}
 }
