@@ -111,7 +111,7 @@ public class DeviceDataSignInDialog : MonoBehaviour
 				OnSignInComplete(this,memberId,username);
 			}
 		}
-		else if(splitString.Length > 0)
+		else if(splitString[0].Length > 0)
 		{
 			m_ErrorMessage.Show(splitString[0]);
 		}

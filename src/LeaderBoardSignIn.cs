@@ -92,7 +92,7 @@ public class LeaderBoardSignIn : MonoBehaviour
 				OnSignInComplete(this, true);
 			}
 		}
-		else if(tokens.Length > 0)
+		else if(tokens[0].Length > 0)
 		{
 			m_ErrorMessage.Show(tokens[0]);
 		}

@@ -175,25 +175,33 @@ public class ServerTests
 	}
 
 	[Fact]
-	public void DeviceData_RegistersThisDevice_AndRestoresAnothersSave()
+	public void DeviceData_TwoDevicesRegister_AndTheSecondRestoresTheFirstsSave()
 	{
 		using (GameServer server = StartServer())
 		{
 			int bob = server.Register("bob", "pw");
-			const string otherSave = "<Profiles NextIdentity=\"2\"><Profile Name=\"Other\" /></Profiles>";
-			server.mState.Devices.Add(new GameServer.MemberDevice { Id = 500, AccountId = bob, DeviceID = "tablet-1", DeviceModel = "Tablet", InstallID = 77 });
-			server.mState.Data["tablet-1"] = new GameServer.DeviceData { GameSave = otherSave, LastUpdate = DateTime.Now };
+			// the first device (data folder): a new save, which goes to the server, then registered
+			PlayerSession s = Play("SavedGames", Profiles_(bob), new StringWriter());
+			foreach (string command in new[] { "click Slot2", "click DifficultyOk", "wait 0.5" })
+				s.Do(command);
+			string firstSave = PlayerPrefs.GetString("Profiles");
+			Assert.Equal(2, firstSave.Split("<SaveGame ").Length - 1);
+			Application.LoadLevel("DeviceData");
+			s.Do("wait 4");
+			s.Do("click Sign In");
+			SignIn(s, "bob", "pw");
+			s.Do("click Register Device");
+			s.Do("wait 0.5");
 
+			// the second device
 			StringWriter output = new StringWriter();
-			PlayerSession s = Play("DeviceData", Profiles_(0), output);
+			s = Play("DeviceData", Profiles_(0), output);
 			Assert.Contains("This device has not been registered.", s.Show());
-
 			s.Do("click Sign In");
 			SignIn(s, "bob", "pw");
 			s.Do("click Register Device");
 			s.Do("wait 0.5");
 			string list = s.Show();
-			Assert.Contains("Tablet", list + output);
 			Assert.Contains("Current Device (cannot restore to self)", list);
 			Assert.Contains("This device is registered.", list);
 			Assert.Equal(2, server.mState.Devices.Count(d => d.AccountId == bob));
@@ -201,9 +209,9 @@ public class ServerTests
 			s.Do("click Restore");
 			s.Do("click Confirm Yes");
 			s.Do("wait 5");
-			Assert.Equal(otherSave, PlayerPrefs.GetString("Profiles"));
+			Assert.Equal(firstSave, PlayerPrefs.GetString("Profiles"));
 			Assert.Contains("load: Splash", output.ToString());
-			Assert.Single(server.mState.ClearQueue, q => q.MemberDeviceId == 500);
+			Assert.Single(server.mState.ClearQueue);
 		}
 	}
 
@@ -213,10 +221,11 @@ public class ServerTests
 		using (GameServer server = StartServer())
 		{
 			int bob = server.Register("bob", "pw");
+			Play("Logo", Profiles_(0), new StringWriter());
 			server.mState.Devices.Add(new GameServer.MemberDevice { Id = 500, AccountId = bob, DeviceID = SystemInfo.deviceUniqueIdentifier });
 			server.mState.ClearQueue.Add(new GameServer.ClearRequest { Id = 600, MemberDeviceId = 500 });
 
-			Play("Logo", Profiles_(0), new StringWriter());
+			new PlayerSession(Engine.DataDir, new StringWriter()).Do("wait 4");   // the device's next start
 			Assert.Equal(Profiles.mEmptyProfileXML, PlayerPrefs.GetString("Profiles"));
 			Assert.Empty(server.mState.ClearQueue);
 		}
@@ -233,7 +242,27 @@ public class ServerTests
 		s.Do("click Sign In");
 		SignIn(s, "bob", "pw");
 		Assert.Equal(0, Profiles.GetUserID());
+		Assert.Contains("An unknown error occurred", s.Show());
+
+		Application.LoadLevel("DeviceData");
+		s.Do("wait 4");
+		s.Do("click Sign In");
+		SignIn(s, "bob", "pw");
+		Assert.Contains("An unknown error occurred", s.Show());
 		Assert.DoesNotContain("exception", output.ToString());
+	}
+
+	[Fact]
+	public void MapVisit_OfABuildThatIsNotGenuine_EndsTheGame()
+	{
+		using (GameServer server = StartServer())
+		{
+			PlayerSession s = Play("Logo", Profiles_(0), new StringWriter());
+			Application.mGenuine = false;
+			Application.LoadLevel("MissionMap");
+			s.Do("wait 4");
+			Assert.True(s.Quit);
+		}
 	}
 
 	[Fact]

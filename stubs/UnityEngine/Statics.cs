@@ -16,10 +16,12 @@ namespace UnityEngine
 	{
 		internal static List<string> mOpenedURLs = new List<string>();
 		internal static bool mQuit;
-		internal static void Reset() { mOpenedURLs.Clear(); mQuit = false; }
+		// An unaltered build is genuine; only a test's own call says otherwise.
+		internal static bool mGenuine = true;
+		internal static void Reset() { mOpenedURLs.Clear(); mQuit = false; mGenuine = true; }
 
 		public static bool isEditor { get { return false; } }
-		public static bool genuine { get { return true; } }
+		public static bool genuine { get { return mGenuine; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		// The named scene is built at the end of the frame.
 		public static void LoadLevel(string name) { Engine.PendingLevel = name; }
@@ -51,7 +53,16 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Player"; } }
-		public static string deviceUniqueIdentifier { get { return "0123456789abcdef0123456789abcdef"; } }
+		// Each data folder is a device: its id is made once and kept in the folder.
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				string file = System.IO.Path.Combine(Engine.DataDir, "deviceid.txt");
+				if (!System.IO.File.Exists(file)) System.IO.File.WriteAllText(file, System.Guid.NewGuid().ToString("N"));
+				return System.IO.File.ReadAllText(file);
+			}
+		}
 		public static string operatingSystem { get { return "Android OS 4.0.4"; } }
 		public static bool supportsAccelerometer { get { return true; } }
 	}
