@@ -138,7 +138,7 @@ public class AddInsTile : MonoBehaviour
                 break;
         }
         m_Title.text = AddInsWindow.GetItemTitle(m_AddInType);
-        m_Price.text = "$" + Price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+        m_Price.text = Price.ToString("C");
         ApplySelection(false);
     }
 

@@ -256,6 +256,7 @@ public class AddInsTileWindow : MonoBehaviour
 		SharedCode.AddIns.Load();
 
 		UpdateItemPositions();
+		RefreshCounts();
 	}
 	
 	
@@ -263,6 +264,8 @@ public class AddInsTileWindow : MonoBehaviour
 
     public void RefreshCounts()
     {
+        foreach (AddInsTile tile in m_AddInsTiles)
+            tile.UpdateStatus();
     }
     
     public static void IncrementSelection(int x, int y)

@@ -29,7 +29,12 @@ public static class AppGlobal
 
 	public static string VersionMessage
 	{
-		get { return "Version " + mVersion; }
+		get
+		{
+			if (!string.IsNullOrEmpty(mMaxVersion) && mMaxVersion != mVersion)
+				return "Version " + mVersion + " (" + mMaxVersion + " available)";
+			return "Version " + mVersion;
+		}
 	}
 
 	/// <summary>

@@ -232,6 +232,42 @@ public class ServerTests
 	}
 
 	[Fact]
+	public void AddInsPage_OpenedRightAfterTheServersCopyArrives_ShowsItsCounts()
+	{
+		using (GameServer server = StartServer())
+		{
+			PlayerSession s = Play("Logo", Profiles_(0), new StringWriter());
+			SharedCode.AddIns.Load(true);
+			server.mState.Data[SystemInfo.deviceUniqueIdentifier] = new GameServer.DeviceData { AddIns = "<AddIns gold_10k=\"2\" advanced_stacking=\"1\" />" };
+			Application.LoadLevel("MissionMap");
+			foreach (string command in new[] { "wait 4", "click Shop", "wait 3", "click ADD-INS", "wait 1" })
+				s.Do(command);
+			string shown = s.Show();
+			Assert.Contains("x 2\nBuy\nUse", shown);
+			Assert.Contains("Active", shown);
+		}
+	}
+
+	[Fact]
+	public void SavedGames_NamesTheNewerVersion_WhenTheServerKnowsOne()
+	{
+		using (GameServer server = StartServer())
+		{
+			server.mState.AppVersion = "1.1";
+			PlayerSession s = Play("Logo", Profiles_(0), new StringWriter());
+			Application.LoadLevel("SavedGames");
+			s.Do("wait 4");
+			Assert.Contains("Version 1.0 (1.1 available)", s.Show());
+
+			server.mState.AppVersion = AppGlobal.mVersion;
+			s = Play("Logo", Profiles_(0), new StringWriter());
+			Application.LoadLevel("SavedGames");
+			s.Do("wait 4");
+			Assert.Contains("Version 1.0\n", s.Show());
+		}
+	}
+
+	[Fact]
 	public void WithoutTheServer_TheScreensReportTheFailure()
 	{
 		PointAt("http://127.0.0.1:" + GameServer.FreePort());
