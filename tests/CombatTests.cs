@@ -21,6 +21,7 @@ public class CombatTests
 		SaveSlots.mCurrentDifficulty = SaveSlots.Difficulty.Easy;
 		MissionSpawnManager.mCurrentMission = mission;
 		MissionMap.mSelectedMission = mission;
+		SpriteBase.ResetStatic();   // a fresh program: no sprites of the last test's mission
 		PlayerSession session = new PlayerSession(data, new StringWriter(), "GlobalMission");
 		session.Do("wait 3");
 		session.Do("click Play");
@@ -214,7 +215,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void BossTakesDamageItsHealthBarFallsAndItExplodes()
+	public void BossIsImmuneWhileItsPartsLive_ThenTakesDamage_ItsHealthBarFallsAndItExplodes()
 	{
 		PlayerSession s = Mission(MissionMap.Missions.Mission6);
 		s.Do("wait 4");
@@ -225,7 +226,18 @@ public class CombatTests
 		SpriteBase sprite = boss.GetComponent<SpriteBase>();
 		Ship.m_Transform.position = new Vector3(Ship.m_Transform.position.x, sprite.m_Transform.position.y, 0);
 		Equip(WT.Warhead_Cannon_Standard, 5);
-		HoldFire(s, 3);
+		// immune while a part of it lives; the parts die to the shots
+		Assert.Equal(2, boss.ActiveChildren);
+		Mouse(s, Screen(Ship.m_Transform.position), "down");
+		for (int i = 0; i < 50 && boss.ActiveChildren > 0; i++)
+		{
+			Assert.Equal(sprite.m_MaxHealth, sprite.m_Health);
+			s.Do("wait 0.2");
+		}
+		Assert.Equal(0, boss.ActiveChildren);
+		s.Do("wait 3");
+		Mouse(s, Screen(Ship.m_Transform.position), "up");
+		Assert.True(sprite.m_Health < sprite.m_MaxHealth);
 		Assert.InRange(bosses.TotalCurrentBossHealthPercentage, 0.01f, 0.99f);
 		Assert.True(PlayerHUD3D.mSelf.m_BossHealthMeter.transform.localScale.x < 1f);
 		// the last hit

@@ -170,6 +170,13 @@ static class GlobalMissionScene
 		bossShip.m_AnimationClipSequence = new[] { clip };
 		Kit.Add<EnemyPrimaryWeaponController>(ship).m_ShotGap = 1f;
 		Pool(Kit.Obj("BossGun", ship), ProjectilePrefab("BossShot", "EnemyWeapon", 15), 6, new Vector3(-0.3f, 0, 0));
+		// two parts behind the boss (shots pass through it while it is immune, until both are destroyed)
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject part = Kit.Obj("BossPart" + i, ship, 1.2f, i * 1.2f - 0.6f);
+			Sprite(part, "EnemyBoss", 40, 10, 50).m_TreatAsParent = true;
+			Kit.Add<EnemyShip>(part).m_ShipDirection = Vector3.zero;
+		}
 
 		GameObject go = Kit.Prefab("BossManager");
 		go.transform.position = new Vector3(10, 0, 0);

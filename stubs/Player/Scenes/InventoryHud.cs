@@ -362,7 +362,7 @@ public static class InventoryHud
 			Holdable("Tilt", controlsObject, 3.5f, 6.5f, "Tilt"),
 		};
 		controls.m_DescriptionText = Kit.Text("Controls Description", controlsObject, "", 1, 4);
-		controls.m_SensitivityScrollbar = Scroll("Move Speed", controlsObject, 1, 1, 6, 0.6f, true, "Move Speed Less", "Move Speed More");
+		controls.m_SensitivityScrollbar = Scroll("Move Speed", controlsObject, 1, 1, 6, 0.6f, true);
 		controls.m_SensitivityText = Kit.Text("Move Speed Value", controlsObject, "", 5.5f, 1);
 		controls.m_Orientation_Text = Kit.Text("Tilt Center", controlsObject, "", -2, -1.5f);
 		controls.m_OrientationCaption_Text = Kit.Text("Tilt Caption", controlsObject, "", -2, -2.3f);
@@ -380,9 +380,9 @@ public static class InventoryHud
 		Clickable3DCheckbox[] captions = Pair("Damage Captions", optionsObject, -3, 3.5f, "On", "Off");
 		options.m_DamageCaption_On = captions[0];
 		options.m_DamageCaption_Off = captions[1];
-		options.m_MusicVolume = Scroll("Music Volume", optionsObject, 1, 1.5f, 6, 0.6f, true, "Music Volume Less", "Music Volume More");
+		options.m_MusicVolume = Scroll("Music Volume", optionsObject, 1, 1.5f, 6, 0.6f, true);
 		options.m_MusicVolumeValue = Kit.Text("Music Volume Value", optionsObject, "", 5.5f, 1.5f);
-		options.m_SoundVolume = Scroll("Sound Volume", optionsObject, 1, 0, 6, 0.6f, true, "Sound Volume Less", "Sound Volume More");
+		options.m_SoundVolume = Scroll("Sound Volume", optionsObject, 1, 0, 6, 0.6f, true);
 		options.m_SoundVolumeValue = Kit.Text("Sound Volume Value", optionsObject, "", 5.5f, 0);
 
 		GameObject graphicsObject = Kit.Obj("Graphics Page", page);

@@ -24,6 +24,8 @@ static class LogoScene
 
 		GameObject ticker = Kit.Obj("TickerTape");
 		GameObject placeHolder = Kit.Quad("TickerTapePlaceHolder", ticker, 0, -9, 0, 20, 1);
-		Kit.Add<TickerTape>(ticker).m_TickerTapePlaceHolder = placeHolder.GetComponent<MeshRenderer>();
+		TickerTape tape = Kit.Add<TickerTape>(ticker);
+		tape.m_TickerTapePlaceHolder = placeHolder.GetComponent<MeshRenderer>();
+		tape.m_ScrollSpeed = 200;   // pixels per second: across the 1024 pixels of the screen in about 5 s
 	}
 }

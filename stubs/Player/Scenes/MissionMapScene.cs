@@ -96,6 +96,7 @@ static class MissionMapScene
 		GameObject rating = Kit.Obj("Rating Prompt", null, 0, 0, -3);
 		RatingPrompt ratingPrompt = Kit.Add<RatingPrompt>(rating);
 		ratingPrompt.m_Caption = Kit.Text("Rating Caption", rating, "", 0, 2);
+		ratingPrompt.m_RatingURL = "https://store.example/app";   // placeholder for the store page
 		ratingPrompt.m_ButtonRate = ProfilesScene.Button("Rate", rating, -3, -6, "Rate");
 		ratingPrompt.m_ButtonNoThanks = ProfilesScene.Button("No Thanks", rating, 3, -6, "No Thanks");
 	}

@@ -23,9 +23,9 @@ static class SavedGamesScene
 		slots.m_DetailsLeft = Kit.Text("DetailsLeft", slots.m_DetailsBox, "", -2, 0);
 		slots.m_DetailsRight = Kit.Text("DetailsRight", slots.m_DetailsBox, "", 2, 0);
 		slots.m_ButtonBack = ProfilesScene.Button("Back", screen, -6, -4, "Back");
-		slots.m_ButtonLoad = ProfilesScene.Button("Load", screen, 0, -4, "Load");
-		slots.m_ButtonDelete = ProfilesScene.Button("Delete", screen, 4, -4, "Delete");
-		slots.m_ButtonChangeDifficulty = ProfilesScene.Button("ChangeDifficulty", screen, 8, -4, "Change Difficulty");
+		slots.m_ButtonLoad = ProfilesScene.Button("Load", slots.m_DetailsBox, -4, -6, "Load");
+		slots.m_ButtonDelete = ProfilesScene.Button("Delete", slots.m_DetailsBox, 0, -6, "Delete");
+		slots.m_ButtonChangeDifficulty = ProfilesScene.Button("ChangeDifficulty", slots.m_DetailsBox, 4, -6, "Change Difficulty");
 
 		DifficultyBar(-2, -6);
 
