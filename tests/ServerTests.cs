@@ -60,8 +60,10 @@ public class ServerTests
 		return Engine.Objects.Find(go => go.name == name && go.activeInHierarchy);
 	}
 
+	/// <summary>Opens the screen's sign-in dialog and signs in with name and password.</summary>
 	static void SignIn(PlayerSession s, string name, string password)
 	{
+		s.Do("click Sign In");
 		s.Do("click Member Name");
 		s.Do("type " + name);
 		s.Do("click Password");
@@ -103,7 +105,6 @@ public class ServerTests
 			s.Do(FormattableString.Invariant($"mouse {knob.x} {end.y} up"));
 			Assert.Contains("low6", s.Show());
 
-			s.Do("click Sign In");
 			SignIn(s, "bob", "nope");
 			Assert.Contains("Invalid member name or password.", s.Show());
 			Assert.Equal(0, Profiles.GetUserID());
@@ -188,7 +189,6 @@ public class ServerTests
 			Assert.Equal(2, firstSave.Split("<SaveGame ").Length - 1);
 			Application.LoadLevel("DeviceData");
 			s.Do("wait 4");
-			s.Do("click Sign In");
 			SignIn(s, "bob", "pw");
 			s.Do("click Register Device");
 			s.Do("wait 0.5");
@@ -197,7 +197,6 @@ public class ServerTests
 			StringWriter output = new StringWriter();
 			s = Play("DeviceData", Profiles_(0), output);
 			Assert.Contains("This device has not been registered.", s.Show());
-			s.Do("click Sign In");
 			SignIn(s, "bob", "pw");
 			s.Do("click Register Device");
 			s.Do("wait 0.5");
@@ -275,14 +274,12 @@ public class ServerTests
 		PlayerSession s = Play("Leaderboard", Profiles_(0), output);
 		Assert.Contains("Failed to download leaderboard statistics.", s.Show());
 
-		s.Do("click Sign In");
 		SignIn(s, "bob", "pw");
 		Assert.Equal(0, Profiles.GetUserID());
 		Assert.Contains("An unknown error occurred", s.Show());
 
 		Application.LoadLevel("DeviceData");
 		s.Do("wait 4");
-		s.Do("click Sign In");
 		SignIn(s, "bob", "pw");
 		Assert.Contains("An unknown error occurred", s.Show());
 		Assert.DoesNotContain("exception", output.ToString());
