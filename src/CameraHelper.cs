@@ -44,9 +44,9 @@ public class CameraHelper : MonoBehaviour
 		// m_Clipping shrinks the rectangle inward on every side; positive values make the playable
 		// area smaller than the screen.
 		mScreenBounds3D = new SharedCode.Rectangle3D(mCorners3D[(int)CameraHelper.Corner.TopLeft].x + m_Clipping.x,
-												   mCorners3D[(int)CameraHelper.Corner.TopLeft].y + m_Clipping.y,
+												   mCorners3D[(int)CameraHelper.Corner.TopLeft].y - m_Clipping.y,
 												   mCorners3D[(int)CameraHelper.Corner.BottomRight].x - m_Clipping.x,
-												   mCorners3D[(int)CameraHelper.Corner.BottomRight].y - m_Clipping.y);
+												   mCorners3D[(int)CameraHelper.Corner.BottomRight].y + m_Clipping.y);
 	}
 
 	/// <summary>
