@@ -47,6 +47,10 @@ public class EnemyBurstChildController : MonoBehaviour
 	
 	private void m_SpriteBase_OnSpriteSpawn (SpriteBase sender)
 	{
+		if(m_TargetType == TargetType.LayerName)
+		{
+			m_Target = null;
+		}
 		ResetAll();
 	}
 	
@@ -78,7 +82,7 @@ public class EnemyBurstChildController : MonoBehaviour
 	
 	private void Update() 
 	{ 
-		if(m_Target == null)
+		if(m_Target == null || (m_TargetType == TargetType.LayerName && m_Target.active == false))
 		{
 			FindNextTarget();	
 		}
