@@ -80,6 +80,7 @@ public class EnemyManager : MonoBehaviour {
         Vector3 newPos = m_Transform.position;
         newPos.x = CameraHelper.mScreenBounds3D.m_Right + 1;
         m_Transform.position = newPos;
+        m_MeshRenderer.enabled = true;
         m_MeshBounds = m_MeshRenderer.bounds;
         m_MeshRenderer.enabled = false;
     }
