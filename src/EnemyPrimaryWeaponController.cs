@@ -128,7 +128,7 @@ public class EnemyPrimaryWeaponController : MonoBehaviour
 	{
 		// Self-detonation: once the player is within the proximity, every enabled manager bursts a
 		// full 360-degree ring of its total weapon count.
-		if ((m_PrimaryWeaponAction == ProjectileAction.SpreadDetonate) &&
+		if ((m_PrimaryWeaponAction == ProjectileAction.SpreadDetonate) && (PlayerShip.mSelf != null) &&
 		    (GetDistanceFromTarget(PlayerShip.mSelf.m_Transform) <= m_DetonateProximity))
 		{
 			if (m_PrimaryWeapons != null)
@@ -244,6 +244,14 @@ public class EnemyPrimaryWeaponController : MonoBehaviour
 	{
 		if (m_PrimaryWeapons != null)
 		{
+			if (m_PrimaryWeaponAction == ProjectileAction.ForwardAlternate ||
+			    m_PrimaryWeaponAction == ProjectileAction.ProjectileManagerForwardAlternate)
+			{
+				for (int n = 0; n < m_PrimaryWeapons.Length && !m_PrimaryWeapons[m_CurrentAlternateIndex].enabled; n++)
+				{
+					m_CurrentAlternateIndex = (m_CurrentAlternateIndex + 1) % m_PrimaryWeapons.Length;
+				}
+			}
 			for (int i = 0; i < m_PrimaryWeapons.Length; i++)
 			{
 				if (m_PrimaryWeapons[i].enabled)
@@ -308,11 +316,14 @@ public class EnemyPrimaryWeaponController : MonoBehaviour
 								m_InvokedShotsPending--;
 		                        break;
 						case ProjectileAction.SpreadAimed:
+		                        if (PlayerShip.mSelf != null)
+		                        {
 		                        m_PrimaryWeapons[i].SpawnSpread(
 		                            ((PlayerShip.mSelf.transform.position - m_PrimaryWeapons[i].m_Transform.position).
                                 	normalized * m_WeaponSpeed),
 		                            m_SpreadAngle, m_ShotsPerSpread,
 		                            m_PrimaryWeapons[i].m_Transform.position);
+		                        }
 								m_InvokedShotsPending--;
 		                        break;
 						case ProjectileAction.ForwardAlternate:
