@@ -71,7 +71,7 @@ public class EnemySeekAndDodge : MonoBehaviour
 		if(m_Target != null && m_Target.active)
 		{
 			// The dodge waits until any shots still queued on the primary weapon have gone out.
-			if(m_EnemyShip.m_PrimaryWeapon.InvokedShotsPending <= 0 && m_DodgeStarted > 0.00f)
+			if((m_EnemyShip.m_PrimaryWeapon == null || m_EnemyShip.m_PrimaryWeapon.InvokedShotsPending <= 0) && m_DodgeStarted > 0.00f)
 			{
 				if(m_DodgeStarted + m_DodgeDuration > LevelManager.mSceneInfo.m_Time)
 				{
@@ -95,7 +95,7 @@ public class EnemySeekAndDodge : MonoBehaviour
 															  m_Target.m_Transform, 
 															  m_TurnSpeed);
 				
-				if(m_EnemyShip.m_PrimaryWeapon.InvokedShotsPending > 0)
+				if(m_EnemyShip.m_PrimaryWeapon != null && m_EnemyShip.m_PrimaryWeapon.InvokedShotsPending > 0)
 				{
 					// Shots still pending restart the dodge clock, so the dodge time counts from
 					// the last queued shot.
