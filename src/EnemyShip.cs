@@ -173,6 +173,7 @@ public class EnemyShip : MonoBehaviour
     }
     public void SpawnLocal(Vector3 localPosition, float spawnDelay)
     {
+        AttachEvents();
         m_SpriteBase.m_Available = false;
         m_SpriteBase.m_Transform.localPosition = localPosition;
         if (spawnDelay > 0f)
