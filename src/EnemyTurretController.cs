@@ -182,7 +182,7 @@ public class EnemyTurretController : MonoBehaviour
 	// Update is called once per frame
 	void Update () {
         // While no target is held the turret neither turns nor fires; it only searches.
-        if (m_Target == null) {
+        if (m_Target == null || (m_TargetType == TargetType.LayerName && !m_Target.gameObject.active)) {
             FindNextTarget();
         } else if (m_SpriteBase.m_HasEnteredScreen) {
             Vector3 angles = m_Transform.eulerAngles;
@@ -286,6 +286,11 @@ public class EnemyTurretController : MonoBehaviour
 
     public void FireOneShot() {
         if (m_PrimaryWeapons != null) {
+            if (m_ProjectileAction == ProjectileAction.ForwardAlternate) {
+                for (int n = 0; n < m_PrimaryWeapons.Length && !m_PrimaryWeapons[m_CurrentAlternateIndex].enabled; n++) {
+                    m_CurrentAlternateIndex = (m_CurrentAlternateIndex + 1) % m_PrimaryWeapons.Length;
+                }
+            }
             for (int i = 0; i < m_PrimaryWeapons.Length; i++) {
                 if (m_PrimaryWeapons[i].enabled) {
                     switch (m_ProjectileAction) {
