@@ -48,7 +48,7 @@ public class HealthMeter : MonoBehaviour {
 		// top.
 		rendererCenter = Camera.allCameras[0].WorldToScreenPoint(rendererCenter);
 		// Width is truncated to whole pixels.
-		m_MeterRect = new Rect(rendererCenter.x, rendererCenter.y, (int)(m_barWidthPercent * m_SpriteBase.m_Health), m_MeterSize.y);
+		m_MeterRect = new Rect(rendererCenter.x, Screen.height - rendererCenter.y, (int)(m_barWidthPercent * m_SpriteBase.m_Health), m_MeterSize.y);
 	}
 	
 	
