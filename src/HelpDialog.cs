@@ -36,7 +36,7 @@ public class HelpDialog : MonoBehaviour {
     {
         // Every clickable child, buttons included, is switched to the camera named by the tag so
         // its hit tests use that camera.
-        Clickable3DObject[] objs = this.gameObject.GetComponentsInChildren<Clickable3DObject>();
+        Clickable3DObject[] objs = this.gameObject.GetComponentsInChildren<Clickable3DObject>(true);
         Debug.Log(objs.Length);
         foreach (Clickable3DObject obj in objs)
         {

@@ -45,18 +45,19 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
 
-		public T[] GetComponentsInChildren<T>() where T : Component
+		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
 			List<T> found = new List<T>();
-			CollectInChildren(transform, found);
+			CollectInChildren(transform, found, includeInactive);
 			return found.ToArray();
 		}
 
-		static void CollectInChildren<T>(Transform t, List<T> found) where T : Component
+		static void CollectInChildren<T>(Transform t, List<T> found, bool includeInactive) where T : Component
 		{
-			if (!t.m_GameObject.activeInHierarchy) return;
+			if (!includeInactive && !t.m_GameObject.activeInHierarchy) return;
 			foreach (Component c in t.m_GameObject.m_Components) if (c is T && !c.m_Destroyed) found.Add((T)c);
-			foreach (Transform child in t.m_Children) CollectInChildren(child, found);
+			foreach (Transform child in t.m_Children) CollectInChildren(child, found, includeInactive);
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }

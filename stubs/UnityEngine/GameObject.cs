@@ -85,6 +85,7 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public T GetComponentInChildren<T>() where T : Component { return (T)m_Transform.GetComponentInChildren(typeof(T)); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return m_Transform.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_Transform.GetComponentsInChildren<T>(includeInactive); }
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
