@@ -100,7 +100,7 @@ public class InputField : MonoBehaviour
 				}
 				else if ((c == '\n') || (c == '\r')) // enter/return
 				{
-					SendComplete(m_InputTarget.text);
+					SendComplete(m_Value);
 					Hide();
 				}
 				else if (!IsCharIgnored(c) && (m_InputTarget.text.Length < m_MaxLength))
@@ -145,7 +145,10 @@ public class InputField : MonoBehaviour
 	{
 		UpdateValue(text);
 		// In password mode listeners get the masked form, so "abc" arrives as "***".
-		InputComplete(this, ApplyPassword(m_Value));
+		if (InputComplete != null)
+		{
+			InputComplete(this, ApplyPassword(m_Value));
+		}
 	}
 
 	private string ApplyPassword(string value)
