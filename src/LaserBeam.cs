@@ -102,7 +102,12 @@ public class LaserBeam : MonoBehaviour
 
     private void Destroy()
     {
-        mLaserBeams.Clear();
+        mLaserBeams.Remove(this);
+    }
+
+    private void OnDestroy()
+    {
+        Destroy();
     }
 
 	public void ComputeHitLayerMask()
