@@ -138,6 +138,8 @@ public class MissionMenu : MonoBehaviour
             m_Restart.SetMaterial(false);
             m_Checkpoint.SetMaterial(false);
             m_Exit.SetMaterial(false);
+            m_Restart.enabled = true;
+            m_Exit.enabled = true;
 
 	        m_Restart_Text.renderer.material.color = Color.white;
             m_Checkpoint_Text.renderer.material.color = Color.white;
