@@ -43,6 +43,10 @@ public class MusicController : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
+		if(mSelf != null && mSelf != this)
+		{
+			Destroy(mSelf.gameObject);
+		}
 		mSelf = this;
 		DontDestroyOnLoad(mSelf.gameObject);
 
@@ -120,8 +124,8 @@ public class MusicController : MonoBehaviour
 			switch(clip)
 			{
 				case Clip.IntroSong:
-					// Play resets volume to the limit, which is why StartFadeIn sets state first
-					// and only zeroes volume when no fade is running.
+					// Play resets volume to the limit; StartFadeIn puts its start volume back
+					// afterwards.
 					mSelf.audio.volume = mInitialVolume;
 					mSelf.audio.clip = mSelf.m_AudioClips[(int)clip];
 					break;
@@ -177,14 +181,12 @@ public class MusicController : MonoBehaviour
 
 		// Starting from rest begins at silence; during a running fade the volume carries on from
 		// where it is.
-		if(mSelf.m_State == State.None)
-		{
-			mSelf.audio.volume = 0;
-		}
+		float startVolume = (mSelf.m_State == State.None) ? 0 : mSelf.audio.volume;
 		mSelf.m_State = State.FadingIn;
 		mSelf.m_FadeSpeed = fadeSpeed;
 		
 		Play(clip, true);
+		mSelf.audio.volume = startVolume;
 	}
 	
 	// Only applies to MusicController instances that have awoken
