@@ -44,13 +44,16 @@ public class Planet : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the planet back at its start pose, but the entered-screen and kill flags are not
-	/// cleared.
+	/// Puts the planet back at its start pose and drops any pending hide, but the entered-screen
+	/// flag is not cleared.
 	/// </summary>
 	public void ResetPlanet()
 	{
 		m_LocalTransform.position = m_InitialPosition;
 		m_LocalTransform.localRotation = m_InitialRotation;
+
+		CancelInvoke("Hide");
+		m_KillTriggered = false;
 
 		ToggleVisibilty(true);
 	}
