@@ -77,7 +77,7 @@ public class ScrollingBackground : MonoBehaviour
         // Triggers once the panel's left edge is a full panel width left of the parent.
         if (trans.position.x <= m_Transform.position.x - (bnds.max.x - bnds.min.x))
         {
-            float latestX = 0;
+            float latestX = float.MinValue;
 
             for (int i = 0; i < m_Panels.Length; i++)
             {
