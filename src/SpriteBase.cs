@@ -81,6 +81,7 @@ public class SpriteBase : MonoBehaviour {
     [HideInInspector]
     public int m_KillAfterScreenBoundsExists;
     private int m_TimesExitedScreenSinceSpawn;
+    private bool m_ExitCountPending; // set while in screen, cleared once the following exit is counted
 	private float m_MaxEnterlessLifetime = 5f;		
 	[HideInInspector]
 	public Transform m_Transform;
@@ -367,9 +368,10 @@ public class SpriteBase : MonoBehaviour {
 		}
 		if (m_ColliderEnabled) {
             bool notInScreenBounds = NotInScreenBounds;
-            // An exit is counted only while the sprite was marked in-screen and has been outside
+            // An exit is counted only after the sprite was in-screen and has been outside
             // for at least half a second.
-            if (m_CurrentlyInScreen && notInScreenBounds && TimeOutOfBounds >= 0.5f) {
+            if (m_ExitCountPending && notInScreenBounds && TimeOutOfBounds >= 0.5f) {
+                m_ExitCountPending = false;
                 m_TimesExitedScreenSinceSpawn++;
                 // m_KillAfterScreenBoundsExists of 0 disables this limit.
                 if (m_KillAfterScreenBoundsExists > 0 && m_TimesExitedScreenSinceSpawn >= m_KillAfterScreenBoundsExists) {
@@ -382,6 +384,9 @@ public class SpriteBase : MonoBehaviour {
                 OnSpriteEnteredScreen(this);
             }
             m_CurrentlyInScreen = !notInScreenBounds;
+            if (m_CurrentlyInScreen) {
+                m_ExitCountPending = true;
+            }
 			if (!m_CurrentlyInScreen) {
 				// A player shot that leaves the screen before ever entering it is recycled at
 				// once.
@@ -776,6 +781,7 @@ public class SpriteBase : MonoBehaviour {
 		}
 		m_KilledByDamage = false;
 		m_TimesExitedScreenSinceSpawn = 0;
+		m_ExitCountPending = false;
 		m_Detonating = false;
 		m_Available = false;
 		m_DelayedKillInvoked = false;
