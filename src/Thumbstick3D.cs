@@ -291,7 +291,7 @@ public class Thumbstick3D : MonoBehaviour {
 			// calculate the intensity minus the dead zone
 			intensity = (Vector3.Distance(m_ScreenCenter, screenPosition) - m_RadiusDeadZone) / (m_RadiusInScreenSpace - m_RadiusDeadZone);
 		}
-		else if(intensity < m_RadiusDeadZone){
+		else{
 			// calculate the intensity, inclusive of the dead zone
 			intensity = Vector3.Distance(m_ScreenCenter, screenPosition) / m_RadiusInScreenSpace;
 		}
