@@ -129,6 +129,10 @@ public class WayPointController : MonoBehaviour
 		// Runs after the start index is chosen, because the style it applies depends on that index
 		// and can replace move speed, movement style and direction multiplier before the first
 		// target is picked.
+		if(m_FirstSpawn)
+		{
+			m_SpawnRotation = m_SpriteBase.m_Transform.rotation;
+		}
 		SetIndexedStyle(); //very important, may alter how current target is set etc for initial target
 		
 		m_WaypointCount = 0;
