@@ -30,6 +30,10 @@ public class TickerTape : MonoBehaviour
 
 	private void Awake()
 	{
+		if(mSelf != null && mSelf != this)
+		{
+			Destroy(mSelf.gameObject);
+		}
 		mSelf = this;
 		// Kept across scenes so the leaderboard is fetched once and keeps scrolling; SaveSlots
 		// turns it back on when it has been disabled.
