@@ -6,7 +6,7 @@ using Xunit;
 using AddInType = AddInsWindow.AddInType;
 
 /// <summary>
-/// Add-ins (issue 10): the rules of the inventory (counts per save slot, use, the server's copy,
+/// Add-ins: the rules of the inventory (counts per save slot, use, the server's copy,
 /// the signed validation reply), then the Add-Ins page jobs driven through the player.
 /// </summary>
 public class AddInsTests : IDisposable

@@ -1,4 +1,4 @@
-// Issue 8, in the mission: steering, cannons and kills, missiles, weapon-button items, gunners,
+// In the mission: steering, cannons and kills, missiles, weapon-button items, gunners,
 // pickups, the boss; then the rules these rest on (damage through shields and armour, pickup
 // effects, weapon stock and attributes, experience and levels).
 using System;

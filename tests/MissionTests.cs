@@ -7,7 +7,7 @@ using Missions = MissionMap.Missions;
 using RowType = MissionMapStarRow.RowType;
 
 /// <summary>
-/// A mission (issue 5): the jobs played through the player's GlobalMission scene, then the rules
+/// A mission: the jobs played through the player's GlobalMission scene, then the rules
 /// they rest on (spawn tables, order and delays, stars from the stats, checkpoint snapshots).
 /// </summary>
 public class MissionTests

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Profiles and saved games (issue 4): the jobs driven through the player (Splash → Profiles →
+/// Profiles and saved games: the jobs driven through the player (Splash → Profiles →
 /// SavedGames → MissionMap/TutorialMission), then the rules they rest on.
 /// </summary>
 public class ProfilesTests
