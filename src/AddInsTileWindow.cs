@@ -73,14 +73,14 @@ public class AddInsTileWindow : MonoBehaviour
         {
             for (int i = 0; i < m_WindowItemOrderIndexes.Count; i++)
             {
-                int ttNum = (int)m_WindowItemOrderIndexes[i].m_Type;
+                int typeIndex = (int)m_WindowItemOrderIndexes[i].m_Type;
 				
-				if(AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)ttNum))
+				if(AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)typeIndex))
 					continue;
 				
 				if(currentItemIndex == mSelectedItemIndex)
 				{
-					item = m_AddInsTiles[ttNum];
+					item = m_AddInsTiles[typeIndex];
 					return true;
 				}
 				
@@ -98,9 +98,9 @@ public class AddInsTileWindow : MonoBehaviour
         {
             for (int i = 0; i < m_WindowItemOrderIndexes.Count; i++)
             {
-                int ttNum = (int)m_WindowItemOrderIndexes[i].m_Type;
+                int typeIndex = (int)m_WindowItemOrderIndexes[i].m_Type;
 				
-				if(AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)ttNum))
+				if(AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)typeIndex))
 					continue;
 				
 				itemsCount++;	
@@ -183,22 +183,22 @@ public class AddInsTileWindow : MonoBehaviour
 		
 		for (int i = 0; i < m_WindowItemOrderIndexes.Count; i++)
         {
-            int ttNum = (int)m_WindowItemOrderIndexes[i].m_Type;
+            int typeIndex = (int)m_WindowItemOrderIndexes[i].m_Type;
 			
-			if(AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)ttNum))
+			if(AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)typeIndex))
 				continue;
 			
 			// Set position of the item
-			m_AddInsTiles[ttNum].m_Transform.position = itemPos;
+			m_AddInsTiles[typeIndex].m_Transform.position = itemPos;
 			
 			// Update position for the next item
-			itemPos.x += m_AddInsTiles[ttNum].m_BackgroundMesh.bounds.size.x * itemSpacing;
+			itemPos.x += m_AddInsTiles[typeIndex].m_BackgroundMesh.bounds.size.x * itemSpacing;
 			
 			colIndex++;
 			if (colIndex >= maxItemsPerRow)
 			{
 				colIndex = 0;
-				itemPos.y -= m_AddInsTiles[ttNum].m_BackgroundMesh.bounds.size.y * itemSpacing;
+				itemPos.y -= m_AddInsTiles[typeIndex].m_BackgroundMesh.bounds.size.y * itemSpacing;
 				itemPos.x = InitialItemPosition.x;
 			}
 		}
@@ -212,11 +212,11 @@ public class AddInsTileWindow : MonoBehaviour
 		
 		for(int i=0; i < m_AddInsTiles.Length; i++)
 		{
-			bool b = true;
+			bool isVisible = true;
 			
 			// Determine if the item is hidden
 			if(AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)i))
-				b = false;
+				isVisible = false;
 
             // Hide any items that aren't included in the app store inventory
             if (AppGlobal.mBillingMethod == AddInsOverlay.BillingMethod.Amazon)
@@ -234,14 +234,14 @@ public class AddInsTileWindow : MonoBehaviour
                         }
                     }
                     // Hide if no match was found
-                    if (!isAvailable) { b = false; }
+                    if (!isAvailable) { isVisible = false; }
                 }
-                else { b = false; /* Hide All */}
+                else { isVisible = false; /* Hide All */}
             }
 
-			m_AddInsTiles[i].gameObject.SetActive( b );
+			m_AddInsTiles[i].gameObject.SetActive( isVisible );
 			
-			if(b == true)
+			if(isVisible == true)
 				itemsHidden = false;
 		}
 		
@@ -346,12 +346,12 @@ public class AddInsTileWindow : MonoBehaviour
         {
             for (int i = 0; i < m_WindowItemOrderIndexes.Count; i++)
             {
-                int ttNum = (int)m_WindowItemOrderIndexes[i].m_Type;
+                int typeIndex = (int)m_WindowItemOrderIndexes[i].m_Type;
 
-                if (AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)ttNum))
+                if (AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)typeIndex))
                     continue;
 
-                m_AddInsTiles[ttNum].ApplySelection(currentItemIndex == mSelectedItemIndex);
+                m_AddInsTiles[typeIndex].ApplySelection(currentItemIndex == mSelectedItemIndex);
                 currentItemIndex++;
             }
         }

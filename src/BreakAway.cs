@@ -71,7 +71,7 @@ public class BreakAway : MonoBehaviour
 		}
 		if(m_BreakAwayStarted)
 		{
-			float amountRotated = SharedCode.RotateZToDirection(m_SpriteBase.m_Transform,m_BreakAwayDirection, m_TurnAwaySpeed);
+			float angleToTarget = SharedCode.RotateZToDirection(m_SpriteBase.m_Transform,m_BreakAwayDirection, m_TurnAwaySpeed);
 			// The speed follows the sprite's current z angle, so the path curves toward the
 			// break-away heading instead of snapping to it.
 			Vector3 newDirection = SharedCode.CalculateVelocity3DFromAngle(SharedCode.DegreesToRadians(m_SpriteBase.m_Transform.eulerAngles.z)) * m_BreakAwaySpeed;

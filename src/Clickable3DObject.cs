@@ -176,13 +176,13 @@ public class Clickable3DObject : MonoBehaviour
 						{
 							// With m_UpOnBoundsExit off, a release outside the button raises no up
 							// event, letting a player cancel by sliding off.
-							bool flag = m_UpOnBoundsExit || IsScreenPositionInBounds(m_LastDownPosition);
-							if (flag)
+							bool raiseMouseUp = m_UpOnBoundsExit || IsScreenPositionInBounds(m_LastDownPosition);
+							if (raiseMouseUp)
 							{
 								gameObject.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
 							}
 							SetMaterial(m_Pressed);
-							if (OnMouseUp != null && flag)
+							if (OnMouseUp != null && raiseMouseUp)
 								OnMouseUp(this, m_LastFingerID);
 						}
 						m_Pressed = false;
@@ -229,14 +229,14 @@ public class Clickable3DObject : MonoBehaviour
 
 						if (m_Pressed && (!Input.GetMouseButton(0)))
 						{
-							bool flag = m_UpOnBoundsExit || IsScreenPositionInBounds(m_LastDownPosition);
-							if (flag)
+							bool raiseMouseUp = m_UpOnBoundsExit || IsScreenPositionInBounds(m_LastDownPosition);
+							if (raiseMouseUp)
 							{
 								gameObject.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
 							}
 							m_Pressed = false;
 							SetMaterial(m_Pressed);
-							if (OnMouseUp != null && flag)
+							if (OnMouseUp != null && raiseMouseUp)
 								OnMouseUp(this, 0);
 						}
 					}

@@ -158,9 +158,9 @@ public class CompoundEnhancerWindow : MonoBehaviour
 	
 	public static void HideAll()
 	{
-		foreach (CompoundEnhancerWindow ulterWindow in mCompoundEnhancerWindows)
+		foreach (CompoundEnhancerWindow window in mCompoundEnhancerWindows)
 		{
-			ulterWindow.Hide();		
+			window.Hide();		
 		}
 	}
 	
@@ -168,9 +168,9 @@ public class CompoundEnhancerWindow : MonoBehaviour
 	public static bool IsAnyActive
 	{
 		get { 
-			foreach (CompoundEnhancerWindow ulterWindow in mCompoundEnhancerWindows)
+			foreach (CompoundEnhancerWindow window in mCompoundEnhancerWindows)
 			{
-				if (ulterWindow.gameObject.active == true)
+				if (window.gameObject.active == true)
 				{
 					return true;
 				}
@@ -183,11 +183,11 @@ public class CompoundEnhancerWindow : MonoBehaviour
 	public static CompoundEnhancerWindow ActiveWindow
 	{
 		get { 
-			foreach (CompoundEnhancerWindow ulterWindow in mCompoundEnhancerWindows)
+			foreach (CompoundEnhancerWindow window in mCompoundEnhancerWindows)
 			{
-				if (ulterWindow.gameObject.active == true)
+				if (window.gameObject.active == true)
 				{
-					return ulterWindow;
+					return window;
 				}
 			}
 			return null;

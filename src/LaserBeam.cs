@@ -349,9 +349,9 @@ public class LaserBeam : MonoBehaviour
 			m_RendererMaterial.SetTextureOffset("_NoiseTex", new Vector2(-Time.time * aniDir * m_ScrollSpeed, 0));
 			// PingPong runs from 0 to 1. With min 0.2 and max 0.5, the width swings between 0.1
 			// and 0.5.
-			float emitter = Mathf.PingPong(Time.time * m_PulseSpeed, 1f);
-			emitter = Mathf.Max(m_MinBeamWidth, emitter) * m_MaxBeamWidth;
-			m_LineRenderer.SetWidth(emitter, emitter);
+			float beamWidth = Mathf.PingPong(Time.time * m_PulseSpeed, 1f);
+			beamWidth = Mathf.Max(m_MinBeamWidth, beamWidth) * m_MaxBeamWidth;
+			m_LineRenderer.SetWidth(beamWidth, beamWidth);
 			m_LineRenderer.SetPosition(0, raySource);
             if (Physics.Raycast(raycastSource, rayDirection, out m_hitInfo, m_MaxBeamDistance, m_HitLayerMask))
 			{

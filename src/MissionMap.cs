@@ -869,11 +869,11 @@ public class MissionMap : MonoBehaviour
 			{
 				Vector3 v = MissionAnchor.mMissionAnchors[i].m_Foreground.transform.position;
 				v.z = 0;
-				float target = Vector3.Distance(Vector3.zero, v);
-				if(index == -1 ||  target < distance)
+				float anchorDistance = Vector3.Distance(Vector3.zero, v);
+				if(index == -1 ||  anchorDistance < distance)
 				{
 					index = i;
-					distance = target;
+					distance = anchorDistance;
 				}
 			}
 		}

@@ -38,7 +38,7 @@ public class PlayerHUD3D : MonoBehaviour
 	Vector3 m_BossHealthMeter_OriginalScale;
 	
 	public MeshRenderer m_DamageOverlay;
-	float m_DamageOverlayEnabled = 0;
+	float m_DamageOverlayShownTime = 0;
 	float m_DamageOverlayDuration = 0.05f;
 	
 	public AnimateVisibility m_NoExperienceSymbol;
@@ -169,7 +169,7 @@ public class PlayerHUD3D : MonoBehaviour
 		SetTimeText();
 		
 		// The overlay is shown for about 0.05 s after the last ShowDamage call.
-		if (mSelf.m_DamageOverlay.enabled && ((m_DamageOverlayEnabled + m_DamageOverlayDuration) < Time.time))
+		if (mSelf.m_DamageOverlay.enabled && ((m_DamageOverlayShownTime + m_DamageOverlayDuration) < Time.time))
 		{
 			mSelf.m_DamageOverlay.enabled = false;
 		}
@@ -177,7 +177,7 @@ public class PlayerHUD3D : MonoBehaviour
 	
 	public static void ShowDamage() 
 	{
-		mSelf.m_DamageOverlayEnabled = Time.time;
+		mSelf.m_DamageOverlayShownTime = Time.time;
 		mSelf.m_DamageOverlay.enabled = true;
 	}
 	

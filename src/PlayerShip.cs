@@ -1246,10 +1246,10 @@ public class PlayerShip : MonoBehaviour {
 		// partial. Each missile is 45 degrees apart, so 8 × 45 = 360 and the ring closes exactly;
 		// changing missilesPerShot without changing the step leaves a gap or overlap.
 		if(m_SpiralFireBlast.CountProjectilesAvailable() >= missilesPerShot) {
-			float amountOfMissiles = 45;
+			float degreesBetweenMissiles = 45;
 			Vector3 offset = m_Transform.position + new Vector3(-0.75f, 0, 0);
 			for(int i = 0; i < missilesPerShot; i++) {
-				Vector2 missileDirection = SharedCode.CalculateOffsetDestinationFromOriginByRotation(Vector2.zero, new Vector2(1, 0), i * amountOfMissiles) * missileSpeed;
+				Vector2 missileDirection = SharedCode.CalculateOffsetDestinationFromOriginByRotation(Vector2.zero, new Vector2(1, 0), i * degreesBetweenMissiles) * missileSpeed;
 				m_SpiralFireBlast.ForceSpawn(new Vector3(missileDirection.x, missileDirection.y, 0), offset);
 			}
 			

@@ -114,7 +114,7 @@ public class PlayerShipGunner : MonoBehaviour
         if (m_Target == null && SpriteBase.mAllSprites != null)
         {
             //Loop through all shootable enemies, and see which ones is closest
-            float minAngle = 0;
+            float minDistance = 0;
             for (int i = 0, s = SpriteBase.mAllSprites.Length; i < s; i++)
             {
                 if (SpriteBase.mAllSprites[i].m_HasEnteredScreen && SpriteBase.mAllSprites[i].m_IsShootableEnemy && SpriteBase.mAllSprites[i].active)
@@ -124,10 +124,10 @@ public class PlayerShipGunner : MonoBehaviour
                     float distance = Vector2.Distance(localV2, targetV2);
                     // Zero marks "no candidate yet", so a sprite at exactly zero distance does not
                     // hold the slot and a later sprite replaces it.
-                    if (minAngle == 0 || (minAngle > 0 && distance < minAngle))
+                    if (minDistance == 0 || (minDistance > 0 && distance < minDistance))
                     {
                         //Set the new min
-                        minAngle = distance;
+                        minDistance = distance;
                         m_Target = SpriteBase.mAllSprites[i];
                     }
                 }

@@ -504,11 +504,11 @@ public class SaveSlots : MonoBehaviour
             // GetSaveGameNodeForButtonIndex.
             if (profile != null && profile.ChildNodes.Count > i && profile.ChildNodes[i].Name == SaveGameKey)
             {
-                int saveID = SharedCode.GetAttributeValue_Int(profile.ChildNodes[i], "CaptionID");
+                int captionID = SharedCode.GetAttributeValue_Int(profile.ChildNodes[i], "CaptionID");
                 // Older saves without a CaptionID fall back to ID + 1 for their label.
-                if (saveID <= 0)
-                    saveID = SharedCode.GetAttributeValue_Int(profile.ChildNodes[i], "ID") + 1;
-                m_SaveSlots[i].m_Clickable3DObject.m_Text.text = "Save " + saveID;
+                if (captionID <= 0)
+                    captionID = SharedCode.GetAttributeValue_Int(profile.ChildNodes[i], "ID") + 1;
+                m_SaveSlots[i].m_Clickable3DObject.m_Text.text = "Save " + captionID;
             }
             else
             {

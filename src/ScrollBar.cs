@@ -269,13 +269,13 @@ public class ScrollBar : MonoBehaviour {
 			if ( m_LocalTransform != null ){
 				// The tiny extra offset pushes the position just past an exact step, so truncation
 				// in GetCountForPosition does not fall one count short from float error.
-				float smallnumbersofive = 0.001f;
+				float tinyOffset = 0.001f;
 				Vector3 tempPos = m_ScrollBarButton.m_Transform.position;
 				
 				switch(m_ScrollDirection)
 				{
 				case ScrollDirection.Vertical:					
-					tempPos.y = m_Top - ( m_scrollHeight  * percentage + smallnumbersofive);
+					tempPos.y = m_Top - ( m_scrollHeight  * percentage + tinyOffset);
 					if ( tempPos.y > m_Top ){
 						tempPos.y = m_Top;
 					}else if ( tempPos.y < m_Bottom ){
@@ -293,7 +293,7 @@ public class ScrollBar : MonoBehaviour {
 					}
 					break;
 				case ScrollDirection.Horizontal:					
-					tempPos.x = m_Left + m_scrollHeight  * percentage + smallnumbersofive;
+					tempPos.x = m_Left + m_scrollHeight  * percentage + tinyOffset;
 					if ( tempPos.x < m_Left ){
 						tempPos.x = m_Left;
 					}else if ( tempPos.x > m_Right ){

@@ -344,7 +344,7 @@ public class WayPointController : MonoBehaviour
 						case MovementStyle.MoveAndFaceImmediately:
 							//we don't want to rotate the sprite, just always  move towards a waypoint
 							
-							float sqrDist = SharedCode.CalculateDistance2D(m_CurrentTarget, m_SpriteBase.m_Transform.position);
+							float distance = SharedCode.CalculateDistance2D(m_CurrentTarget, m_SpriteBase.m_Transform.position);
 							
 							// Here velocity points straight at the target regardless of facing.
 							Vector3 dir = SharedCode.CalculateVelocity2D(m_CurrentTarget, m_SpriteBase.m_Transform.position, m_MoveSpeed + m_AdditionalMoveSpeed);
@@ -353,11 +353,11 @@ public class WayPointController : MonoBehaviour
 							if(m_EnemyTiltController != null)
 							{
 								// The extra 0.25 keeps the tilt centred on the final approach.
-								if(dir.y < 0f && sqrDist > m_SwitchProximity + 0.25f)
+								if(dir.y < 0f && distance > m_SwitchProximity + 0.25f)
 								{
 									m_EnemyTiltController.TiltUp();
 								}
-								else if(dir.y > 0f && sqrDist > m_SwitchProximity + 0.25f)
+								else if(dir.y > 0f && distance > m_SwitchProximity + 0.25f)
 								{
 									m_EnemyTiltController.TiltDown();
 								}
@@ -377,9 +377,9 @@ public class WayPointController : MonoBehaviour
 									// Same proportional turn boost as the TurnToFace branch.
 									float faceTurnSpeed = m_TurnSpeed + ((m_AdditionalMoveSpeed / m_MoveSpeed) * m_TurnSpeed);
 									
-									if(sqrDist < (m_SwitchProximity * 2f) && sqrDist > 0f)
+									if(distance < (m_SwitchProximity * 2f) && distance > 0f)
 									{
-										faceTurnSpeed *= (2f - (sqrDist / (m_SwitchProximity * 2f)));
+										faceTurnSpeed *= (2f - (distance / (m_SwitchProximity * 2f)));
 									}
 									
 									SharedCode.RotateZToDirection(m_SpriteBase.m_Transform, dir, faceTurnSpeed, Time.deltaTime);

@@ -735,17 +735,17 @@ public class WeaponButton : MonoBehaviour
 		{
 			if(Input.touchCount > 0)
 			{
-				bool cool = true;
+				bool fingerReleased = true;
 				for(int j = 0; j < Input.touchCount; j++)
 				{
 					if(Input.GetTouch(j).fingerId == mFingerDown)
 					{
-						cool = false;
+						fingerReleased = false;
 						break;
 					}
 				}
 				
-				if(cool)
+				if(fingerReleased)
 					mFingerDown = -1;
 			}
 			else
