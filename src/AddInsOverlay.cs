@@ -35,7 +35,7 @@ public class AddInsOverlay : MonoBehaviour
 		{
 			List<string> vSkus = new List<string>();
 			
-			for (int i = 0; i < 8; i++)
+			for (int i = 0; i < (int)AddInsWindow.AddInType.Length; i++)
 			{
 				if (!AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)i))
 					vSkus.Add(AddInsWindowItem.GetTypeName((AddInsWindow.AddInType)i));
@@ -51,7 +51,7 @@ public class AddInsOverlay : MonoBehaviour
 		{
 			List<string> vSkus = new List<string>();
 			
-			for (int i = 0; i < 8; i++)
+			for (int i = 0; i < (int)AddInsWindow.AddInType.Length; i++)
 			{
 				if (!AddInsWindow.IsTypeHidden((AddInsWindow.AddInType)i) &&
 					AddInsWindow.GetCategoryForType((AddInsWindow.AddInType)i) == AddInsWindow.AddInCategory.Unmanaged)

@@ -33,7 +33,7 @@ public class AdvanceDifficultyMessage : MonoBehaviour {
 
 		// Raises the difficulty by one step, capped at index 5. For example, 2 becomes 3, and 5
 		// stays 5. The bar then only offers difficulties up to that value.
-		SaveSlots.Difficulty newMaxDifficulty = SaveSlots.mCurrentDifficulty + ( (int)SaveSlots.mCurrentDifficulty < 5 ? 1 : 0 );
+		SaveSlots.Difficulty newMaxDifficulty = SaveSlots.mCurrentDifficulty + ( SaveSlots.mCurrentDifficulty < SaveSlots.Difficulty.Insane ? 1 : 0 );
 		DifficultySelectionBar.SetMaxDifficulty(newMaxDifficulty);
 		DifficultySelectionBar.mSelf.Show(newMaxDifficulty, false);
 	}

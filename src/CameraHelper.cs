@@ -35,11 +35,10 @@ public class CameraHelper : MonoBehaviour
 	public void Initialize()
 	{
 		mCorners3D = new Vector3[4];
-		// Corner order must match the Corner enum, since indices are read through it below.
-		mCorners3D[0] = camera.ScreenToWorldPoint(new Vector3(0, Screen.height, 0));  //topLeft
-		mCorners3D[1] = camera.ScreenToWorldPoint(new Vector3(0, 0, 0));     //bottomLeft
-		mCorners3D[2] = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));   //topRight
-		mCorners3D[3] = camera.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));    //bottomRight
+		mCorners3D[(int)Corner.TopLeft] = camera.ScreenToWorldPoint(new Vector3(0, Screen.height, 0));
+		mCorners3D[(int)Corner.BottomLeft] = camera.ScreenToWorldPoint(new Vector3(0, 0, 0));
+		mCorners3D[(int)Corner.TopRight] = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
+		mCorners3D[(int)Corner.BottomRight] = camera.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
 
 		// m_Clipping shrinks the rectangle inward on every side; positive values make the playable
 		// area smaller than the screen.

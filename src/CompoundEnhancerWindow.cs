@@ -583,8 +583,8 @@ public class CompoundEnhancerWindow : MonoBehaviour
 		{
 			m_ItemCoverOverlay.m_DragableIcon.StartDraggingModItem( type, m_TargetWindow );
 			
-			// Highlights the drop target in store window 2 while the drag runs.
-			StoreWindow.mStoreWindows[2].ToggleTargetHilite( true );
+			// Highlights the drop target, the equip window, while the drag runs.
+			StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Equip].ToggleTargetHilite( true );
 		}
 	}
 	

@@ -31,8 +31,8 @@ public class DifficultySelectionBar : MonoBehaviour
 	{
 		mSelf = this;
 		
-		m_BGBlocks = new MeshRenderer[6];
-		m_FGBlocks = new MeshRenderer[6];
+		m_BGBlocks = new MeshRenderer[(int)SaveSlots.Difficulty.Length];
+		m_FGBlocks = new MeshRenderer[(int)SaveSlots.Difficulty.Length];
 		
 		Vector3 pos = new Vector3(m_Placeholder.bounds.center.x,
 								  m_Placeholder.bounds.center.y,

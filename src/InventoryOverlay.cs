@@ -16,7 +16,7 @@ public class InventoryOverlay : MonoBehaviour
 	/// Indexed by StoreItemSubCategory cast to int. m_FilterCheckboxes must have at least five
 	/// entries in the same order.
 	/// </summary>
-	private bool[] m_ItemFilters = new bool[5];
+	private bool[] m_ItemFilters = new bool[(int)StoreWindow.StoreItemSubCategory.Length];
 	public Clickable3DCheckbox[] m_FilterCheckboxes;
 	
 	private void Awake()
@@ -50,8 +50,8 @@ public class InventoryOverlay : MonoBehaviour
 			}
 		}
 
-		StoreWindow.mStoreWindows[0].ApplyFilters();
-		StoreWindow.mStoreWindows[1].ApplyFilters();
+		StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Buy].ApplyFilters();
+		StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Sell].ApplyFilters();
 	}
 	
 	/// <summary>

@@ -9,9 +9,9 @@ public class MissionAnchor : MonoBehaviour
     public TextMesh             m_Title;
     public MissionMap.Missions  m_Mission;
     /// <summary>
-    /// Indexed by the mission enum value; the 49 entries hold indices 0 to 48.
+    /// Indexed by the mission enum value, one entry for each mission.
     /// </summary>
-    public static MissionAnchor[] mMissionAnchors = new MissionAnchor[49];
+    public static MissionAnchor[] mMissionAnchors = new MissionAnchor[(int)MissionMap.Missions.Length];
 
     private Clickable3DObject   m_Clickable3DObject;
     private Transform           m_LocalTransform;

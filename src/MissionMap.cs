@@ -343,7 +343,7 @@ public class MissionMap : MonoBehaviour
 				{
 					// Each row type adds its own attribute; a missing attribute on a found node
 					// throws, and nothing here catches it.
-					for(int j = 0; j<3; j++)
+					for(int j = 0; j<(int)MissionMapStarRow.RowType.Length; j++)
 					{
 						if(stat != null)
 						{
@@ -561,7 +561,7 @@ public class MissionMap : MonoBehaviour
                 {
                     ScreenFade.mSelf.StartFadeOut("GameOverSequence", 1);
                 }
-				else if(i > 29 && SharedCode.AddIns.GetPurchasedAddins(AddInsWindow.AddInType.mission_pack_1) != 1)
+				else if(i > (int)Missions.Mission30 && SharedCode.AddIns.GetPurchasedAddins(AddInsWindow.AddInType.mission_pack_1) != 1)
 				{
 					InventoryHUD_BG.mSelf.Show(InventoryHUD_BG.MenuSource.MissionMap);
                     InventoryHUD_BG.mSelf.ToggleMenuForCaption("ADD-INS");

@@ -93,7 +93,7 @@ public class MissionMapDetailsBox : MonoBehaviour
 		// Note, the position of the row in the array signifies the order
 		// in which the text is write. Row 0 writes first, then 1, then 2
 		
-		for(int ii = 0; ii < 3; ii++)
+		for(int ii = 0; ii < (int)MissionMapStarRow.RowType.Length; ii++)
 		{
 			// Compares only the first three rows, matching the three row types before Length.
 			if(sender.Equals(m_StarRows[ii]))

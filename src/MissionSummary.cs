@@ -120,7 +120,7 @@ public class MissionSummary : MonoBehaviour
     {
         XmlNode missionNode = PlayerInfo.GetMissionNode();
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < (int)MissionMapStarRow.RowType.Length; i++)
         {
             string value = string.Empty;
             string[] goals = null;

@@ -120,9 +120,9 @@ public class PlayerHUD3D : MonoBehaviour
 	{
 		WeaponButton.CreateArray();
 		
-		// One button is made for each WeaponType value from 0 to 52. The cast depends on that enum
-		// having those values.
-		m_WeaponButtons = new WeaponButton[53];
+		// One button is made for each WeaponType value below LastEnum. The cast depends on that
+		// enum having those values.
+		m_WeaponButtons = new WeaponButton[(int)WeaponButton.WeaponType.LastEnum];
 		
 		for(int i = 0; i < m_WeaponButtons.Length; i++)
 		{

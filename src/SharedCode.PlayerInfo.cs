@@ -187,7 +187,7 @@ public static partial class SharedCode
 			if (missionComplete && LevelManager.mSceneInfo != null)
 			{
 				XmlNode mission = GetMissionNode(saveGame);
-				for (int i = 0; i < 3; i++)
+				for (int i = 0; i < (int)MissionMapStarRow.RowType.Length; i++)
 				{
 					string value; string[] goals; int stars; int existingStars;
 					LevelManager.mSceneInfo.GetMissionStatValuesForRowType(MissionSpawnManager.mCurrentMission, (MissionMapStarRow.RowType)i, out value, out goals, out stars, out existingStars, mission);
@@ -253,7 +253,7 @@ public static partial class SharedCode
 		static XmlNode GetMissionNode(XmlNode saveGame)
 		{
 			XmlNode mission = GetChild(GetChild(saveGame, MissionsKey), MissionSpawnManager.mCurrentMission.ToString());
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < (int)MissionMapStarRow.RowType.Length; i++)
 			{
 				string attribute = ((MissionMapStarRow.RowType)i).ToString() + "_Stars";
 				if (mission.Attributes[attribute] == null)

@@ -699,7 +699,7 @@ public class SpriteBase : MonoBehaviour {
                 if (m_Health <= 0) {
                     bool useExtraHealth = false;
 
-                    if (useExtraHealth && SaveSlots.mCurrentDifficulty == SaveSlots.Difficulty.Easy && m_PlayerShip != null && LevelManager.mPlayerInfo.m_WeaponItems[2] > 0) {
+                    if (useExtraHealth && SaveSlots.mCurrentDifficulty == SaveSlots.Difficulty.Easy && m_PlayerShip != null && LevelManager.mPlayerInfo.m_WeaponItems[(int)WeaponButton.WeaponType.Useable_HealthPack] > 0) {
                         WeaponButton.IncrementWeapon(WeaponButton.WeaponType.Useable_HealthPack, -1);
                         PlayerShip.mSelf.LoadArmorAndHealth();
                         PlayerShip.mSelf.PlayAudio_HealthRefill();

@@ -428,14 +428,14 @@ public class StoreWindow : MonoBehaviour
 
     /// <summary>
     /// Runs only once per window, while m_Items is null. It creates one item for every WeaponType
-    /// value (53 slots, values 0 through 52). The transaction arrays share that indexing.
+    /// value below LastEnum. The transaction arrays share that indexing.
     /// </summary>
     public void CreateControls()
     {
         if (m_Items == null)
         {
             m_StoreWindowBounds = renderer.bounds;
-            m_Items = new StoreWindowItem[53];
+            m_Items = new StoreWindowItem[(int)WeaponButton.WeaponType.LastEnum];
             m_LastVisibleIndexes = new bool[m_Items.Length]; //track which ones were visible
             m_ItemTransactions = new int[m_Items.Length];
             m_GoldTransactions = new int[m_Items.Length];

@@ -266,9 +266,9 @@ public class StoreWindowItemDragable : MonoBehaviour
 					sourceStoreWindow.m_ItemTransactions[ (int)m_WeaponType ] += dropCount;
 					sourceStoreWindow.m_GoldTransactions[ (int)m_WeaponType ] += m_Price * dropCount;
 					sourceStoreWindow.m_Items[ (int)m_WeaponType ].IncrementCount( -dropCount );
-					// Bought items go to window 1 and sold ones to window 0; these indexes are
-					// fixed, so the window order matters.
-					StoreWindow.mStoreWindows[1].DropItem( this, dropCount );
+					// Bought items go to the sell window (the player's stock) and sold ones back
+					// to the buy window.
+					StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Sell].DropItem( this, dropCount );
 					LevelManager.mPlayerInfo.IncrementGold( -( m_Price * dropCount ) );
 					SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.goldSpent, m_Price * dropCount);
 					SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.itemsPurchased, dropCount);
@@ -290,8 +290,8 @@ public class StoreWindowItemDragable : MonoBehaviour
 					EventCaption.mSelf.Show("INSUFFICIENT FUNDS", Color.red);
 				}				
 				// Both lists are re-laid out even when the purchase fails.
-				StoreWindow.mStoreWindows[0].UpdateItemPositions();
-				StoreWindow.mStoreWindows[1].UpdateItemPositions();
+				StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Buy].UpdateItemPositions();
+				StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Sell].UpdateItemPositions();
 				break;
 			case StoreWindow.WindowAction.Sell:
 				// Selling has no check on count; IncrementCount clamps the shown count at zero,
@@ -299,7 +299,7 @@ public class StoreWindowItemDragable : MonoBehaviour
 				sourceStoreWindow.m_ItemTransactions[ (int)m_WeaponType ] += dropCount;
 				sourceStoreWindow.m_GoldTransactions[ (int)m_WeaponType ] += m_Price * dropCount;
 				sourceStoreWindow.m_Items[ (int)m_WeaponType ].IncrementCount( -dropCount );
-				StoreWindow.mStoreWindows[0].DropItem( this, dropCount );
+				StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Buy].DropItem( this, dropCount );
 				LevelManager.mPlayerInfo.IncrementGold( m_Price * dropCount );
 				SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.goldEarned, m_Price * dropCount);
 				SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatType.itemsSold, dropCount);
@@ -314,8 +314,8 @@ public class StoreWindowItemDragable : MonoBehaviour
 				WeaponButton.AssignPositions();
 				Audio_PlaySell();
 				EventCaption.mSelf.Show("+ " + (m_Price * dropCount).ToString("C0"), Color.yellow);
-				StoreWindow.mStoreWindows[0].UpdateItemPositions();
-				StoreWindow.mStoreWindows[1].UpdateItemPositions();
+				StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Buy].UpdateItemPositions();
+				StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Sell].UpdateItemPositions();
 				break;
 			case StoreWindow.WindowAction.Equip:
 				if( ! CompoundEnhancerWindow.IsAnyActive )
@@ -385,14 +385,14 @@ public class StoreWindowItemDragable : MonoBehaviour
 		{
 			WeaponModWindow sourceModWindow = m_SourceWindow as WeaponModWindow;
 			
-			if ( StoreWindow.mStoreWindows[2].Equals( target ) )
+			if ( StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Equip].Equals( target ) )
 			{
-				// Returning an item to inventory window 2 takes it off the mod slot and adds it
+				// Returning an item to the equip window takes it off the mod slot and adds it
 				// back to the weapon count.
 				sourceModWindow.m_Item.IncrementCount( -dropCount, sourceModWindow.m_WeaponSet, m_WeaponType );
 				WeaponButton.IncrementWeapon( m_WeaponType, dropCount ); 
-				StoreWindow.mStoreWindows[2].DropItem( this, dropCount );
-				StoreWindow.mStoreWindows[2].UpdateItemPositions();
+				StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Equip].DropItem( this, dropCount );
+				StoreWindow.mStoreWindows[(int)StoreWindow.WindowAction.Equip].UpdateItemPositions();
 				
 				// Taking out a binder can leave more enhancers than the remaining slots allow, so
 				// the extras are cleared and the compound icons are reset.

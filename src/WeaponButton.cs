@@ -502,10 +502,10 @@ public class WeaponButton : MonoBehaviour
 				return;
 			
 			case WeaponType.Special_GoldShield:
-				// The gold shield count is column 6 of the modifier row for the current weapon
-				// set, not an entry in m_WeaponItems.
+				// The gold shield count is its own column of the modifier row for the current
+				// weapon set, not an entry in m_WeaponItems.
 				newWeaponItems = LevelManager.mPlayerInfo.m_WeaponModifiers[
-					(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 6];
+					(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponType.Special_GoldShield];
 				break;
 			
 			default:

@@ -609,10 +609,10 @@ public class WeaponMount : MonoBehaviour
                             m_HasWarheads = true;
                         }
                     }
-                    if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 41] > 0)
+                    if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Cannon_Standard] > 0)
                     {
-                        m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 41];
-                        currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 10];
+                        m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Cannon_Standard];
+                        currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Cannon_Speed];
                         // Each upgrade level takes an equal share of the family's maximum cut from
                         // the interval. Example, if the max quantity were 5: 0.30 * 0.35 / 5 =
                         // 0.021 s per level. Five levels then give 0.30 - 0.105 = 0.195 s.
@@ -623,18 +623,18 @@ public class WeaponMount : MonoBehaviour
                         velocityUpgradeAmount = 0.35f / (float)UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_Cannon_Speed, true);
                         m_WarheadType = WeaponButton.WeaponType.Warhead_Cannon_Standard;
                     }
-                    else if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 43] > 0)
+                    else if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Cannon_WaveBlade] > 0)
                     {
-                        m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 43];
-                        currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 23];
+                        m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Cannon_WaveBlade];
+                        currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_WaveBlade_Speed];
                         spawnTimeUpgradeAmount = m_InitialSpawnTime * 0.45f / UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_WaveBlade_Speed, true);
                         velocityUpgradeAmount = 0.35f / (float)UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_WaveBlade_Speed, true);
                         m_WarheadType = WeaponButton.WeaponType.Warhead_Cannon_WaveBlade;
                     }
-                    else if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 46] > 0)
+                    else if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Cannon_Photon] > 0)
                     {
-                        m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 46];
-                        currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 26];
+                        m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Cannon_Photon];
+                        currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_PhotonCannon_Speed];
                         spawnTimeUpgradeAmount = m_InitialSpawnTime * 0.35f / UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_PhotonCannon_Speed, true);
                         velocityUpgradeAmount = 0.5f / (float)UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_PhotonCannon_Speed, true);
                         m_WarheadType = WeaponButton.WeaponType.Warhead_Cannon_Photon;
@@ -655,7 +655,7 @@ public class WeaponMount : MonoBehaviour
                     // Gunners keep their pattern and only take a speed level, so
                     // m_TotalNumberOfShots is never set for them. The += starts from 0, so it acts
                     // the same as an assignment here.
-                    currentVelocityUpgradeLevel += LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 38];
+                    currentVelocityUpgradeLevel += LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Gunner_Speed];
                         spawnTimeUpgradeAmount = m_InitialSpawnTime * 0.40f / UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_Gunner_Speed, true);
                         velocityUpgradeAmount = 0.5f / (float)UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_Gunner_Speed, true);
                 }
@@ -670,10 +670,10 @@ public class WeaponMount : MonoBehaviour
                             m_HasWarheads = true;
                         }
                     }
-                    if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 42] > 0)
+                    if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Missile_Standard] > 0)
                     {
-                        m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 42];
-                        currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 15];
+                        m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Missile_Standard];
+                        currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_Missile_Speed];
                         // Missiles cut the interval harder: up to 50% for standard and 60% for
                         // plasma. Example with max 5 on standard: 2.0 * 0.5 / 5 = 0.2 s per level,
                         // so five levels give 1.0 s.
@@ -682,10 +682,10 @@ public class WeaponMount : MonoBehaviour
                         m_WarheadType = WeaponButton.WeaponType.Warhead_Missile_Standard;
                     }
                     else
-                        if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 45] > 0)
+                        if (LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Missile_Plasma] > 0)
                         {
-                            m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 45];
-                            currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, 29];
+                            m_TotalNumberOfShots = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Warhead_Missile_Plasma];
+                            currentVelocityUpgradeLevel = LevelManager.mPlayerInfo.m_WeaponModifiers[(int)LevelManager.mPlayerInfo.m_CurrentWeaponSet, (int)WeaponButton.WeaponType.Enhancer_PlasmaMissile_Speed];
                             spawnTimeUpgradeAmount = m_InitialSpawnTime * 0.60f / UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_PlasmaMissile_Speed, true);
                             velocityUpgradeAmount = 0.4f / (float)UniversalProjectile.GetMaxQuantity(WeaponButton.WeaponType.Enhancer_PlasmaMissile_Speed, true);
                             m_WarheadType = WeaponButton.WeaponType.Warhead_Missile_Plasma;

@@ -212,5 +212,5 @@ public class WeaponMount_Lasers : MonoBehaviour
 	/// <summary>
 	/// Indexed by WeaponMount_LaserType; filled in Awake.
 	/// </summary>
-	public static WeaponMount_Lasers[] mWeaponMount_Lasers = new WeaponMount_Lasers[3];
+	public static WeaponMount_Lasers[] mWeaponMount_Lasers = new WeaponMount_Lasers[(int)WeaponMount_LaserType.Length];
 }

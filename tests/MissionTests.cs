@@ -346,7 +346,7 @@ public class MissionTests
 		SharedCode.PlayerInfo player = new SharedCode.PlayerInfo();
 		player.m_Gold = 1234;
 		player.m_WeaponModifiers[1, 5] = 7;
-		player.m_CurrentWeaponSet = (WeaponModWindow.WeaponSet)1;
+		player.m_CurrentWeaponSet = WeaponModWindow.WeaponSet.Set2;
 		SharedCode.SceneInfo scene = new SharedCode.SceneInfo();
 		scene.m_Time = 42.5f;
 		scene.m_EnemySpawnIndex = 4;
@@ -371,7 +371,7 @@ public class MissionTests
 		Assert.Equal(4, restored.m_SceneInfo.m_EnemySpawnIndex);
 		Assert.Equal(1234, restored.m_PlayerInfo.m_Gold);
 		Assert.Equal(7, restored.m_PlayerInfo.m_WeaponModifiers[1, 5]);
-		Assert.Equal((WeaponModWindow.WeaponSet)1, restored.m_PlayerInfo.m_CurrentWeaponSet);
+		Assert.Equal(WeaponModWindow.WeaponSet.Set2, restored.m_PlayerInfo.m_CurrentWeaponSet);
 
 		SharedCode.CheckPoint.DeleteBackup();
 		Assert.False(SharedCode.CheckPoint.BackupExists);

@@ -339,8 +339,8 @@ static class GlobalMissionScene
 		Kit.Add<MeshFadeRecursive>(summary);
 		MissionSummary s = Kit.Add<MissionSummary>(summary);
 		s.m_MeshRendererBG = Kit.Add<MeshRenderer>(summary);
-		s.m_MissionSummaryStatRows = new MissionSummaryStatRow[3];
-		for (int i = 0; i < 3; i++)
+		s.m_MissionSummaryStatRows = new MissionSummaryStatRow[(int)MissionMapStarRow.RowType.Length];
+		for (int i = 0; i < s.m_MissionSummaryStatRows.Length; i++)
 		{
 			GameObject row = Kit.Obj("StatRow" + i, summary, 0, 4 - i * 2);
 			MissionSummaryStatRow r = s.m_MissionSummaryStatRows[i] = Kit.Add<MissionSummaryStatRow>(row);
