@@ -335,8 +335,7 @@ public class AddInsTileWindow : MonoBehaviour
     {        
         Ray ray = m_Camera.ScreenPointToRay(Input.mousePosition);
         Bounds bounds = renderer.bounds;
-        bool inBounds = bounds.IntersectRay(ray);
-        return inBounds;
+        return bounds.IntersectRay(ray);
     }
 
     void Update()

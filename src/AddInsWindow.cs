@@ -617,8 +617,7 @@ public class AddInsWindow : MonoBehaviour
 	{
 		Ray ray = m_Camera.ScreenPointToRay(Input.mousePosition);
 		Bounds bounds = renderer.bounds;	
-		bool wasHit = bounds.IntersectRay(ray);
-		return wasHit;
+		return bounds.IntersectRay(ray);
 	}
 	
 	void Update()

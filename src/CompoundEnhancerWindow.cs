@@ -566,9 +566,7 @@ public class CompoundEnhancerWindow : MonoBehaviour
 		
 		Bounds bounds = m_CompoundIconMeshes[index].bounds;
 		
-		bool result = bounds.IntersectRay(ray);
-		
-		return result;
+		return bounds.IntersectRay(ray);
 	}
 	
 	public void StartDrag( WeaponButton.WeaponType type, int quantity )

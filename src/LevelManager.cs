@@ -821,13 +821,13 @@ void OnDestroy()
 		//for mission controller 3D, when the boss expolodes, spawn items
 		if(m_MissionChallengeState == MissionChallengeState.Completed)
 		{
-			PickupManager.ForceSpawnPickup(Pickup.PickupType.ItemCrate, (Vector3)(sender.m_Transform.position), 1 + PickupManager.GetAdditionalQtyForFortune(2), sender.m_SphereColliderRadus);
-			PickupManager.ForceSpawnPickup(Pickup.PickupType.GoldBar, (Vector3)(sender.m_Transform.position), UnityEngine.Random.Range(2,15), sender.m_SphereColliderRadus);
+			PickupManager.ForceSpawnPickup(Pickup.PickupType.ItemCrate, sender.m_Transform.position, 1 + PickupManager.GetAdditionalQtyForFortune(2), sender.m_SphereColliderRadus);
+			PickupManager.ForceSpawnPickup(Pickup.PickupType.GoldBar, sender.m_Transform.position, UnityEngine.Random.Range(2,15), sender.m_SphereColliderRadus);
 			
 			//gold shield sometimes dropped on mission 48 (for going to lower difficulty settings)
 			if(MissionSpawnManager.mCurrentMission == MissionMap.Missions.Mission48 && (int)SaveSlots.mCurrentDifficulty >= (int) SaveSlots.Difficulty.Hard && Random.Range(0,3) == 0)
 			{
-				PickupManager.ForceSpawnPickup(Pickup.PickupType.GoldShield, (Vector3)(sender.m_Transform.position),1, sender.m_SphereColliderRadus);
+				PickupManager.ForceSpawnPickup(Pickup.PickupType.GoldShield, sender.m_Transform.position,1, sender.m_SphereColliderRadus);
 			}
 			// The boss raising this event may still count as active, so one or fewer active bosses
 			// counts as all bosses down.

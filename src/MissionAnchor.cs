@@ -431,8 +431,7 @@ public class MissionAnchor : MonoBehaviour
     {
         Ray ray = Camera.allCameras[0].ScreenPointToRay(Camera.allCameras[0].WorldToScreenPoint(worldPosition));
         Bounds foregroundBounds = m_Foreground.renderer.bounds;
-        bool result = foregroundBounds.IntersectRay(ray);
-        return result;
+        return foregroundBounds.IntersectRay(ray);
     }
 
     public enum AnchorCorner

@@ -156,8 +156,8 @@ public class MissionControlBG : MonoBehaviour
 
 	public void ToggleButtons(bool show)
 	{
-		(this.m_PlayButton as Component).gameObject.SetActive(show);
-		(this.m_ConfigButton as Component).gameObject.SetActive(show);
+		m_PlayButton.gameObject.SetActive(show);
+		m_ConfigButton.gameObject.SetActive(show);
 	}
 
 	public void Show()

@@ -91,8 +91,7 @@ public class PlayerShipGunner : MonoBehaviour
             Vector3 eulerLocal = m_LocalTransform.eulerAngles;
             // With no target the gunner turns back toward the forward angle at the same tracking
             // speed, then looks for a new target on the same frame.
-            float newAngle = Mathf.MoveTowardsAngle(eulerLocal.z, m_ForardAngle, rotationSpeed * Time.deltaTime);
-            eulerLocal.z = newAngle;
+            eulerLocal.z = Mathf.MoveTowardsAngle(eulerLocal.z, m_ForardAngle, rotationSpeed * Time.deltaTime);
             m_LocalTransform.eulerAngles = eulerLocal;
             FindClosestTarget();
         }

@@ -91,7 +91,7 @@ public class QuantitySlider : MonoBehaviour {
 				isSpecial = true;
 				max = 1;
 			}else if ( LevelManager.mPlayerInfo.m_Gold / item.m_Price > 0 ){
-				int goldMax = (int)( LevelManager.mPlayerInfo.m_Gold / item.m_Price);
+				int goldMax = LevelManager.mPlayerInfo.m_Gold / item.m_Price;
 				// Single-use items use the gold limit even when that exceeds the caller's max.
 				if ( cat == StoreWindow.StoreItemSubCategory.Single_Use || max == -1 ){
 					max = goldMax;

@@ -793,9 +793,7 @@ public class SaveSlots : MonoBehaviour
         XmlNode profile = Profiles.GetNodeForProfile(ref doc, Profiles.mCurrentProfile);
         // The ID goes straight into the XPath, so an ID containing a single quote breaks the
         // query.
-        XmlNode gameData = profile.SelectSingleNode("SaveGame" + "[@ID='" + ID + "']");
-
-        return gameData;
+        return profile.SelectSingleNode("SaveGame" + "[@ID='" + ID + "']");
     }
 
     public static string[] GetAllSaveGameIDsForProfile(ref XmlDocument doc, string profileName)

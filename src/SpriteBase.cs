@@ -546,7 +546,7 @@ public class SpriteBase : MonoBehaviour {
 	public void ApplyPoints() {
 		if (m_Points > 0) {
 			// Aptitude boost is a fraction of the base: 40 points with a 0.5 boost gives 60.
-			int totalPoints = m_Points + (int)((float)PlayerShip.mSelf.m_AptitudeBoost * m_Points); // add in ship aptitude bonus
+			int totalPoints = m_Points + (int)(PlayerShip.mSelf.m_AptitudeBoost * m_Points); // add in ship aptitude bonus
 			LevelManager.mSceneInfo.IncrementScore(totalPoints);
 			PlayerExperienceMeter3D.IncrementExperience(totalPoints);
 			ScrollingText scrollingTextObject;

@@ -1218,8 +1218,7 @@ public class StoreWindow : MonoBehaviour
 		{
 			Ray ray = m_Camera.ScreenPointToRay(Input.mousePosition);
 			Bounds bounds = renderer.bounds;
-			bool intersects = bounds.IntersectRay(ray);
-			return intersects;
+			return bounds.IntersectRay(ray);
 		}
 		
 	/// <summary>

@@ -256,8 +256,7 @@ public class StoreWindowItem : MonoBehaviour
 		Bounds bb = m_BackgroundMesh.bounds;
 		// The row must be hit and the mouse must also be inside the parent window, so rows that
 		// are scrolled or clipped out of view cannot be picked.
-		bool check = bb.IntersectRay(ray) && StoreWindow.mStoreWindows[ (int)m_WindowAction ].IsMouseInBounds();
-		return check;
+		return bb.IntersectRay(ray) && StoreWindow.mStoreWindows[ (int)m_WindowAction ].IsMouseInBounds();
 	}
 
 	public void ToggleRenderers( bool Show )

@@ -23,8 +23,7 @@ public static class InventoryHud
 
 	static HoldableButton Holdable(string name, GameObject parent, float x, float y, string caption, float w = 2.2f)
 	{
-		Clickable3DObject c = Button(name, parent, x, y, caption, w);
-		return Kit.Add<HoldableButton>(c.gameObject);
+		return Kit.Add<HoldableButton>(Button(name, parent, x, y, caption, w).gameObject);
 	}
 
 	static Clickable3DCheckbox Checkbox(string name, GameObject parent, float x, float y, string caption)

@@ -7,14 +7,12 @@ static class MissionMapScene
 	/// <summary>An object with a MeshRenderer and a TypingText on its TextMesh.</summary>
 	internal static TypingText Typing(string name, GameObject parent, float x, float y)
 	{
-		TextMesh t = Kit.Text(name, parent, "", x, y, 0);
-		return Kit.Add<TypingText>(t.gameObject);
+		return Kit.Add<TypingText>(Kit.Text(name, parent, "", x, y, 0).gameObject);
 	}
 
 	static MeshRenderer Mesh(string name, GameObject parent, float x = 0, float y = 0, float z = 0)
 	{
-		GameObject go = Kit.Obj(name, parent, x, y, z);
-		return Kit.Add<MeshRenderer>(go);
+		return Kit.Add<MeshRenderer>(Kit.Obj(name, parent, x, y, z));
 	}
 
 	[Scene("MissionMap")]
