@@ -136,7 +136,7 @@ public class EnemySeekAndDodge : MonoBehaviour
 		float tilt_wings = 0.00f;
 		float rotation_x = 0.00f;
 		
-		Vector3 euler = m_EnemyShip.m_SpriteBase.m_Transform.eulerAngles;;
+		Vector3 euler = m_EnemyShip.m_SpriteBase.m_Transform.eulerAngles;
 		
 		rotation_x = euler.x;
 		

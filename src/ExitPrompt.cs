@@ -12,7 +12,7 @@ public class ExitPrompt : MonoBehaviour {
     {
         mSelf = this;
 
-        m_Confirm.OnMousePressed += new Clickable3DObject.OnMousePressed_EventHandler(m_Confirm_OnMousePressed); ;
+        m_Confirm.OnMousePressed += new Clickable3DObject.OnMousePressed_EventHandler(m_Confirm_OnMousePressed);
         m_Abort.OnMousePressed += new Clickable3DObject.OnMousePressed_EventHandler(m_Abort_OnMousePressed);
 
         // The prompt starts hidden once its handlers are wired; since Start has already run, later

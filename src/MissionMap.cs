@@ -471,8 +471,7 @@ public class MissionMap : MonoBehaviour
 		                CheckLeaderboardSignInStatus();
 	            }
 	            else if (LevelManager.mPlayerInfo.m_HighestMissionCompleted >= 6
-						 && SharedCode.ParseInt(Profiles.GetRootAttribute("RatingPrompt", "0")) == 0
-	            		 && LevelManager.mPlayerInfo.m_HighestMissionCompleted >= 6)
+						 && SharedCode.ParseInt(Profiles.GetRootAttribute("RatingPrompt", "0")) == 0)
 	            {
 					if(m_NewMissionsEnabled)
 						Invoke("CheckRatingPrompt", 4);

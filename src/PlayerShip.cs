@@ -833,10 +833,6 @@ public class PlayerShip : MonoBehaviour {
 		foreach(WeaponMount_Lasers mount in m_WeaponMount_Lasers) {
 			mount.enabled = false;
 		}
-		
-		foreach(WeaponMount_Lasers mount in m_WeaponMount_Lasers) {
-			mount.enabled = false;
-		}
 		m_IsAlive = false;
 		PlayerHUD3D.IncrementLives(-1);
 	}
