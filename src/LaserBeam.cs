@@ -100,14 +100,9 @@ public class LaserBeam : MonoBehaviour
         ComputeHitLayerMask();
 	}
 
-    private void Destroy()
-    {
-        mLaserBeams.Remove(this);
-    }
-
     private void OnDestroy()
     {
-        Destroy();
+        mLaserBeams.Remove(this);
     }
 
 	public void ComputeHitLayerMask()
