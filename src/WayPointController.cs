@@ -145,7 +145,6 @@ public class WayPointController : MonoBehaviour
 			// keeps looping.
 			m_MaxWaypointCount = m_MaxAnimations * m_WaypointsInWorldSpace.Length;
 			
-			m_SpawnRotation = m_SpriteBase.m_Transform.rotation;
 			m_SpawnDirection = m_SpriteBase.Direction;
 			
 			m_FirstSpawn = false;
