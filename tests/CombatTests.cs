@@ -133,6 +133,21 @@ public class CombatTests
 		Assert.Equal(1, LevelManager.mSceneInfo.m_EnemiesKilled);
 	}
 
+	// Two laser sets arm the side mounts; each spread enhancer tilts them 2.5 degrees apart.
+	[Fact]
+	public void LaserSetsArmTheMountsAndTheSpreadTiltsTheSideBeams()
+	{
+		Mission();
+		Equip(WT.Enhancer_Missile_Damage, 3);   // a missile upgrade: no laser stat reads it
+		Equip(WT.Enhancer_Laser_Spread, 2);
+		Equip(WT.Warhead_Cannon_Laser, 2);
+		WeaponMount_Lasers[] lasers = WeaponMount_Lasers.mWeaponMount_Lasers;
+		Assert.False(lasers[(int)WeaponMount_Lasers.WeaponMount_LaserType.Front].enabled);
+		WeaponMount_Lasers top = lasers[(int)WeaponMount_Lasers.WeaponMount_LaserType.TopSide];
+		Assert.True(top.enabled);
+		Assert.Equal(5, Quaternion.Angle(Quaternion.Euler(new Vector3(0, 90, 0)), top.transform.localRotation), 1);
+	}
+
 	[Theory]
 	[InlineData(WT.Useable_Nuke)]
 	[InlineData(WT.Useable_HealthPack)]
