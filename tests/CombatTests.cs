@@ -133,7 +133,8 @@ public class CombatTests
 		Assert.Equal(1, LevelManager.mSceneInfo.m_EnemiesKilled);
 	}
 
-	// Two laser sets arm the side mounts; each spread enhancer tilts them 2.5 degrees apart.
+	// Two laser sets arm the side mounts; each spread enhancer turns each of them 2.5 degrees
+	// further from the pose the scene gives it (facing +x).
 	[Fact]
 	public void LaserSetsArmTheMountsAndTheSpreadTiltsTheSideBeams()
 	{
